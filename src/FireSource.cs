@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections;
+using Schemas;
+using System.Collections.Generic;
+
+public class FireSource : MonoBehaviour {
+
+	/** A queue containing new fire events to elaborate. */
+	public Queue<FireEventType> fireEventQueue;
+
+	/** The current fire event being elaborated. */
+	public FireEventType currentFireEvent;
+
+	public Vector3 size;
+
+	private void Awake()
+	{
+	}
+	
+	private void Update()
+	{
+		// size is copied to the scale every frame, so any change to size shows up on the next
+		// frame.
+		transform.localScale = size;
+	}
+}
