@@ -7,10 +7,6 @@ public class EvacGameStarterMobile : MonoBehaviour
 	private float afterWarningDelay;
 
 	void Awake(){
-		// Marks terms as accepted before Start runs, so the terms check below passes except on the
-		// devices where Start resets it.
-		PlayerPrefs.SetInt("TermsAccepted",1);
-		PlayerPrefs.Save();
 		// Creates one DBManager only if no earlier scene already made a clone.
 		if(GameObject.Find("DBManager(Clone)") == null){
 			UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("DBManager"));

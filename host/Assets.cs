@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+namespace EvacGameHost {
+	/// <summary>
+	/// The project's assets that Resources.Load asks for and that aren't text: the prefabs, built as blank
+	/// placeholder objects with the project's scripts on them, and blank placeholder art.
+	/// </summary>
+	public static class Assets {
+		public static UnityEngine.Object Build(string path, Type type) {
+			switch (path) {
+				case "DBManager":
+					return Scenes.Make("DBManager", null, true, typeof(DBManager));
+			}
+			if (path.StartsWith("Sounds/") && type.IsAssignableFrom(typeof(AudioClip)))
+				return new AudioClip();
+			return null;
+		}
+	}
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace EvacGameHost {
+	/// <summary>
+	/// One run of the game as the Unity player runs it: builds the scenes and assets through Scenes and Assets,
+	/// runs frames of 1/30 s and takes the player's commands. Prints each log line, scene load and
+	/// PlayerPrefs change.
+	/// </summary>
+	public sealed class Session : IDisposable {
+		public const string StartScene = "EvacGameStarterMobile";
+		public const float FrameTime = 1f / 30f;
+
+		private readonly Action<string> print;
+		private readonly string previousDataPath = StandInPlayer.PersistentDataPath, previousDeviceModel = StandInPlayer.DeviceModel;
+
+		public Session(Action<string> print, string dataPath = null, string deviceModel = null) {
+			this.print = print;
+			StandInPlayer.PersistentDataPath = dataPath ?? previousDataPath;
+			StandInPlayer.DeviceModel = deviceModel ?? previousDeviceModel;
+			StandInPlayer.Reset();
+			StandInPlayer.SceneBuilder = Scenes.Find;
+			StandInPlayer.AssetBuilder = Assets.Build;
+			Application.logMessageReceived += OnLog;
+			SceneManager.sceneLoaded += OnSceneLoaded;
+			StandInPlayer.PlayerPrefsChanged += OnPref;
+		}
+
+		public void Dispose() {
+			Application.logMessageReceived -= OnLog;
+			SceneManager.sceneLoaded -= OnSceneLoaded;
+			StandInPlayer.PlayerPrefsChanged -= OnPref;
+			StandInPlayer.Reset();
+			StandInPlayer.PersistentDataPath = previousDataPath;
+			StandInPlayer.DeviceModel = previousDeviceModel;
+		}
+
+		private void OnLog(string message, string stackTrace, LogType type) {
+			print("[" + type.ToString().ToLowerInvariant() + "] " + message + (type == LogType.Exception ? "\n" + stackTrace : string.Empty));
+		}
+
+		private void OnSceneLoaded(Scene scene, LoadSceneMode mode) {
+			print("[scene] " + scene.name);
+		}
+
+		private void OnPref(string key, object value) {
+			print("[pref] " + key + " = " + Convert.ToString(value, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>Loads the first scene and runs its first frame.</summary>
+		public void Start(string scene) {
+			StandInPlayer.LoadFirstScene(scene);
+			Frame();
+		}
+
+		public void Frame() {
+			StandInPlayer.Frame(FrameTime);
+			// Gives the game's worker threads and requests the real time a frame would take.
+			Thread.Sleep(1);
+		}
+
+		/// <summary>Runs frames for the given seconds of game time.</summary>
+		public void Wait(float seconds) {
+			for (float t = 0f; t < seconds && !StandInPlayer.QuitRequested; t += FrameTime)
+				Frame();
+		}
+
+		/// <summary>
+		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
+		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
+		/// Returns false when the game has quit.
+		/// </summary>
+		public bool Run(string line) {
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+				return !StandInPlayer.QuitRequested;
+			switch (words[0]) {
+				case "tap":
+					Tap(words[1]);
+					Frame();
+					break;
+				case "key":
+					StandInPlayer.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+					Frame();
+					break;
+				case "wait":
+					Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+					break;
+				case "quit":
+					Application.Quit();
+					break;
+				default:
+					print("[host] unknown command: " + line);
+					break;
+			}
+			return !StandInPlayer.QuitRequested;
+		}
+
+		/// <summary>
+		/// Clicks the first active, interactable button that calls the handler, or that has that name.
+		/// Returns false when no such button is on screen.
+		/// </summary>
+		public bool Tap(string handler) {
+			foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
+				if (!button.interactable)
+					continue;
+				bool calls = Enumerable.Range(0, button.onClick.GetPersistentEventCount()).Any(i => button.onClick.GetPersistentMethodName(i) == handler);
+				if (calls || button.name == handler) {
+					button.onClick.Invoke();
+					return true;
+				}
+			}
+			print("[host] no button to tap: " + handler);
+			return false;
+		}
+	}
+}

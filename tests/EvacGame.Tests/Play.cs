@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using EvacGameHost;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EvacGame.Tests {
+	/// <summary>A host session on a fresh data folder, keeping what it prints.</summary>
+	public sealed class Play : IDisposable {
+		public readonly List<string> Output = new List<string>();
+		public readonly string DataPath;
+		public Session Session { get; private set; }
+
+		public Play(string deviceModel = null, string dataPath = null) {
+			DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "evacgame-tests", Guid.NewGuid().ToString("N"));
+			Session = new Session(line => { lock (Output) Output.Add(line); }, DataPath, deviceModel);
+		}
+
+		public string Scene {
+			get { return SceneManager.GetActiveScene().name; }
+		}
+
+		/// <summary>Runs frames until the condition holds, for at most the given seconds of real time.</summary>
+		public bool Until(Func<bool> condition, double seconds = 10) {
+			var watch = Stopwatch.StartNew();
+			while (!condition()) {
+				if (watch.Elapsed.TotalSeconds > seconds)
+					return false;
+				Session.Frame();
+				Thread.Sleep(5);
+			}
+			return true;
+		}
+
+		public void Dispose() {
+			Session.Dispose();
+		}
+	}
+}
