@@ -107,7 +107,7 @@ namespace EvacGameHost {
 		/// </summary>
 		public bool Tap(string handler) {
 			foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
-				if (!button.interactable)
+				if (!button.interactable || !button.enabled)
 					continue;
 				bool calls = Enumerable.Range(0, button.onClick.GetPersistentEventCount()).Any(i => button.onClick.GetPersistentMethodName(i) == handler);
 				if (calls || button.name == handler) {

@@ -56,6 +56,9 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Draws nothing: there is no renderer.</summary>
+		public static void DrawRay(Vector3 start, Vector3 dir) {
+		}
+
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) {
 		}
 	}
@@ -110,6 +113,10 @@ namespace UnityEngine {
 
 		public static float lodBias { get; set; } = 1f;
 
+		public static void SetQualityLevel(int index) {
+			level = index;
+		}
+
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) {
 			level = index;
 		}
@@ -156,4 +163,6 @@ namespace UnityEngine {
 
 namespace UnityEngine.Rendering {
 	public enum GraphicsDeviceType { Null = 4 }
+
+	public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine {
 		internal int sceneHandle;
 		internal bool isAsset;
 		private bool active;
-		private readonly Transform ownTransform;
+		private Transform ownTransform;
 
 		public string tag = "Untagged";
 		public int layer;
@@ -93,6 +93,8 @@ namespace UnityEngine {
 		}
 
 		public Component AddComponent(Type componentType) {
+			if (componentType == typeof(RectTransform))
+				return UseRectTransform();
 			Component component = (Component)Activator.CreateInstance(componentType, true);
 			component.ResetEngineState(this);
 			AttachComponent(component);
@@ -103,6 +105,19 @@ namespace UnityEngine {
 			if (activeInHierarchy)
 				StandInPlayer.Activate(component);
 			return component;
+		}
+
+		/// <summary>Puts a RectTransform in the Transform's place, in the same place in the hierarchy, as a UI object has.</summary>
+		internal RectTransform UseRectTransform() {
+			if (ownTransform is RectTransform existing)
+				return existing;
+			var rectTransform = new RectTransform();
+			rectTransform.gameObject = this;
+			rectTransform.TakePlaceOf(ownTransform);
+			components[components.IndexOf(ownTransform)] = rectTransform;
+			ownTransform.destroyed = true;
+			ownTransform = rectTransform;
+			return rectTransform;
 		}
 
 		internal void AttachComponent(Component component) {

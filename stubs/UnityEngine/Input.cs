@@ -1,13 +1,53 @@
-// Stand-in for the Unity engine API (Input, KeyCode): keys pressed by the host through StandInPlayer.PressKey;
-// no touches, mouse or axes move on their own.
+// Stand-in for the Unity engine API (Input, KeyCode, Touch, Cursor): keys pressed by the host through
+// StandInPlayer.PressKey and axes it sets through StandInPlayer.SetAxis; no touches, mouse or axes move on their own.
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum KeyCode { None = 0, Escape = 27 }
 
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+	public struct Touch {
+		public Vector2 position { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
 	public static class Input {
+		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
 		public static bool GetKeyDown(KeyCode key) {
 			return StandInPlayer.keysDown.Contains(key);
 		}
+
+		/// <summary>The value the host set for the axis, else 0.</summary>
+		public static float GetAxis(string axisName) {
+			return axes.TryGetValue(axisName, out float value) ? value : 0f;
+		}
+
+		/// <summary>No mouse: no button is ever released.</summary>
+		public static bool GetMouseButtonUp(int button) {
+			return false;
+		}
+
+		public static Vector3 mousePosition {
+			get { return Vector3.zero; }
+		}
+
+		/// <summary>No touch screen: no touches.</summary>
+		public static int touchCount {
+			get { return 0; }
+		}
+
+		public static Touch[] touches {
+			get { return new Touch[0]; }
+		}
+	}
+
+	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+
+	/// <summary>No pointer is shown: the settings are kept.</summary>
+	public static class Cursor {
+		public static bool visible { get; set; } = true;
+		public static CursorLockMode lockState { get; set; }
 	}
 }

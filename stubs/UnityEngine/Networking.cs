@@ -60,6 +60,11 @@ namespace UnityEngine {
 			get { return !isDone; }
 		}
 
+		/// <summary>Form-encodes the text, as a query part: spaces become '+', reserved characters %XX.</summary>
+		public static string EscapeURL(string s) {
+			return System.Net.WebUtility.UrlEncode(s);
+		}
+
 		/// <summary>Null on success, else why the request failed.</summary>
 		public string error {
 			get { return isDone ? failure : null; }
@@ -67,6 +72,48 @@ namespace UnityEngine {
 
 		public string text {
 			get { return isDone && received != null ? Encoding.UTF8.GetString(received) : string.Empty; }
+		}
+
+		/// <summary>A blank texture of the downloaded image's size (read from a PNG or JPEG header; 0 x 0 otherwise).</summary>
+		public Texture2D texture {
+			get {
+				var image = new Texture2D();
+				if (isDone && received != null) {
+					ImageSize(received, out int width, out int height);
+					image.width = width;
+					image.height = height;
+				}
+				return image;
+			}
+		}
+
+		private static void ImageSize(byte[] data, out int width, out int height) {
+			width = height = 0;
+			if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G') {
+				width = BigEndian(data, 16, 4);
+				height = BigEndian(data, 20, 4);
+				return;
+			}
+			if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
+				return;
+			// JPEG: walk the segments up to a start-of-frame (0xC0..0xCF but 0xC4, 0xC8, 0xCC), which holds the size.
+			int i = 2;
+			while (i + 9 < data.Length && data[i] == 0xFF) {
+				byte marker = data[i + 1];
+				if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC) {
+					height = BigEndian(data, i + 5, 2);
+					width = BigEndian(data, i + 7, 2);
+					return;
+				}
+				i += 2 + BigEndian(data, i + 2, 2);
+			}
+		}
+
+		private static int BigEndian(byte[] data, int offset, int count) {
+			int value = 0;
+			for (int k = 0; k < count; k++)
+				value = (value << 8) | data[offset + k];
+			return value;
 		}
 	}
 

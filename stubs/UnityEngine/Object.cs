@@ -106,6 +106,8 @@ namespace UnityEngine {
 			map[source] = copy;
 			copy.tag = source.tag;
 			copy.layer = source.layer;
+			if (source.transform is RectTransform sourceRect)
+				copy.UseRectTransform().CopyLayout(sourceRect);
 			Transform from = source.transform, to = copy.transform;
 			map[from] = to;
 			to.SetParent(parent, false);
@@ -187,7 +189,7 @@ namespace UnityEngine {
 				if (type.IsInstanceOfType(go))
 					found.Add(go);
 				foreach (Component component in go.components)
-					if (type.IsInstanceOfType(component) && (!(component is Behaviour behaviour) || behaviour.enabled))
+					if (type.IsInstanceOfType(component))
 						found.Add(component);
 			}
 			return found.ToArray();

@@ -20,10 +20,16 @@ namespace UnityEngine {
 	}
 
 	public class Texture2D : Texture {
+		public int width { get; internal set; }
+		public int height { get; internal set; }
 	}
 
 	/// <summary>Blank placeholder: no pixels.</summary>
 	public class Sprite : Object {
+		/// <summary>A sprite of the texture's rect: blank, as the texture is.</summary>
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
+			return new Sprite { name = texture == null ? string.Empty : texture.name };
+		}
 	}
 
 	public static class Resources {

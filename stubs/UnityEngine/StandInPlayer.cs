@@ -60,6 +60,11 @@ namespace UnityEngine {
 			keysPressedNext.Add(key);
 		}
 
+		/// <summary>Sets the value Input.GetAxis gives for the axis until it is set again.</summary>
+		public static void SetAxis(string axisName, float value) {
+			Input.axes[axisName] = value;
+		}
+
 		/// <summary>Ends the running game: destroys every object and clears the engine's state, as a closed app.</summary>
 		public static void Reset() {
 			foreach (GameObject go in live.ToList())
@@ -71,6 +76,7 @@ namespace UnityEngine {
 			pendingLoads.Clear();
 			keysDown.Clear();
 			keysPressedNext.Clear();
+			Input.axes.Clear();
 			activeScene = default(Scene);
 			QuitRequested = false;
 			Time.ResetClock();

@@ -67,6 +67,21 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>Takes another transform's values, parent and children (when a RectTransform replaces a Transform).</summary>
+		internal void TakePlaceOf(Transform old) {
+			localPosition = old.localPosition;
+			localRotation = old.localRotation;
+			localScale = old.localScale;
+			parentTransform = old.parentTransform;
+			if (parentTransform != null)
+				parentTransform.children[parentTransform.children.IndexOf(old)] = this;
+			children.AddRange(old.children);
+			foreach (Transform child in children)
+				child.parentTransform = this;
+			old.children.Clear();
+			old.parentTransform = null;
+		}
+
 		internal void Detach() {
 			if (parentTransform != null)
 				parentTransform.children.Remove(this);
@@ -175,8 +190,20 @@ namespace UnityEngine {
 			Rotate(new Vector3(x, y, z), Space.Self);
 		}
 
+		public void Rotate(float x, float y, float z, Space relativeTo) {
+			Rotate(new Vector3(x, y, z), relativeTo);
+		}
+
 		public void Rotate(Vector3 axis, float angle) {
-			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+			Rotate(axis, angle, Space.Self);
+		}
+
+		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
+			Quaternion delta = Quaternion.AngleAxis(angle, axis);
+			if (relativeTo == Space.Self)
+				localRotation = localRotation * delta;
+			else
+				rotation = delta * rotation;
 		}
 
 		public void Translate(Vector3 translation) {
@@ -189,6 +216,10 @@ namespace UnityEngine {
 
 		public void Translate(float x, float y, float z) {
 			Translate(new Vector3(x, y, z), Space.Self);
+		}
+
+		public void Translate(float x, float y, float z, Space relativeTo) {
+			Translate(new Vector3(x, y, z), relativeTo);
 		}
 	}
 }
