@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.AI;
-using Utility;
+using static Utility;
 using System.Linq;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Rendering;
-using Melmevel;
 using Schemas;
 
 /// <summary>
@@ -456,7 +455,7 @@ public class SMFor777OverrunEG5 : SimulationManagerForEvacGame
                                 // frame away from doors 4.
                                 if (crew[i].name == "Flight Assistant 4R" && crew[i].GetComponent<BlockExitBehavior>())
                                 {
-                                    crew[i].GetComponent<BlockExitBehavior>().PlayClip(string.Empty, false);
+                                    crew[i].GetComponent<BlockExitBehavior>().PlayClip(string.Empty, false, string.Empty);
                                     crew[i].lookAtUser = false;
                                 }
                             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TiwapeFuegoAnims;
 using System;
 
 public class SMForA320Survivor : SimulationManagerForEvacGame

@@ -190,7 +190,7 @@ public class SMForA320UnplannedDitchingEG6bis : SimulationManagerForEvacGame
                     {
                         AudioSource passengerNearbySound = nearbyPassenger.GetComponent<AudioSource>();
                         passengerNearbySound.loop = false;
-                        if (!SimulationManager.simulationManagerInstance.isNonFearful)
+                        if (!isNonFearful)
                         {
                             passengerNearbySound.clip = Resources.Load<AudioClip>("Sounds/EvacGameSounds/LV6/" + currentLanguage + "/NP7");
                         }
@@ -239,7 +239,7 @@ SubtitleManager.subtitleManagerInstance.StartNewSubtitle("你没听到吗?把你
                 luggageAdviceTriggered = true;
                 AudioSource instructorLuggage = GameObject.Find("2DSoundEvent").GetComponent<AudioSource>();
                 instructorLuggage.loop = false;
-                if (!SimulationManager.simulationManagerInstance.isNonFearful)
+                if (!isNonFearful)
                 {
                     instructorLuggage.clip = Resources.Load<AudioClip>("Sounds/EvacGameSounds/LV6/" + currentLanguage + "/GP10");
                 }
@@ -676,7 +676,7 @@ SubtitleManager.subtitleManagerInstance.StartNewSubtitle("你为什么还拿着�
                             passengerThatTalks.gameObject.AddComponent<TalkingHumanPassenger>();
                         }
                         AudioSource passengerRaftSound = passengerThatTalks.GetComponent<AudioSource>();
-                        if (!SimulationManager.simulationManagerInstance.isNonFearful)
+                        if (!isNonFearful)
                         {
                             passengerRaftSound.clip = Resources.Load<AudioClip>("Sounds/EvacGameSounds/LV6/" + currentLanguage + "/GP16");
                         }

@@ -1,4 +1,3 @@
-using SimulationManager;
 using Schemas;
 using System;
 using System.Collections;
@@ -139,7 +138,7 @@ public class SMForERJ145CabinSmoke : SimulationManagerForEvacGame
         FadeInOut.instance.FadeIn(3.0f);
         yield return new WaitForSeconds(0.5f);
         QualitySettings.lodBias = 0.8f;
-        SimulationManager.SimulationManager.simulationManagerInstance.noAnimDistance = 4;
+        SimulationManager.simulationManagerInstance.noAnimDistance = 4;
     }
 
     protected override void Update()
@@ -289,7 +288,7 @@ public class SMForERJ145CabinSmoke : SimulationManagerForEvacGame
                     }
 
 
-                    SimulationManager.SimulationManager.simulationManagerInstance.noAnimDistance = 18;
+                    SimulationManager.simulationManagerInstance.noAnimDistance = 18;
                     ShakeCamera.instance.Intensity = 0;
                     var fog = FindObjectsOfType<Camera>();
                     for (int i = 0; i < fog.Length; i++)
@@ -647,7 +646,7 @@ public class SMForERJ145CabinSmoke : SimulationManagerForEvacGame
                                 preWingDoorCollider.gameObject.SetActive(true);
                                 userAtWingDoorsTriggered = true;
                                 
-                                SimulationManager.SimulationManager.simulationManagerInstance.noAnimDistance = 50;
+                                SimulationManager.simulationManagerInstance.noAnimDistance = 50;
                                 QualitySettings.lodBias = 5.5f;
                             }
                             
@@ -737,7 +736,7 @@ public class SMForERJ145CabinSmoke : SimulationManagerForEvacGame
                     // to (13), and the front smoke is removed and one volume moved to the exit.
                     if (!postExitEventsTriggered)
                     {
-                        SimulationManager.SimulationManager.simulationManagerInstance.noAnimDistance = 70;
+                        SimulationManager.simulationManagerInstance.noAnimDistance = 70;
                         QualitySettings.lodBias = 10f;
                         for (int i = 0; i < this.insideAudioSourcesParents.Length; i++)
                         {

@@ -297,12 +297,7 @@ public class SimulationManager : MonoBehaviour {
 		} else {
 			useSubtitles = false;
 		}
-		string xmlPath = "XML/Scenarios/" + scenarioName;
-		TextAsset xmlAsset = (TextAsset)Resources.Load(xmlPath);
-		XmlSerializer serializer = new XmlSerializer(typeof(Schemas.EmergencyScenarioType));
-		using(StringReader reader = new StringReader(xmlAsset.text)){
-			emergencyScenario = (Schemas.EmergencyScenarioType)serializer.Deserialize(reader);
-		}
+		emergencyScenario = LoadEmergencyScenario();
 		if(flightPhasesToSimulate == MelmevelEnums.FlightPhasesToSimulate.ALL){
 			// ALL plays from the first flight phase. Any other setting skips straight to the last
 			// phase, which is also the impact time.
@@ -496,6 +491,19 @@ public class SimulationManager : MonoBehaviour {
 	}
 	
 // Metodi protetti.
+	/// <summary>
+	/// Loads the scenario to play, the XML resource XML/Scenarios/ plus scenarioName. Subclasses
+	/// that build their scenario at run time return it instead.
+	/// </summary>
+	protected virtual Schemas.EmergencyScenarioType LoadEmergencyScenario(){
+		string xmlPath = "XML/Scenarios/" + scenarioName;
+		TextAsset xmlAsset = (TextAsset)Resources.Load(xmlPath);
+		XmlSerializer serializer = new XmlSerializer(typeof(Schemas.EmergencyScenarioType));
+		using(StringReader reader = new StringReader(xmlAsset.text)){
+			return (Schemas.EmergencyScenarioType)serializer.Deserialize(reader);
+		}
+	}
+
 	/// <summary>
 	/// Trova alcuni riferimenti agli oggetti di scena non ancora definiti al tempo dello start.
 	/// </summary>
