@@ -179,7 +179,10 @@ namespace UnityEngine {
 		}
 
 		public void Rotate(Vector3 eulers, Space relativeTo) {
-			Quaternion delta = Quaternion.Euler(eulers);
+			ApplyRotation(Quaternion.Euler(eulers), relativeTo);
+		}
+
+		private void ApplyRotation(Quaternion delta, Space relativeTo) {
 			if (relativeTo == Space.Self)
 				localRotation = localRotation * delta;
 			else
@@ -199,11 +202,7 @@ namespace UnityEngine {
 		}
 
 		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			Quaternion delta = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * delta;
-			else
-				rotation = delta * rotation;
+			ApplyRotation(Quaternion.AngleAxis(angle, axis), relativeTo);
 		}
 
 		public void Translate(Vector3 translation) {
