@@ -10,11 +10,22 @@ namespace EvacGameHost {
 	/// scripts look them up, with the project's scripts on them and their inspector fields set. Scene files
 	/// are not written; these builders stand for them.
 	/// </summary>
-	public static class Scenes {
+	public static partial class Scenes {
 		private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action> {
 			{ "EvacGameStarterMobile", BuildStarter },
-			{ "EG_Test", () => { } },
-			{ "EG_Menu_Mobile", () => { } },
+			{ "EG_Test", BuildTest },
+			{ "EG_Menu_Mobile", BuildMenu },
+			{ "EG_Debriefing_Mobile", BuildDebriefing },
+			{ "EG00_Tutorial_A320", () => BuildLevel("EG00_Tutorial_A320") },
+			{ "EG01_Overrun_777", () => BuildLevel("EG01_Overrun_777") },
+			{ "EG02_UnplannedDitching_A320", () => BuildLevel("EG02_UnplannedDitching_A320") },
+			{ "EG03_AFatalEncounter", () => BuildLevel("EG03_AFatalEncounter") },
+			{ "EG04_Survivor", () => BuildLevel("EG04_Survivor") },
+			{ "EG05_RejectedTakeOff", () => BuildLevel("EG05_RejectedTakeOff") },
+			{ "EG06_CabinSmoke", () => BuildLevel("EG06_CabinSmoke") },
+			{ "AirbusA320", BuildAirbusA320 },
+			{ "LevelEditor", BuildLevelEditor },
+			{ "ElevgenUI", BuildElevgenUI },
 		};
 
 		public static Action Find(string name) {
