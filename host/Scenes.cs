@@ -49,9 +49,10 @@ namespace EvacGameHost {
 			return button;
 		}
 
-		/// <summary>The start scene: the starter with the main-thread dispatcher, and the terms and ban panels.</summary>
+		/// <summary>The start scene: the starter with the main-thread dispatcher, the game services' sign-in, and the terms and ban panels.</summary>
 		private static void BuildStarter() {
 			GameObject starter = Make("EvacGameStarter", null, true, typeof(EvacGameStarterMobile), typeof(DoOnMainThread));
+			Make("SocialWrapper", null, true, typeof(SocialWrapper));
 			Transform gui = Make("StarterGUI").transform;
 			Make("AmazonBan", gui, false);
 			Transform terms = Make("Terms", gui).transform;

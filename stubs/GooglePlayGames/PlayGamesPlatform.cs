@@ -1,8 +1,9 @@
 // Stand-in for the Google Play Games plug-in (outside code that can't be had): the sign-in service. There is no
-// service here: activating it changes nothing, so Social's stand-in stays the one whose sign-in always fails.
+// service of its own here: activating it changes nothing, and Social's stand-in (UnityEngine.SocialPlatforms) is the
+// sign-in service.
 namespace GooglePlayGames {
 	public sealed class PlayGamesPlatform {
-		/// <summary>Would make the service Social's platform; there is none to make.</summary>
+		/// <summary>Would make the service Social's platform; Social's stand-in already is.</summary>
 		public static void Activate() {
 		}
 	}

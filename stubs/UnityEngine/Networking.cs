@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine API (WWW, WWWForm, AndroidJavaClass): WWW makes a real HTTP request in the
-// background and is yielded on like the engine's; AndroidJavaClass is the Java bridge, which here only logs the call.
+// background and is yielded on like the engine's (the environment variable EVACGAME_SERVERS, e.g.
+// "data.example=http://localhost:5081;promo.example=http://localhost:5082", sends a named host's requests to a
+// server stand-in on this machine, the path kept); AndroidJavaClass is the Java bridge, which here only logs the call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +36,7 @@ namespace UnityEngine {
 
 		private async Task Send(string url, byte[] postData, Dictionary<string, string> headers) {
 			try {
-				var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+				var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, StandInAddress(url));
 				if (postData != null) {
 					message.Content = new ByteArrayContent(postData);
 					message.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
@@ -50,6 +52,17 @@ namespace UnityEngine {
 			} catch (Exception e) {
 				failure = e.InnerException?.Message ?? e.Message;
 			}
+		}
+
+		/// <summary>The url, or its path on the stand-in server that EVACGAME_SERVERS names for the url's host.</summary>
+		private static string StandInAddress(string url) {
+			var uri = new Uri(url);
+			foreach (string server in (Environment.GetEnvironmentVariable("EVACGAME_SERVERS") ?? string.Empty).Split(';')) {
+				string[] parts = server.Split('=', 2);
+				if (parts.Length == 2 && parts[0].Trim() == uri.Host)
+					return parts[1].Trim().TrimEnd('/') + uri.PathAndQuery;
+			}
+			return url;
 		}
 
 		public bool isDone {

@@ -82,6 +82,7 @@ namespace UnityEngine {
 			Time.ResetClock();
 			PlayerPrefs.Reload();
 			Resources.ClearCache();
+			Social.SignOut();
 		}
 
 		internal static void RequestSceneLoad(string name, AsyncOperation operation) {
