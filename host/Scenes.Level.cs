@@ -1,10 +1,494 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Schemas;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
 
 namespace EvacGameHost {
 	public static partial class Scenes {
+		/// <summary>A level scene's simulation manager type and the scenario it loads (its inspector field scenarioName).</summary>
+		public sealed class LevelSetup {
+			public readonly Type managerType;
+			public readonly string scenarioName;
+
+			public LevelSetup(Type managerType, string scenarioName) {
+				this.managerType = managerType;
+				this.scenarioName = scenarioName;
+			}
+		}
+
+		/// <summary>Row pitch and the gap a floor-level exit leaves between two rows, in metres.</summary>
+		private const float rowPitch = 0.9f, exitGap = 1.6f, cabinFront = 26f;
+
+		/// <summary>The level scenes; Scenes.Levels.cs adds the other levels through AddLevels.</summary>
+		private static Dictionary<string, LevelSetup> Levels() {
+			var levels = new Dictionary<string, LevelSetup> {
+				{ "EG01_Overrun_777", new LevelSetup(typeof(SMFor777OverrunEG5), "EG01_Overrun_777") },
+			};
+			AddLevels(levels);
+			return levels;
+		}
+
+		static partial void AddLevels(Dictionary<string, LevelSetup> levels);
+
+		/// <summary>The objects only one level's script finds by name; each level's extras live with its setup.</summary>
+		static partial void BuildLevelExtras(string scene, SimulationManager manager);
+
 		/// <summary>A level scene, generated from its scenario and aircraft definition.</summary>
 		private static void BuildLevel(string scene) {
+			LevelSetup setup = Levels()[scene];
+			EmergencyScenarioType scenario = LoadScenario(setup.scenarioName);
+			SimulationManager manager = BuildAircraftScene(scenario.StaticData.MandatoryData.AircraftModel, setup.managerType, setup.scenarioName, scenario);
+			if (scene == "EG01_Overrun_777")
+				BuildOverrunExtras((SMFor777OverrunEG5)manager);
+			BuildLevelExtras(scene, manager);
+		}
+
+		/// <summary>The scenario XML a level loads, read as SimulationManager reads it.</summary>
+		public static EmergencyScenarioType LoadScenario(string scenarioName) {
+			string file = Path.Combine(StandInPlayer.ResourcesPath, "XML", "Scenarios", scenarioName + ".xml");
+			using (var reader = new StringReader(File.ReadAllText(file))) {
+				return (EmergencyScenarioType)new XmlSerializer(typeof(EmergencyScenarioType)).Deserialize(reader);
+			}
+		}
+
+		/// <summary>The aircraft definition Airplane reads for the model.</summary>
+		public static AircraftDefinitionType LoadAircraft(AircraftModelType model) {
+			string file = Path.Combine(StandInPlayer.ResourcesPath, "XML", "AircraftDefinitions", model + ".xml");
+			using (var reader = new StringReader(File.ReadAllText(file))) {
+				return (AircraftDefinitionType)new XmlSerializer(typeof(AircraftDefinitionType)).Deserialize(reader);
+			}
+		}
+
+		/// <summary>
+		/// A scene for any aircraft model and manager type: the plane with its seats, exits, aisles and cabin
+		/// placeholders, the user and the passenger and crew templates, the effect templates, the terrain, the
+		/// cameras, the UI root "Canvas" with the pause objects, and the manager object with BehaviorManager,
+		/// EvacGameErrorManager (or whatever the manager type needs), EvacGameLogger and the manager itself.
+		/// The scenario, when given, adds its audio placeholders. Returns the manager.
+		/// </summary>
+		public static SimulationManager BuildAircraftScene(AircraftModelType model, Type managerType, string scenarioName, EmergencyScenarioType scenario = null) {
+			AircraftDefinitionType aircraft = LoadAircraft(model);
+			Make("BehaviorManager", null, true, typeof(BehaviorManager));
+			Make("EvacGameLogger", null, true, typeof(EvacGameLogger));
+			Transform plane = Make("PlaneAndPlaceholders").transform;
+			BuildCabin(aircraft, plane);
+			Transform characters = Make("Characters").transform;
+			GameObject user = BuildUser(characters);
+			Camera userCamera = user.GetComponentInChildren<Camera>();
+			BuildTemplates(characters);
+			Transform terrain = BuildTerrain(aircraft);
+			if (scenario != null) {
+				foreach (AudioTrackType track in scenario.DynamicData.AudioTracks) {
+					if (GameObject.Find(track.Source.PlaceholderName) == null)
+						Make(track.Source.PlaceholderName, plane, true, typeof(AudioSource), typeof(MelmevelAudioSource));
+				}
+			}
+			Make("2DSoundEvent", null, true, typeof(AudioSource));
+			Make("FrontDoorCamera", null, true, typeof(Camera));
+			Make("TopCamera", null, true, typeof(Camera));
+			Make("DoubleCameraManager", null, true, typeof(DoubleCameraManager));
+			BuildLevelCanvas();
+
+			GameObject managerObject = Make("SimulationManager", null, false);
+			SimulationManager manager = (SimulationManager)managerObject.AddComponent(managerType);
+			manager.scenarioName = scenarioName;
+			manager.userCamera = userCamera;
+			manager.noAnimDistance = 4f;
+			Transform passengerTemplates = characters.Find("PassengerTemplates");
+			manager.passengerModels = Enumerable.Range(0, passengerTemplates.childCount).Select(i => passengerTemplates.GetChild(i).gameObject).ToArray();
+			manager.passengerModelExpectedFrequencies = manager.passengerModels.Select(m => 100f / passengerTemplates.childCount).ToArray();
+			Transform crewTemplates = characters.Find("CrewTemplates");
+			manager.crewModels = Enumerable.Range(0, crewTemplates.childCount).Select(i => crewTemplates.GetChild(i).gameObject).ToArray();
+			if (manager is SimulationManagerForEvacGame evacManager) {
+				evacManager.gameOverManager = managerObject.AddComponent<EvacGameErrorManager>();
+				managerObject.AddComponent<AudioSource>();
+				evacManager.userLeftCamera = userCamera;
+				evacManager.userRightCamera = userCamera;
+			}
+			managerObject.SetActive(true);
+			return manager;
+		}
+
+		/// <summary>
+		/// Where the exits stand along the cabin: the floor-level exits by their number (1 in front of the first row,
+		/// the last behind the last row, the others spread between the rows), the overwing exits at their row.
+		/// Returns the exit groups' names ("1", "2", …, "Wing") with the row each stands after (0 for the front).
+		/// </summary>
+		private static List<KeyValuePair<string, int>> ExitGroups(AircraftDefinitionType aircraft, int rows) {
+			var groups = new List<KeyValuePair<string, int>>();
+			List<int> numbers = (aircraft.FloorLevelExits ?? new FloorLevelExitType[0]).Select(e => int.Parse(new string(e.Name.TakeWhile(char.IsDigit).ToArray()))).Distinct().OrderBy(n => n).ToList();
+			for (int i = 0; i < numbers.Count; i++)
+				groups.Add(new KeyValuePair<string, int>(numbers[i].ToString(), numbers.Count == 1 ? 0 : i * rows / (numbers.Count - 1)));
+			if (aircraft.OverwingExits != null && aircraft.OverwingExits.Length > 0)
+				groups.Add(new KeyValuePair<string, int>("Wing", aircraft.OverwingExits.Min(e => e.Row)));
+			return groups.OrderBy(g => g.Value).ToList();
+		}
+
+		/// <summary>The z of a row (rows run backwards from the front), leaving a gap at each exit group between rows.</summary>
+		private static float RowZ(List<KeyValuePair<string, int>> groups, int row) {
+			return cabinFront - rowPitch * row - exitGap * groups.Count(g => g.Value > 0 && g.Value < row);
+		}
+
+		/// <summary>The z of an exit group: in its gap, or a pitch before the first row, or behind the last.</summary>
+		private static float ExitZ(List<KeyValuePair<string, int>> groups, int afterRow) {
+			return RowZ(groups, afterRow) - (afterRow == 0 ? 0f : rowPitch / 2f + exitGap / 2f) + (afterRow == 0 ? rowPitch : 0f);
+		}
+
+		/// <summary>The seats, exits, aisles and cabin placeholders, placed from the aircraft definition.</summary>
+		private static void BuildCabin(AircraftDefinitionType aircraft, Transform plane) {
+			int rows = aircraft.SeatRowSets.Max(s => s.ToRow);
+			List<KeyValuePair<string, int>> groups = ExitGroups(aircraft, rows);
+			float halfWidth = (float)aircraft.CabinWidth / 2f;
+			bool twoAisles = aircraft.SeatRowSets.Any(s => s.SeatRowConfiguration.CentralSeatBlock != null && s.SeatRowConfiguration.CentralSeatBlock.Length > 0);
+			float aisleX = twoAisles ? halfWidth / 3f : 0f;
+
+			Transform seats = Make("Seats", plane).transform;
+			foreach (SeatRowSetType set in aircraft.SeatRowSets) {
+				SeatIdentifiersType[][] blocks = { set.SeatRowConfiguration.LeftSeatBlock, set.SeatRowConfiguration.CentralSeatBlock, set.SeatRowConfiguration.RightSeatBlock };
+				for (int row = set.FromRow; row <= set.ToRow; row++) {
+					float z = RowZ(groups, row);
+					for (int b = 0; b < 3; b++) {
+						SeatIdentifiersType[] block = blocks[b] ?? new SeatIdentifiersType[0];
+						// Left block from the wall to the left aisle, central between the aisles, right from the right aisle to the wall.
+						float from = b == 0 ? -halfWidth + 0.3f : b == 1 ? -aisleX + 0.45f : aisleX + 0.45f;
+						float to = b == 0 ? -aisleX - 0.45f : b == 1 ? aisleX - 0.45f : halfWidth - 0.3f;
+						for (int k = 0; k < block.Length; k++) {
+							string name = (block[k].PlaceHolderPrefix ?? block[k].SeatColumn.ToString()) + row.ToString("00");
+							float x = block.Length == 1 ? (from + to) / 2f : from + (to - from) * k / (block.Length - 1);
+							GameObject seat = Make(name, seats, true, typeof(LODGroup));
+							seat.transform.localPosition = new Vector3(x, 0f, z);
+						}
+					}
+				}
+			}
+
+			foreach (FloorLevelExitType exit in aircraft.FloorLevelExits ?? new FloorLevelExitType[0]) {
+				float z = ExitZ(groups, groups.First(g => exit.Name.StartsWith(g.Key)).Value);
+				BuildExit(exit.Name, plane, exit.Side, new Vector3(exit.Side == SideType.Left ? -halfWidth : halfWidth, 0f, z), true, exit.IsOnWings);
+			}
+			foreach (OverwingExitType exit in aircraft.OverwingExits ?? new OverwingExitType[0]) {
+				float z = RowZ(groups, exit.Row);
+				BuildExit(exit.DoorName, plane, exit.Side, new Vector3(exit.Side == SideType.Left ? -halfWidth : halfWidth, 0f, z), false, true);
+			}
+
+			// The aisles: a full-width one across each exit group, and between two groups one along each aisle.
+			Transform aisles = Make("Aisles", plane).transform;
+			for (int i = 0; i < groups.Count; i++) {
+				string groupAisle = groups[i].Key == "Wing" ? "WingDoors" : "Doors" + groups[i].Key;
+				float z = groups[i].Key == "Wing" ? RowZ(groups, groups[i].Value) : ExitZ(groups, groups[i].Value);
+				BuildAisle(groupAisle, aisles, Aisle.AislePosition.FullWidth, new Vector3(0f, 1f, z), new Vector3(2f * halfWidth, 2f, exitGap));
+				if (i + 1 == groups.Count)
+					continue;
+				float nextZ = groups[i + 1].Key == "Wing" ? RowZ(groups, groups[i + 1].Value) : ExitZ(groups, groups[i + 1].Value);
+				string stretch = groups[i].Key == "Wing" || groups[i + 1].Key == "Wing"
+					? "WingsTo" + (groups[i].Key == "Wing" ? groups[i + 1].Key : groups[i].Key)
+					: "From" + groups[i].Key + "To" + groups[i + 1].Key;
+				var center = new Vector3(0f, 1f, (z + nextZ) / 2f);
+				var size = new Vector3(0.6f, 2f, Mathf.Abs(z - nextZ) - exitGap);
+				if (twoAisles) {
+					BuildAisle(stretch + "L", aisles, Aisle.AislePosition.Left, center - new Vector3(aisleX, 0f, 0f), size);
+					BuildAisle(stretch + "R", aisles, Aisle.AislePosition.Right, center + new Vector3(aisleX, 0f, 0f), size);
+				} else {
+					BuildAisle(stretch, aisles, Aisle.AislePosition.Center, center, size);
+				}
+			}
+
+			Make("AircraftFront", plane).transform.localPosition = new Vector3(0f, 1f, cabinFront + 5f);
+			Make("StepCube", plane);
+			Make("AisleRespawnPlace", plane).transform.localPosition = new Vector3(-aisleX, 0f, RowZ(groups, rows / 2));
+			Make("LuggageOnShelf", plane);
+		}
+
+		/// <summary>An aisle stretch: a trigger box with its Aisle name and position.</summary>
+		private static void BuildAisle(string name, Transform parent, Aisle.AislePosition position, Vector3 center, Vector3 size) {
+			if (!Enum.TryParse(name, out Aisle.AisleName aisleName))
+				return;
+			GameObject go = Make(name, parent, true, typeof(BoxCollider), typeof(Aisle));
+			go.transform.localPosition = center;
+			BoxCollider box = go.GetComponent<BoxCollider>();
+			box.size = size;
+			box.isTrigger = true;
+			Aisle aisle = go.GetComponent<Aisle>();
+			aisle.aisleName = aisleName;
+			aisle.aislePosition = position;
+		}
+
+		/// <summary>
+		/// An exit facing out of its side: Door (and Slide, with its slide model) with the door model and hand
+		/// target, and the places the behaviours and the error manager find under it.
+		/// </summary>
+		private static void BuildExit(string name, Transform plane, SideType side, Vector3 position, bool floorLevel, bool onWings) {
+			float outward = side == SideType.Left ? -1f : 1f;
+			GameObject exit = Make(name, plane, true, typeof(AudioSource), typeof(Door), typeof(Slide), typeof(JumpPlace));
+			exit.transform.localPosition = position;
+			exit.transform.localRotation = Quaternion.Euler(0f, 90f * outward, 0f);
+			Door door = exit.GetComponent<Door>();
+			door.doorModel = Make("DoorModel", exit.transform, true, typeof(Animator));
+			door.handTarget = Make("HandTarget", exit.transform).transform;
+			door.isFloorLevel = floorLevel;
+			door.isOnWings = onWings;
+			// The slide runs outwards and down from the sill to the ground.
+			GameObject slide = Make("SlideModel", exit.transform, true, typeof(Animator), typeof(MeshRenderer), typeof(BoxCollider));
+			slide.transform.localPosition = new Vector3(0f, -2.5f, 3f);
+			slide.transform.localRotation = Quaternion.Euler(-30f, 0f, 0f);
+			slide.transform.localScale = new Vector3(1.5f, 0.3f, 6f);
+			slide.GetComponent<BoxCollider>().enabled = false;
+			Make("SlideCollider", slide.transform, false);
+			exit.GetComponent<Slide>().slideGameObject = slide;
+			// Local z points out of the cabin: inside places at negative z, outside ones at positive z.
+			Place("InsideRespawnPlace", exit.transform, new Vector3(0f, 0f, -1.5f), 180f);
+			Place("AislePlace", exit.transform, new Vector3(0f, 0f, -1f), 180f);
+			Place("OutsideRespawnPlace", exit.transform, new Vector3(0f, -5f, 9f), 0f);
+			Place("SafePlace", exit.transform, new Vector3(0f, -5f, 30f), 0f);
+			Place("SlidePlace", exit.transform, new Vector3(0f, 0f, 0.5f), 0f);
+			Place("JumpPlace", exit.transform, new Vector3(0f, 0f, 0.5f), 0f);
+			Transform crewPlace = Place("CrewPlace", exit.transform, new Vector3(side == SideType.Left ? 0.8f : -0.8f, 0f, -0.6f), 180f);
+			Place("CrewHandle", crewPlace, new Vector3(0f, 1.2f, 0.4f), 0f);
+		}
+
+		/// <summary>An empty placeholder at a local position and yaw.</summary>
+		private static Transform Place(string name, Transform parent, Vector3 position, float yaw) {
+			Transform place = Make(name, parent).transform;
+			place.localPosition = position;
+			place.localRotation = Quaternion.Euler(0f, yaw, 0f);
+			return place;
+		}
+
+		/// <summary>The body bones the scripts find by path on a person, with the camera on the user's neck.</summary>
+		private static void BuildBones(GameObject person, Camera camera) {
+			Transform spine2 = person.transform;
+			foreach (string bone in new[] { "Bip001 Pelvis", "Bip001 Spine", "Bip001 Spine1", "Bip001 Spine2" })
+				spine2 = Place(bone, spine2, new Vector3(0f, spine2 == person.transform ? 1f : 0.15f, 0f), 0f);
+			Transform neck = Place("Bip001 Neck", spine2, new Vector3(0f, 0.3f, 0f), 0f);
+			Place("Bip001 Head", neck, new Vector3(0f, 0.1f, 0f), 0f);
+			Transform cameraPlace = Place("CameraPlaceHolder", neck, new Vector3(0f, 0.15f, 0.1f), 0f);
+			Place("MaskPlaceholder", neck, new Vector3(0f, 0.1f, 0.15f), 0f);
+			Transform hand = spine2;
+			foreach (string bone in new[] { "Bip001 R Clavicle", "Bip001 R UpperArm", "Bip001 R Forearm", "Bip001 R Hand" })
+				hand = Place(bone, hand, new Vector3(0.15f, 0f, 0f), 0f);
+			Make("LuggageHorizontal", hand, false);
+			Place("HandMaskPlaceholder", hand, Vector3.zero, 0f);
+			Make("LifeVest", spine2, false, typeof(SkinnedMeshRenderer));
+			if (camera != null)
+				camera.transform.SetParent(cameraPlace, false);
+		}
+
+		/// <summary>The components every person carries (the behaviours add their own).</summary>
+		private static readonly Type[] personComponents = { typeof(Animator), typeof(AudioSource), typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(CapsuleCollider), typeof(Rigidbody), typeof(LODGroup), typeof(PlaceholderAnimatorController) };
+
+		/// <summary>"MaleUser", tagged Player, with its controls, the bones the scripts find and the user camera.</summary>
+		private static GameObject BuildUser(Transform characters) {
+			GameObject user = Make("MaleUser", characters, true, personComponents.Concat(new[] { typeof(EvacGameUserControlsNew) }).ToArray());
+			user.tag = "Player";
+			user.GetComponent<UserControls>().enabled = false;
+			Camera camera = Make("UserCamera", null, true, typeof(Camera), typeof(AudioListener), typeof(ShakeCamera)).GetComponent<Camera>();
+			BuildBones(user, camera);
+			return user;
+		}
+
+		/// <summary>
+		/// The passenger templates (male, female, child, each with its personalisation manager, the garment
+		/// variants, heads and hair it picks from) and the crew templates (male and female), under "Characters".
+		/// </summary>
+		private static void BuildTemplates(Transform characters) {
+			Transform passengers = Make("PassengerTemplates", characters).transform;
+			foreach (string kind in new[] { "Male", "Female", "Child" }) {
+				GameObject template = Make("Passenger" + kind, passengers, true, personComponents.Concat(new[] { typeof(HighPassengerPersonalizationManager) }).ToArray());
+				BuildBones(template, null);
+				var looks = template.GetComponent<HighPassengerPersonalizationManager>();
+				looks.female = kind == "Female";
+				looks.child = kind == "Child";
+				looks.hurtTextures = new[] { new Texture2D() };
+				looks.variants = Enumerable.Range(0, 2).Select(v => new HighPassengerPersonalizationManager.CharacterVariant {
+					up = Garment("Up" + v, template.transform), mid = Garment("Mid" + v, template.transform), down = Garment("Down" + v, template.transform),
+					outfits = new[] { new Texture2D() },
+				}).ToArray();
+				looks.head = new[] { Garment("HEAD0", template.transform), Garment("HEAD1", template.transform) };
+				looks.hair = new[] { Garment("Hair0", template.transform) };
+				looks.headTextures = new[] { new Texture2D() };
+				looks.hairTextures = new[] { new Texture2D() };
+			}
+			Transform crew = Make("CrewTemplates", characters).transform;
+			foreach (bool female in new[] { false, true }) {
+				GameObject template = Make(female ? "CrewFemale" : "CrewMale", crew, true, personComponents.Concat(new[] { typeof(CrewPersonalizationManager) }).ToArray());
+				BuildBones(template, null);
+				Garment("Body", template.transform);
+				var looks = template.GetComponent<CrewPersonalizationManager>();
+				looks.female = female;
+				looks.hair = new[] { Garment("Hair0", template.transform), Garment("Hair1", template.transform) };
+				looks.skinTextures = new[] { new Texture2D() };
+				looks.hairTextures = new[] { new Texture2D() };
+			}
+		}
+
+		/// <summary>A garment, head or hair mesh placeholder (one material: the second-material recolouring is skipped).</summary>
+		private static Transform Garment(string name, Transform parent) {
+			GameObject go = Make(name, parent, true, typeof(SkinnedMeshRenderer));
+			SkinnedMeshRenderer renderer = go.GetComponent<SkinnedMeshRenderer>();
+			renderer.sharedMesh = new Mesh();
+			return go.transform;
+		}
+
+		/// <summary>
+		/// The ground that moves under the plane ("TerrainAttachedObjects"), with the water, smoke and fire source
+		/// templates, the safe areas a little away from the plane on both sides and the unsafe areas around it.
+		/// </summary>
+		private static Transform BuildTerrain(AircraftDefinitionType aircraft) {
+			Transform terrain = Make("TerrainAttachedObjects").transform;
+			Make("GroundPlane", terrain);
+			Transform effects = Make("Effects", terrain).transform;
+			Transform waters = Make("WaterTemplates", effects).transform;
+			foreach (WaterKindType kind in Enum.GetValues(typeof(WaterKindType)))
+				Make("Water_" + kind, waters, true, typeof(WaterSource), typeof(BoxCollider));
+			foreach (SmokeKindType kind in Enum.GetValues(typeof(SmokeKindType)))
+				Make("Smoke_" + kind, effects, true, typeof(SmokeSource), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
+			Make("FireSourceTemplate", effects, true, typeof(FireSource), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
+			float length = (float)aircraft.CabinLength, side = (float)aircraft.CabinWidth / 2f + 30f;
+			Transform safe = Make("SafeAreas", terrain).transform;
+			Transform unsafeAreas = Make("UnsafeAreas", terrain).transform;
+			foreach (float x in new[] { -side, side }) {
+				Area("SafeArea" + (x < 0 ? "L" : "R"), safe, new Vector3(x, 0f, 0f), new Vector3(20f, 4f, length * 2f));
+				Area("UnsafeArea" + (x < 0 ? "L" : "R"), unsafeAreas, new Vector3(x / 2f, 0f, 0f), new Vector3(side - 22f, 4f, length));
+			}
+			return terrain;
+		}
+
+		/// <summary>A trigger box that tells when the user is in it.</summary>
+		private static GameObject Area(string name, Transform parent, Vector3 position, Vector3 size) {
+			GameObject go = Make(name, parent, true, typeof(BoxCollider), typeof(RedirectCollider));
+			go.transform.localPosition = position;
+			BoxCollider box = go.GetComponent<BoxCollider>();
+			box.size = size;
+			box.isTrigger = true;
+			return go;
+		}
+
+		/// <summary>
+		/// The UI root "Canvas": the fade panel, the subtitles, the error manager's tip panel and blood panel, the
+		/// choice panel; then the pause objects.
+		/// </summary>
+		private static void BuildLevelCanvas() {
+			Transform canvas = Make("Canvas").transform;
+			Make("BloodPanel", canvas, true, typeof(Image));
+			Transform tip = Make("MessageTextPanel", canvas, true, typeof(Image)).transform;
+			Make("GameOverText", tip, true, typeof(Text));
+			Make("Image", tip, true, typeof(Image));
+			Make("TouchToContinue", tip, true, typeof(Text));
+			Make("Subtitles", canvas, true, typeof(Text), typeof(SubtitleManager));
+			Make("FadePanel", canvas, true, typeof(Image), typeof(FadeInOut));
+			BuildPause();
+		}
+
+		/// <summary>
+		/// The level EG01_Overrun_777's own objects: the corridor, head-call and door-4 redirect colliders, the
+		/// landing gear and engines swapped at impact, the emergency lights, the hole's blocker, the outside respawn
+		/// places, the overhead bin, and the wing colliders and inside audio parents of its manager's inspector.
+		/// </summary>
+		private static void BuildOverrunExtras(SMFor777OverrunEG5 manager) {
+			Transform plane = GameObject.Find("PlaneAndPlaceholders").transform;
+			Transform door2L = plane.Find("2L"), door3L = plane.Find("3L"), door3R = plane.Find("3R"), door4R = plane.Find("4R");
+			float z2 = door2L.localPosition.z, z3 = door3L.localPosition.z, z4 = door4R.localPosition.z;
+			// Past doors 3 towards doors 2, on each aisle: the wrong way.
+			foreach (Transform aisle in new[] { plane.Find("Aisles/From2To3L"), plane.Find("Aisles/From2To3R") }) {
+				GameObject corridor = Area(aisle.name == "From2To3L" ? "Door3To2LCollider" : "Door3To2RCollider", plane, aisle.localPosition, new Vector3(1f, 2f, z2 - z3 - 2f * exitGap));
+				corridor.transform.localPosition = new Vector3(aisle.localPosition.x, 1f, (z2 + z3) / 2f);
+			}
+			// Half-way from doors 4 to doors 3, across the cabin.
+			GameObject callToHead = Make("CallToHeadCollider", plane, true, typeof(BoxCollider), typeof(CallToHeadCollider));
+			callToHead.transform.localPosition = new Vector3(0f, 1f, (z3 + z4) / 2f);
+			callToHead.GetComponent<BoxCollider>().size = new Vector3(6f, 2f, 0.5f);
+			callToHead.GetComponent<BoxCollider>().isTrigger = true;
+			Area("RedirectCollider4R", plane, door4R.localPosition + new Vector3(-1f, 1f, 0f), new Vector3(1.5f, 2f, exitGap));
+			Make("PlayerBlockerNear4RS", plane, true, typeof(BoxCollider));
+			foreach (string part in new[] { "NoseGear", "Wheels", "RearGear_L", "RearGear_R", "Engine_L", "Engine_R", "AfterImpact_Engine_L", "AfterImpact_Engine_R" })
+				Make(part, plane);
+			GameObject lights = Make("B777_Lights", plane, true, typeof(EmergencyLightManager));
+			Make("LightStrip", lights.transform, true, typeof(MeshRenderer));
+			Make("OverHeadBin_RC 19", plane);
+			Place("ExternalRespawnPlaceL", plane, door3L.localPosition + new Vector3(-10f, -5f, 0f), -90f);
+			Place("ExternalRespawnPlaceR", plane, door3R.localPosition + new Vector3(10f, -5f, 0f), 90f);
+			// The wings: beside doors 3, out of reach of a user who slides down.
+			manager.wingColliders = new[] { -1f, 1f }.Select(x => Area(x < 0 ? "LeftWingCollider" : "RightWingCollider", plane, new Vector3(x * 12f, 0f, z3 - 6f), new Vector3(14f, 2f, 6f)).GetComponent<RedirectCollider>()).ToArray();
+			manager.insideAudioSourcesParents = new[] { Make("InsideAudioSources", plane).transform };
+		}
+	}
+
+	/// <summary>
+	/// Stands for the animator controller asset of the people, doors and slides (the engine stand-in's Animator has
+	/// no controller): the triggers and bools the scripts set play the states the scripts wait for, as the
+	/// controller's transitions would. A trigger is used up when it fires; a passing state goes back, after its
+	/// length, to the state it came from (or to the state named).
+	/// </summary>
+	public sealed class PlaceholderAnimatorController : MonoBehaviour {
+		/// <summary>Trigger, the state it plays, the state after its length (null: it stays; "": back where it came from).</summary>
+		private static readonly string[][] triggers = {
+			new[] { "FastenSeatBelt", "FastenSeatBelt", "" },
+			new[] { "UnfastenSeatBelt", "UnfastenSeatBelt", "" },
+			new[] { "StandUpFastened", "StandUpFastened", "" },
+			new[] { "SideStepRight", "StepOnRightAisleFrontFacing", "Locomotion.Idle" },
+			new[] { "SideStepLeft", "StepOnLeftAisleFrontFacing", "Locomotion.Idle" },
+			new[] { "Jump", "Jump", null },
+			new[] { "RaiseAfterSliding", "RaiseAfterSliding", "Locomotion.Idle" },
+			new[] { "StartDeploy", "SlideFullyDeployed", null },
+		};
+
+		/// <summary>Bool, the value that fires, the state it plays, the state it leaves (null: any other).</summary>
+		private static readonly string[][] bools = {
+			new[] { "Brace", "True", "KeepBracePosition", null },
+			new[] { "Brace", "False", "IdleSeatedStill", "KeepBracePosition" },
+			new[] { "Seated", "False", "IdleOnSeatBlockStill", "IdleSeatedStill" },
+		};
+
+		private Animator animator;
+		private string returnState;
+		private float returnTime = float.MaxValue;
+
+		private void Awake() {
+			animator = GetComponent<Animator>();
+			// The controller's defaults: seated, still.
+			animator.SetBool("Seated", true);
+			animator.Play("IdleSeatedStill");
+		}
+
+		private void Update() {
+			if (!animator.enabled)
+				return;
+			if (Time.time >= returnTime) {
+				returnTime = float.MaxValue;
+				animator.Play(returnState);
+			}
+			foreach (string[] t in triggers) {
+				if (!animator.GetBool(t[0]))
+					continue;
+				animator.SetBool(t[0], false);
+				string from = CurrentState();
+				animator.Play(t[1]);
+				if (t[2] != null) {
+					returnState = t[2] == "" ? from : t[2];
+					returnTime = Time.time + animator.GetCurrentAnimatorStateInfo(0).length;
+				}
+				return;
+			}
+			foreach (string[] b in bools) {
+				AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+				if (animator.GetBool(b[0]) == (b[1] == "True") && !state.IsName(b[2]) && (b[3] == null || state.IsName(b[3]))) {
+					animator.Play(b[2]);
+					return;
+				}
+			}
+		}
+
+		/// <summary>The resting state playing, by the names the table knows.</summary>
+		private string CurrentState() {
+			foreach (string state in new[] { "IdleSeatedStill", "IdleOnSeatBlockStill", "KeepBracePosition" })
+				if (animator.GetCurrentAnimatorStateInfo(0).IsName(state))
+					return state;
+			return "Locomotion.Idle";
 		}
 	}
 }

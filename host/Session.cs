@@ -60,6 +60,7 @@ namespace EvacGameHost {
 
 		public void Frame() {
 			StandInPlayer.Frame(FrameTime);
+			WatchLevelScreen();
 			// Gives the game's worker threads and requests the real time a frame would take.
 			Thread.Sleep(1);
 		}
@@ -72,7 +73,11 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
+		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends. In a level:
+		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
+		/// one of that name (and target) through UserControls.SelectBehavior; "hold Axis Value N" holds an input
+		/// axis ("Vertical" walks, "Horizontal" turns the body, "Mouse X" / "Mouse Y" look) at the value for N
+		/// seconds, then lets it go.
 		/// Returns false when the game has quit.
 		/// </summary>
 		public bool Run(string line) {
@@ -93,6 +98,19 @@ namespace EvacGameHost {
 					break;
 				case "quit":
 					Application.Quit();
+					break;
+				case "behaviours":
+					print("[host] offered: " + string.Join(", ", Offered().Select(b => b.Name + (string.IsNullOrEmpty(b.Target) ? string.Empty : " " + b.Target))));
+					Frame();
+					break;
+				case "do":
+					Choose(words[1], words.Length > 2 ? words[2] : null);
+					Frame();
+					break;
+				case "hold":
+					StandInPlayer.SetAxis(words[1] + (words.Length > 4 ? " " + words[2] : string.Empty), float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture));
+					Wait(float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
+					StandInPlayer.SetAxis(words[1] + (words.Length > 4 ? " " + words[2] : string.Empty), 0f);
 					break;
 				default:
 					print("[host] unknown command: " + line);
@@ -117,6 +135,47 @@ namespace EvacGameHost {
 			}
 			print("[host] no button to tap: " + handler);
 			return false;
+		}
+			/// <summary>The behaviours the user's controls offer now; none outside a level.</summary>
+		private System.Collections.Generic.List<Schemas.PersonBehaviorType> Offered() {
+			UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
+			return controls != null ? controls.GetOfferedBehaviors() : new System.Collections.Generic.List<Schemas.PersonBehaviorType>();
+		}
+
+		/// <summary>Chooses the first offered behaviour of that name (and target), as its on-screen button does.</summary>
+		public bool Choose(string name, string target = null) {
+			var offered = Offered();
+			int index = offered.FindIndex(b => b.Name == name && (target == null || b.Target == target));
+			if (index < 0) {
+				print("[host] not offered: " + name + (target == null ? string.Empty : " " + target));
+				return false;
+			}
+			UnityEngine.Object.FindObjectOfType<UserControls>().SelectBehavior(index);
+			return true;
+		}
+
+		private readonly System.Collections.Generic.Dictionary<Text, string> shownTexts = new System.Collections.Generic.Dictionary<Text, string>();
+		private bool screenDark;
+
+		/// <summary>
+		/// In a level, prints what the player sees change on screen: each text that appears or changes (the
+		/// subtitles, the tip after a fatal error) and the screen fading to black and back.
+		/// </summary>
+		private void WatchLevelScreen() {
+			if (SimulationManager.simulationManagerInstance == null)
+				return;
+			foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
+				string shown = text.enabled && text.color.a > 0f ? text.text ?? string.Empty : string.Empty;
+				if (shownTexts.TryGetValue(text, out string before) ? before != shown : shown != string.Empty) {
+					shownTexts[text] = shown;
+					if (shown != string.Empty)
+						print("[screen] " + text.name + ": " + shown.Replace("\n", " / "));
+				}
+			}
+			if (FadeInOut.instance != null && FadeInOut.instance.GetComponent<Image>() is Image fade && (fade.color.a >= 1f) != screenDark) {
+				screenDark = !screenDark;
+				print(screenDark ? "[screen] black" : "[screen] fading in");
+			}
 		}
 	}
 }
