@@ -1,6 +1,12 @@
 // Stand-in for the Unity engine API (UnityEngine.AI: NavMeshAgent, NavMeshPath, NavMeshObstacle): there is no
-// navigation mesh and nothing is moved. An agent keeps the values set; a path is the straight line to its target,
-// and the agent's remaining distance and desired velocity are taken along that line.
+// navigation mesh, no pathfinding and no avoidance. A path is the straight line to its target. Each frame, after
+// Update and the coroutines (as Unity moves agents before LateUpdate), StandInPlayer steps the agents: an enabled
+// agent on an active object walks its transform straight toward its destination at its speed until it is within
+// its stopping distance, and turns to face where it walks when updateRotation is set. Disabling an agent drops its
+// destination. Obstacles only keep their values.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine.AI {
 	/// <summary>A path: here the straight line's ends, where it was asked from and the target.</summary>
 	public sealed class NavMeshPath {
@@ -15,6 +21,7 @@ namespace UnityEngine.AI {
 		public float stoppingDistance { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public bool updateRotation { get; set; } = true;
+		/// <summary>The last step's movement per second (the code may set it; the next step replaces it).</summary>
 		public Vector3 velocity { get; set; }
 
 		/// <summary>Paths are made at once: never pending.</summary>
@@ -22,9 +29,12 @@ namespace UnityEngine.AI {
 			get { return false; }
 		}
 
-		/// <summary>The straight distance to the destination; 0 without one.</summary>
+		/// <summary>The straight distance to the destination; 0 without one or when within a millimetre of it.</summary>
 		public float remainingDistance {
-			get { return hasDestination ? Vector3.Distance(transform.position, agentDestination) : 0f; }
+			get {
+				float distance = hasDestination ? Vector3.Distance(transform.position, agentDestination) : 0f;
+				return distance < 0.001f ? 0f : distance;
+			}
 		}
 
 		/// <summary>At the agent's speed straight towards the destination, zero once within the stopping distance.</summary>
@@ -33,6 +43,26 @@ namespace UnityEngine.AI {
 				if (!hasDestination || !isActiveAndEnabled || remainingDistance <= stoppingDistance)
 					return Vector3.zero;
 				return (agentDestination - transform.position).normalized * speed;
+			}
+		}
+
+		/// <summary>Moves every enabled agent on an active object one step of deltaTime seconds toward its destination.</summary>
+		internal static void Step(IEnumerable<GameObject> objects, float deltaTime) {
+			foreach (NavMeshAgent agent in objects.SelectMany(go => go.components.OfType<NavMeshAgent>()).ToList()) {
+				if (agent.destroyed || !agent.isActiveAndEnabled) {
+					agent.hasDestination = false;
+					agent.velocity = Vector3.zero;
+					continue;
+				}
+				Vector3 move = agent.desiredVelocity * deltaTime;
+				if (move.magnitude > agent.remainingDistance)
+					move = agent.agentDestination - agent.transform.position;
+				agent.velocity = deltaTime > 0f ? move / deltaTime : Vector3.zero;
+				if (move == Vector3.zero)
+					continue;
+				agent.transform.position += move;
+				if (agent.updateRotation && new Vector3(move.x, 0f, move.z) != Vector3.zero)
+					agent.transform.rotation = Quaternion.LookRotation(new Vector3(move.x, 0f, move.z));
 			}
 		}
 

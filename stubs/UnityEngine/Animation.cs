@@ -1,6 +1,17 @@
-// Stand-in for the Unity engine API (Animator, AnimatorStateInfo): nothing is animated. The Animator keeps its
-// parameters and the state last played (Play/CrossFade), whose normalized time grows with game time since then;
-// there is no controller, so parameters never change the state by themselves and there are no transitions.
+// Stand-in for the Unity engine API (Animator, AnimatorStateInfo): nothing is animated and there is no root motion
+// (rootPosition/rootRotation are the transform's own). The Animator keeps its parameters and one current state
+// (layer 0 only), whose normalized time grows with game time at 1 s per state length. There is no controller, so
+// states follow the plainest rule the code's own names give:
+// - the entry state is "Idle"; Play and CrossFade make the named state current at once (no transitions, so
+//   IsInTransition is always false), and it stays;
+// - a trigger leads to the state named after it, played once: when its normalized time reaches 1 the Animator goes
+//   back to the state it left (SetTrigger("JumpDown") plays "JumpDown", then the state before); such a state also
+//   answers IsName for a name that contains the trigger's or that the trigger's contains
+//   ("EGCheckDoorBlockedByCarts" plays a state that is "CheckDoorBlockedByCarts");
+// - where the controller leads a trigger or a bool to a state not named after it, StandInPlayer.AnimatorStates
+//   gives that state (filled by the host, as the controller asset): the trigger, or the bool turning true, makes
+//   it current and it stays; the bool turning false while it is current goes back to the state it left.
+// Other bools, integers and floats are kept and read back but change no state.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -15,8 +26,12 @@ namespace UnityEngine {
 		private Dictionary<string, float> floats = new Dictionary<string, float>();
 		private Dictionary<string, int> integers = new Dictionary<string, int>();
 		private Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		private string stateName = string.Empty;
+		private string stateName = "Idle";
 		private float stateStartTime;
+		/// <summary>The parameter that led to the current state, if any, the state it left, and whether it plays once.</summary>
+		private string stateParameter;
+		private string returnState;
+		private bool playsOnce;
 
 		public AnimatorCullingMode cullingMode { get; set; }
 
@@ -50,17 +65,43 @@ namespace UnityEngine {
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
 		public void SetInteger(string name, int value) { integers[name] = value; }
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		/// <summary>A bool set true leads to the state StandInPlayer.AnimatorStates gives for it, if any.</summary>
+		public void SetBool(string name, bool value) {
+			bool was = GetBool(name);
+			bools[name] = value;
+			if (value && !was && StandInPlayer.AnimatorStates.TryGetValue(name, out string state))
+				Enter(state, name, false);
+			else if (!value && was && stateParameter == name)
+				Play(returnState);
+		}
 		public int GetInteger(string name) { return integers.TryGetValue(name, out int value) ? value : 0; }
 		public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
 
-		/// <summary>A trigger is a bool parameter that nothing consumes here.</summary>
-		public void SetTrigger(string name) { bools[name] = true; }
+		/// <summary>Plays the trigger's state once (or makes current the state StandInPlayer.AnimatorStates gives), unless it is current.</summary>
+		public void SetTrigger(string name) {
+			if (stateParameter == name)
+				return;
+			if (StandInPlayer.AnimatorStates.TryGetValue(name, out string state))
+				Enter(state, name, false);
+			else
+				Enter(name, name, true);
+		}
+
+		/// <summary>Makes the state a parameter leads to current, remembering the state it left.</summary>
+		private void Enter(string state, string parameter, bool once) {
+			string left = playsOnce ? returnState : stateName;
+			Play(state);
+			stateParameter = parameter;
+			returnState = left;
+			playsOnce = once;
+		}
 
 		/// <summary>Makes the named state current, from its start.</summary>
 		public void Play(string stateName) {
 			this.stateName = stateName ?? string.Empty;
 			stateStartTime = Time.time;
+			stateParameter = returnState = null;
+			playsOnce = false;
 		}
 
 		/// <summary>No blending: the state becomes current at once.</summary>
@@ -72,8 +113,14 @@ namespace UnityEngine {
 			stateStartTime = Time.time - normalizedTime * StateLength;
 		}
 
+		/// <summary>The current state; a trigger's state that has run one length gives way to the state it left.</summary>
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-			return new AnimatorStateInfo(stateName, (Time.time - stateStartTime) / StateLength);
+			if (playsOnce && Time.time - stateStartTime >= StateLength) {
+				float end = stateStartTime + StateLength;
+				Play(returnState);
+				stateStartTime = end;
+			}
+			return new AnimatorStateInfo(stateName, (Time.time - stateStartTime) / StateLength, playsOnce ? stateParameter : null);
 		}
 
 		public bool IsInTransition(int layerIndex) {
@@ -92,10 +139,12 @@ namespace UnityEngine {
 	public struct AnimatorStateInfo {
 		private readonly string stateName;
 		private readonly float time;
+		private readonly string trigger;
 
-		internal AnimatorStateInfo(string stateName, float normalizedTime) {
+		internal AnimatorStateInfo(string stateName, float normalizedTime, string trigger) {
 			this.stateName = stateName;
 			time = normalizedTime;
+			this.trigger = trigger;
 		}
 
 		/// <summary>Game time since the state was played, in state lengths.</summary>
@@ -109,12 +158,16 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// True when the name is the state's, with or without its layer and sub-state machine prefix
-		/// ("Idle", "Locomotion.Idle" and "Base Layer.Locomotion.Idle" all name the played state "Locomotion.Idle").
+		/// ("Idle", "Locomotion.Idle" and "Base Layer.Locomotion.Idle" all name the played state "Locomotion.Idle"),
+		/// or, for a trigger's state, when its last part contains the trigger's name or is contained in it.
 		/// </summary>
 		public bool IsName(string name) {
 			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(stateName))
 				return false;
-			return name == stateName || stateName.EndsWith("." + name) || name.EndsWith("." + stateName);
+			if (name == stateName || stateName.EndsWith("." + name) || name.EndsWith("." + stateName))
+				return true;
+			string last = name.Substring(name.LastIndexOf('.') + 1);
+			return last.Length > 0 && trigger != null && (last.Contains(trigger) || trigger.Contains(last));
 		}
 	}
 }

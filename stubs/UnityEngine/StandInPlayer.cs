@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's engine loop (not a Unity API): the host program drives it. It keeps the live
 // objects, calls the Unity messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) through
-// reflection, steps coroutines and Invoke timers, loads scenes through the host's scene builder and builds the
+// reflection, steps the collider overlaps (trigger and collision messages, before Update) and the navigation agents
+// (after Update and the coroutines), steps coroutines and Invoke timers, loads scenes through the host's scene builder and builds the
 // Resources prefabs through the host's prefab builder.
 using System;
 using System.Collections;
@@ -29,6 +30,8 @@ namespace UnityEngine {
 		public static Func<string, Action> SceneBuilder;
 		/// <summary>Builds the asset at a Resources path (a prefab, or placeholder art); null when there is none.</summary>
 		public static Func<string, Type, Object> AssetBuilder;
+		/// <summary>The animator controllers' states a parameter leads to where they aren't named after it (see Animator).</summary>
+		public static readonly Dictionary<string, string> AnimatorStates = new Dictionary<string, string>();
 		/// <summary>Called with each PlayerPrefs key and its new value.</summary>
 		public static event Action<string, object> PlayerPrefsChanged;
 
@@ -79,6 +82,7 @@ namespace UnityEngine {
 			Input.axes.Clear();
 			activeScene = default(Scene);
 			QuitRequested = false;
+			Physics.Reset();
 			Time.ResetClock();
 			PlayerPrefs.Reload();
 			Resources.ClearCache();
@@ -153,6 +157,7 @@ namespace UnityEngine {
 						behaviour.StartCoroutine(routine);
 				}
 			}
+			Physics.Step();
 			foreach (MonoBehaviour behaviour in behaviours)
 				if (behaviour.started && IsRunning(behaviour))
 					CallMessage(behaviour, "Update", null);
@@ -170,6 +175,7 @@ namespace UnityEngine {
 					if (runner.Ready && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy)
 						runner.Step();
 			}
+			AI.NavMeshAgent.Step(LiveObjects, deltaTime);
 			foreach (MonoBehaviour behaviour in behaviours)
 				if (behaviour.started && IsRunning(behaviour))
 					CallMessage(behaviour, "LateUpdate", null);
