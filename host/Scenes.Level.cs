@@ -81,6 +81,13 @@ namespace EvacGameHost {
 			GameObject user = BuildUser(characters);
 			Camera userCamera = user.GetComponentInChildren<Camera>();
 			BuildTemplates(characters);
+			// People are moved by their scripts and agents, not by physics.
+			foreach (Rigidbody body in characters.GetComponentsInChildren<Rigidbody>())
+				body.isKinematic = true;
+			foreach (CapsuleCollider capsule in characters.GetComponentsInChildren<CapsuleCollider>()) {
+				capsule.center = new Vector3(0f, 1f, 0f);
+				capsule.radius = 0.3f;
+			}
 			Transform terrain = BuildTerrain(aircraft);
 			if (scenario != null) {
 				foreach (AudioTrackType track in scenario.DynamicData.AudioTracks) {
@@ -189,7 +196,7 @@ namespace EvacGameHost {
 					? "WingsTo" + (groups[i].Key == "Wing" ? groups[i + 1].Key : groups[i].Key)
 					: "From" + groups[i].Key + "To" + groups[i + 1].Key;
 				var center = new Vector3(0f, 1f, (z + nextZ) / 2f);
-				var size = new Vector3(0.6f, 2f, Mathf.Abs(z - nextZ) - exitGap);
+				var size = new Vector3(0.9f, 2f, Mathf.Abs(z - nextZ) - exitGap);
 				if (twoAisles) {
 					BuildAisle(stretch + "L", aisles, Aisle.AislePosition.Left, center - new Vector3(aisleX, 0f, 0f), size);
 					BuildAisle(stretch + "R", aisles, Aisle.AislePosition.Right, center + new Vector3(aisleX, 0f, 0f), size);
@@ -350,9 +357,15 @@ namespace EvacGameHost {
 			Make("FireSourceTemplate", effects, true, typeof(FireSource), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
 			float length = (float)aircraft.CabinLength, side = (float)aircraft.CabinWidth / 2f + 30f;
 			Transform safe = Make("SafeAreas", terrain).transform;
+			Transform walkTo = Make("SafePlacesOnLand", terrain).transform;
 			Transform unsafeAreas = Make("UnsafeAreas", terrain).transform;
 			foreach (float x in new[] { -side, side }) {
 				Area("SafeArea" + (x < 0 ? "L" : "R"), safe, new Vector3(x, 0f, 0f), new Vector3(20f, 4f, length * 2f));
+				// Where the passengers walk to: a unit box scaled to the place, its collider off until they come.
+				GameObject place = Make("SafePlaceOnLand" + (x < 0 ? "L" : "R"), walkTo, true, typeof(BoxCollider));
+				place.transform.localPosition = new Vector3(x, 0f, 0f);
+				place.transform.localScale = new Vector3(10f, 1f, length);
+				place.GetComponent<BoxCollider>().enabled = false;
 				Area("UnsafeArea" + (x < 0 ? "L" : "R"), unsafeAreas, new Vector3(x / 2f, 0f, 0f), new Vector3(side - 22f, 4f, length));
 			}
 			return terrain;
@@ -419,76 +432,30 @@ namespace EvacGameHost {
 	}
 
 	/// <summary>
-	/// Stands for the animator controller asset of the people, doors and slides (the engine stand-in's Animator has
-	/// no controller): the triggers and bools the scripts set play the states the scripts wait for, as the
-	/// controller's transitions would. A trigger is used up when it fires; a passing state goes back, after its
-	/// length, to the state it came from (or to the state named).
+	/// Stands for the animator controller asset of the people and slides where the engine stand-in's rule (a
+	/// trigger plays the state named after it once) doesn't give the state the scripts wait for: it names the
+	/// states a parameter leads to (StandInPlayer.AnimatorStates), ends a side step's state after its length, and
+	/// rests a person who stands up on the seat block (Seated false) in IdleOnSeatBlockStill.
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
-		/// <summary>Trigger, the state it plays, the state after its length (null: it stays; "": back where it came from).</summary>
-		private static readonly string[][] triggers = {
-			new[] { "FastenSeatBelt", "FastenSeatBelt", "" },
-			new[] { "UnfastenSeatBelt", "UnfastenSeatBelt", "" },
-			new[] { "StandUpFastened", "StandUpFastened", "" },
-			new[] { "SideStepRight", "StepOnRightAisleFrontFacing", "Locomotion.Idle" },
-			new[] { "SideStepLeft", "StepOnLeftAisleFrontFacing", "Locomotion.Idle" },
-			new[] { "Jump", "Jump", null },
-			new[] { "RaiseAfterSliding", "RaiseAfterSliding", "Locomotion.Idle" },
-			new[] { "StartDeploy", "SlideFullyDeployed", null },
-		};
-
-		/// <summary>Bool, the value that fires, the state it plays, the state it leaves (null: any other).</summary>
-		private static readonly string[][] bools = {
-			new[] { "Brace", "True", "KeepBracePosition", null },
-			new[] { "Brace", "False", "IdleSeatedStill", "KeepBracePosition" },
-			new[] { "Seated", "False", "IdleOnSeatBlockStill", "IdleSeatedStill" },
-		};
-
 		private Animator animator;
-		private string returnState;
-		private float returnTime = float.MaxValue;
 
 		private void Awake() {
+			StandInPlayer.AnimatorStates["Brace"] = "KeepBracePosition";
+			StandInPlayer.AnimatorStates["SideStepRight"] = "StepOnRightAisleFrontFacing";
+			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
+			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			animator = GetComponent<Animator>();
-			// The controller's defaults: seated, still.
+			// The controller's default: seated.
 			animator.SetBool("Seated", true);
-			animator.Play("IdleSeatedStill");
 		}
 
 		private void Update() {
-			if (!animator.enabled)
-				return;
-			if (Time.time >= returnTime) {
-				returnTime = float.MaxValue;
-				animator.Play(returnState);
-			}
-			foreach (string[] t in triggers) {
-				if (!animator.GetBool(t[0]))
-					continue;
-				animator.SetBool(t[0], false);
-				string from = CurrentState();
-				animator.Play(t[1]);
-				if (t[2] != null) {
-					returnState = t[2] == "" ? from : t[2];
-					returnTime = Time.time + animator.GetCurrentAnimatorStateInfo(0).length;
-				}
-				return;
-			}
-			foreach (string[] b in bools) {
-				AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-				if (animator.GetBool(b[0]) == (b[1] == "True") && !state.IsName(b[2]) && (b[3] == null || state.IsName(b[3]))) {
-					animator.Play(b[2]);
-					return;
-				}
-			}
-		}
-
-		/// <summary>The resting state playing, by the names the table knows.</summary>
-		private string CurrentState() {
-			foreach (string state in new[] { "IdleSeatedStill", "IdleOnSeatBlockStill", "KeepBracePosition" })
-				if (animator.GetCurrentAnimatorStateInfo(0).IsName(state))
-					return state;
-			return "Locomotion.Idle";
+			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+			if ((state.IsName("StepOnRightAisleFrontFacing") || state.IsName("StepOnLeftAisleFrontFacing")) && state.normalizedTime >= 1f)
+				animator.Play("Locomotion.Idle");
+			else if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
+				animator.Play("IdleOnSeatBlockStill");
 		}
 	}
 }

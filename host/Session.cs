@@ -75,7 +75,8 @@ namespace EvacGameHost {
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
 		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends. In a level:
 		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
-		/// one of that name (and target) through UserControls.SelectBehavior; "hold Axis Value N" holds an input
+		/// one of that name (and target) through UserControls.SelectBehavior; "where" tells where the user stands, faces
+		/// and which aisles they are in; "hold Axis Value N" holds an input
 		/// axis ("Vertical" walks, "Horizontal" turns the body, "Mouse X" / "Mouse Y" look) at the value for N
 		/// seconds, then lets it go.
 		/// Returns false when the game has quit.
@@ -101,6 +102,10 @@ namespace EvacGameHost {
 					break;
 				case "behaviours":
 					print("[host] offered: " + string.Join(", ", Offered().Select(b => b.Name + (string.IsNullOrEmpty(b.Target) ? string.Empty : " " + b.Target))));
+					Frame();
+					break;
+				case "where":
+					Where();
 					Frame();
 					break;
 				case "do":
@@ -140,6 +145,16 @@ namespace EvacGameHost {
 		private System.Collections.Generic.List<Schemas.PersonBehaviorType> Offered() {
 			UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
 			return controls != null ? controls.GetOfferedBehaviors() : new System.Collections.Generic.List<Schemas.PersonBehaviorType>();
+		}
+
+		/// <summary>Prints the user's position, heading (degrees, 0 towards the front, 90 to the right) and aisles.</summary>
+		private void Where() {
+			UserPassenger user = UnityEngine.Object.FindObjectOfType<UserPassenger>();
+			if (user == null)
+				return;
+			Vector3 p = user.transform.position;
+			print(string.Format(CultureInfo.InvariantCulture, "[host] user at ({0:0.0}, {1:0.0}, {2:0.0}) facing {3:0}, aisles: {4}", p.x, p.y, p.z, user.transform.eulerAngles.y,
+				string.Join(", ", user.currentAisles.Select(a => a.aisleName.ToString()))));
 		}
 
 		/// <summary>Chooses the first offered behaviour of that name (and target), as its on-screen button does.</summary>
