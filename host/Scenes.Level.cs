@@ -56,6 +56,11 @@ namespace EvacGameHost {
 			}
 		}
 
+		/// <summary>The seat of the scenario's user track (Tag "User"), or null.</summary>
+		private static SeatType UserSeat(EmergencyScenarioType scenario) {
+			return scenario.DynamicData.PassengersTracks.FirstOrDefault(t => t.Tag != null && t.Tag.Contains("User"))?.InitialSeat;
+		}
+
 		/// <summary>The aircraft definition Airplane reads for the model.</summary>
 		public static AircraftDefinitionType LoadAircraft(AircraftModelType model) {
 			string file = Path.Combine(StandInPlayer.ResourcesPath, "XML", "AircraftDefinitions", model + ".xml");
@@ -90,6 +95,10 @@ namespace EvacGameHost {
 			}
 			Transform terrain = BuildTerrain(aircraft);
 			if (scenario != null) {
+				// The user's own luggage on the shelf over their seat.
+				SeatType userSeat = UserSeat(scenario);
+				if (userSeat != null)
+					Make("LuggageOnShelf", plane).transform.position = GameObject.Find(userSeat.Column + userSeat.Row.ToString("00")).transform.position + new Vector3(0f, 2f, 0f);
 				foreach (AudioTrackType track in scenario.DynamicData.AudioTracks) {
 					if (GameObject.Find(track.Source.PlaceholderName) == null)
 						Make(track.Source.PlaceholderName, plane, true, typeof(AudioSource), typeof(MelmevelAudioSource));
@@ -208,7 +217,6 @@ namespace EvacGameHost {
 			Make("AircraftFront", plane).transform.localPosition = new Vector3(0f, 1f, cabinFront + 5f);
 			Make("StepCube", plane);
 			Make("AisleRespawnPlace", plane).transform.localPosition = new Vector3(-aisleX, 0f, RowZ(groups, rows / 2));
-			Make("LuggageOnShelf", plane);
 		}
 
 		/// <summary>An aisle stretch: a trigger box with its Aisle name and position.</summary>
@@ -278,7 +286,7 @@ namespace EvacGameHost {
 			Transform hand = spine2;
 			foreach (string bone in new[] { "Bip001 R Clavicle", "Bip001 R UpperArm", "Bip001 R Forearm", "Bip001 R Hand" })
 				hand = Place(bone, hand, new Vector3(0.15f, 0f, 0f), 0f);
-			Make("LuggageHorizontal", hand, false);
+			Make("LuggageHorizontal", hand, false, typeof(BoxCollider)).GetComponent<BoxCollider>().enabled = false;
 			Place("HandMaskPlaceholder", hand, Vector3.zero, 0f);
 			Make("LifeVest", spine2, false, typeof(SkinnedMeshRenderer));
 			if (camera != null)
@@ -422,7 +430,9 @@ namespace EvacGameHost {
 				Make(part, plane);
 			GameObject lights = Make("B777_Lights", plane, true, typeof(EmergencyLightManager));
 			Make("LightStrip", lights.transform, true, typeof(MeshRenderer));
-			Make("OverHeadBin_RC 19", plane);
+			// The bin over the user's luggage seat (the aisle seat of the user's block), where TakeLuggage looks up.
+			GameObject bin = Make("OverHeadBin_RC 19", plane, true, typeof(BoxCollider));
+			bin.transform.position = GameObject.Find("LuggageOnShelf").transform.position;
 			Place("ExternalRespawnPlaceL", plane, door3L.localPosition + new Vector3(-10f, -5f, 0f), -90f);
 			Place("ExternalRespawnPlaceR", plane, door3R.localPosition + new Vector3(10f, -5f, 0f), 90f);
 			// The wings: beside doors 3, out of reach of a user who slides down.

@@ -170,11 +170,12 @@ namespace EvacGameHost {
 		}
 
 		private readonly System.Collections.Generic.Dictionary<Text, string> shownTexts = new System.Collections.Generic.Dictionary<Text, string>();
+		private readonly System.Collections.Generic.Dictionary<AudioSource, AudioClip> heardClips = new System.Collections.Generic.Dictionary<AudioSource, AudioClip>();
 		private bool screenDark;
 
 		/// <summary>
-		/// In a level, prints what the player sees change on screen: each text that appears or changes (the
-		/// subtitles, the tip after a fatal error) and the screen fading to black and back.
+		/// In a level, prints what the player sees and hears: each text that appears or changes (the subtitles, the
+		/// tip after a fatal error), the screen fading to black and back, and each clip a source starts playing.
 		/// </summary>
 		private void WatchLevelScreen() {
 			if (SimulationManager.simulationManagerInstance == null)
@@ -185,6 +186,14 @@ namespace EvacGameHost {
 					shownTexts[text] = shown;
 					if (shown != string.Empty)
 						print("[screen] " + text.name + ": " + shown.Replace("\n", " / "));
+				}
+			}
+			foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) {
+				AudioClip playing = source.isPlaying ? source.clip : null;
+				if (heardClips.TryGetValue(source, out AudioClip before) ? before != playing : playing != null) {
+					heardClips[source] = playing;
+					if (playing != null)
+						print("[sound] " + source.name + ": " + playing.name);
 				}
 			}
 			if (FadeInOut.instance != null && FadeInOut.instance.GetComponent<Image>() is Image fade && (fade.color.a >= 1f) != screenDark) {
