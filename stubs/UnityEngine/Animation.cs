@@ -8,9 +8,11 @@
 //   back to the state it left (SetTrigger("JumpDown") plays "JumpDown", then the state before); such a state also
 //   answers IsName for a name that contains the trigger's or that the trigger's contains
 //   ("EGCheckDoorBlockedByCarts" plays a state that is "CheckDoorBlockedByCarts");
-// - where the controller leads a trigger or a bool to a state not named after it, StandInPlayer.AnimatorStates
-//   gives that state (filled by the host, as the controller asset): the trigger, or the bool turning true, makes
-//   it current and it stays; the bool turning false while it is current goes back to the state it left.
+// - where the controller leads a trigger or a bool to a state not named after it, or one state on to another,
+//   StandInPlayer.AnimatorStates gives it (filled by the host, as the controller asset): the trigger, or the bool
+//   turning true, makes the state it names current; a state it names the next of goes there when its normalized
+//   time reaches 1, and to "" back to the state the parameter left; other states stay. The bool turning false
+//   while the state it led to is current goes back to the state it left.
 // Other bools, integers and floats are kept and read back but change no state.
 using System.Collections.Generic;
 
@@ -28,7 +30,7 @@ namespace UnityEngine {
 		private Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		private string stateName = "Idle";
 		private float stateStartTime;
-		/// <summary>The parameter that led to the current state, if any, the state it left, and whether it plays once.</summary>
+		/// <summary>The parameter that led to the current state, if any, the state it left, and whether it is a trigger's own state played once.</summary>
 		private string stateParameter;
 		private string returnState;
 		private bool playsOnce;
@@ -113,11 +115,17 @@ namespace UnityEngine {
 			stateStartTime = Time.time - normalizedTime * StateLength;
 		}
 
-		/// <summary>The current state; a trigger's state that has run one length gives way to the state it left.</summary>
+		/// <summary>The current state, after moving on from each state that has run one length and has a next one.</summary>
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-			if (playsOnce && Time.time - stateStartTime >= StateLength) {
+			while (Time.time - stateStartTime >= StateLength) {
+				string next = string.Empty;
+				if (!playsOnce && (!StandInPlayer.AnimatorStates.TryGetValue(stateName, out next) || (next.Length == 0 && returnState == null)))
+					break;
 				float end = stateStartTime + StateLength;
-				Play(returnState);
+				if (next.Length == 0)
+					Play(returnState);
+				else
+					stateName = next;
 				stateStartTime = end;
 			}
 			return new AnimatorStateInfo(stateName, (Time.time - stateStartTime) / StateLength, playsOnce ? stateParameter : null);

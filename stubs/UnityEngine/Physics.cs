@@ -184,7 +184,10 @@ namespace UnityEngine {
 			return aLow.x <= bHigh.x && bLow.x <= aHigh.x && aLow.y <= bHigh.y && bLow.y <= aHigh.y && aLow.z <= bHigh.z && bLow.z <= aHigh.z;
 		}
 
-		/// <summary>Every collider box (grown by the radius) the ray enters within maxDistance, by the slab test.</summary>
+		/// <summary>
+		/// Every collider box (grown by the radius) the ray enters within maxDistance, by the slab test; as in Unity,
+		/// a ray (radius 0) doesn't hit a collider it starts inside.
+		/// </summary>
 		private static IEnumerable<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask) {
 			Vector3 dir = direction.normalized;
 			foreach (Collider collider in Colliders(layerMask).ToList()) {
@@ -201,7 +204,7 @@ namespace UnityEngine {
 					near = Mathf.Max(near, Mathf.Min(t1, t2));
 					far = Mathf.Min(far, Mathf.Max(t1, t2));
 				}
-				if (near <= far)
+				if (near <= far && !(radius == 0f && b.Contains(origin)))
 					yield return new RaycastHit { collider = collider, transform = collider.transform, point = origin + dir * near, distance = near };
 			}
 		}
