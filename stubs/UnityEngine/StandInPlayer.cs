@@ -1,8 +1,8 @@
 // Stand-in for the Unity player's engine loop (not a Unity API): the host program drives it. It keeps the live
 // objects, calls the Unity messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) through
 // reflection, steps the collider overlaps (trigger and collision messages, before Update) and the navigation agents
-// (after Update and the coroutines), steps coroutines and Invoke timers, loads scenes through the host's scene builder and builds the
-// Resources prefabs through the host's prefab builder.
+// (after Update and the coroutines), steps coroutines and Invoke timers, loads scenes through the host's scene
+// builder and builds the Resources prefabs through the host's prefab builder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,7 @@ namespace UnityEngine {
 		public static Func<string, Action> SceneBuilder;
 		/// <summary>Builds the asset at a Resources path (a prefab, or placeholder art); null when there is none.</summary>
 		public static Func<string, Type, Object> AssetBuilder;
-		/// <summary>The animator controllers' states a parameter leads to where they aren't named after it (see Animator).</summary>
+		/// <summary>The animator controllers' transitions the names don't give: parameter or state → the state it leads to (see Animator).</summary>
 		public static readonly Dictionary<string, string> AnimatorStates = new Dictionary<string, string>();
 		/// <summary>Called with each PlayerPrefs key and its new value.</summary>
 		public static event Action<string, object> PlayerPrefsChanged;
