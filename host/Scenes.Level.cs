@@ -78,6 +78,14 @@ namespace EvacGameHost {
 		/// </summary>
 		public static SimulationManager BuildAircraftScene(AircraftModelType model, Type managerType, string scenarioName, EmergencyScenarioType scenario = null) {
 			AircraftDefinitionType aircraft = LoadAircraft(model);
+			// The controller asset's states that aren't named after the parameter leading to them, and where a
+			// side step's state goes on to.
+			StandInPlayer.AnimatorStates["Brace"] = "KeepBracePosition";
+			StandInPlayer.AnimatorStates["SideStepRight"] = "StepOnRightAisleFrontFacing";
+			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
+			StandInPlayer.AnimatorStates["StepOnRightAisleFrontFacing"] = "Idle";
+			StandInPlayer.AnimatorStates["StepOnLeftAisleFrontFacing"] = "Idle";
+			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			Make("BehaviorManager", null, true, typeof(BehaviorManager));
 			Make("EvacGameLogger", null, true, typeof(EvacGameLogger));
 			Transform plane = Make("PlaneAndPlaceholders").transform;
@@ -442,29 +450,21 @@ namespace EvacGameHost {
 	}
 
 	/// <summary>
-	/// Stands for the animator controller asset of the people and slides where the engine stand-in's rule (a
-	/// trigger plays the state named after it once) doesn't give the state the scripts wait for: it names the
-	/// states a parameter leads to (StandInPlayer.AnimatorStates), ends a side step's state after its length, and
-	/// rests a person who stands up on the seat block (Seated false) in IdleOnSeatBlockStill.
+	/// Stands for the people's animator controller asset where the engine stand-in's rules and the states the
+	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true, and a person who stands up on the
+	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill.
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
 		private Animator animator;
 
 		private void Awake() {
-			StandInPlayer.AnimatorStates["Brace"] = "KeepBracePosition";
-			StandInPlayer.AnimatorStates["SideStepRight"] = "StepOnRightAisleFrontFacing";
-			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
-			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			animator = GetComponent<Animator>();
-			// The controller's default: seated.
 			animator.SetBool("Seated", true);
 		}
 
 		private void Update() {
 			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-			if ((state.IsName("StepOnRightAisleFrontFacing") || state.IsName("StepOnLeftAisleFrontFacing")) && state.normalizedTime >= 1f)
-				animator.Play("Locomotion.Idle");
-			else if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
+			if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
 				animator.Play("IdleOnSeatBlockStill");
 		}
 	}
