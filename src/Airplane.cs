@@ -599,7 +599,7 @@ public class Airplane {
             case Schemas.SideType.Left:
                 if(myModel == Schemas.AircraftModelType.EmbraerERJ145) {
                     // no corridor in the middle
-                    FindSeat(initialSeat.row, Schemas.SeatColumnType.B);
+                    result = FindSeat(initialSeat.row, Schemas.SeatColumnType.B);
                 } else {  // corridor in the middle, move to rightmost seat
                     Seat rightSeat = GetSeatOnRight(result);
                     while (rightSeat != null) {

@@ -926,7 +926,8 @@ public class EvacGameErrorManager : MonoBehaviour
 
 	IEnumerator FireDoor ()
 	{
-		// The scene runs only for a door that is on the wings and not at floor level.
+		// The scene runs only for a door that is on the wings and not at floor level; any other door
+		// goes straight to the tip.
 		if (openedDoor.isOnWings && !openedDoor.isFloorLevel) {
 			yield return new WaitForSeconds (1.0f);
 
@@ -996,14 +997,14 @@ public class EvacGameErrorManager : MonoBehaviour
 			}
 
 			openedDoor.open = false;
-
-			StartCoroutine (ResetSimulator ());
 		}
+		// Every cause ends in ResetSimulator, or the clock and the controls would stay stopped.
+		StartCoroutine (ResetSimulator ());
 	}
 
 	/// <summary>
-	/// Runs only for a floor-level door. The SMFor777Incursion cast makes it usable only in that
-	/// scenario.
+	/// The scene runs only for a floor-level door (any other goes straight to the tip). The
+	/// SMFor777Incursion cast makes it usable only in that scenario.
 	/// </summary>
 	IEnumerator DebrisDoor ()
 	{
@@ -1058,9 +1059,8 @@ public class EvacGameErrorManager : MonoBehaviour
 			Transform respawn = openedDoor.transform.Find ("InsideRespawnPlace");
 			userGO.transform.position = respawn.position;
 			userGO.transform.rotation = respawn.rotation;
-
-			StartCoroutine (ResetSimulator ());
 		}
+		StartCoroutine (ResetSimulator ());
 	}
 
 	IEnumerator WaterInAisle ()

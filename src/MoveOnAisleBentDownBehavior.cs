@@ -241,7 +241,7 @@ public class MoveOnAisleBentDownBehavior : MoveOnAisleBehavior
                     float angleDiff = eulY - (transform.rotation.eulerAngles.y);
                     if (angleDiff < -180)
                     {
-                        angleDiff = 360 - angleDiff;
+                        angleDiff = angleDiff + 360;
                     }
                     else if (angleDiff > 180)
                     {
