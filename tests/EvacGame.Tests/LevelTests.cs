@@ -1,0 +1,203 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Schemas;
+using UnityEngine;
+using Xunit;
+
+namespace EvacGame.Tests {
+	/// <summary>The level EG01_Overrun_777 played through the host, and the rules it rests on.</summary>
+	public class LevelTests {
+		private const string Level = "EG01_Overrun_777";
+
+		private static SMFor777OverrunEG5 Manager {
+			get { return (SMFor777OverrunEG5)SimulationManager.simulationManagerInstance; }
+		}
+
+		/// <summary>Scenario seconds since the level's first flight phase.</summary>
+		private static double Clock() {
+			FieldInfo current = typeof(SimulationManager).GetField("currentTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			FieldInfo initial = typeof(SimulationManager).GetField("initialTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			return ((DateTime)current.GetValue(Manager) - (DateTime)initial.GetValue(Manager)).TotalSeconds;
+		}
+
+		private static int Fatal(EvacGameErrorManager.FatalErrorCause cause) {
+			return EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Count(e => e.errorCause == cause);
+		}
+
+		/// <summary>Turns the user's body to the heading (degrees, 0 towards the front) with the "Horizontal" axis.</summary>
+		private static void Face(Play play, float heading) {
+			float turn = ((heading - Manager.userPassenger.transform.eulerAngles.y) % 360f + 540f) % 360f - 180f;
+			play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
+		}
+
+		/// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>
+		private static bool Until(Play play, Func<bool> condition, float seconds) {
+			for (float t = 0f; !condition(); t += EvacGameHost.Session.FrameTime) {
+				if (t > seconds)
+					return false;
+				play.Session.Frame();
+			}
+			return true;
+		}
+
+		/// <summary>Walks forward until the condition holds.</summary>
+		private static void WalkUntil(Play play, Func<bool> condition) {
+			StandInPlayer.SetAxis("Vertical", 1f);
+			Assert.True(Until(play, condition, 30));
+			StandInPlayer.SetAxis("Vertical", 0f);
+		}
+
+		private static bool Offered(string name) {
+			return UnityEngine.Object.FindObjectOfType<UserControls>().GetOfferedBehaviors().Any(b => b.Name == name);
+		}
+
+		[Fact]
+		public void LevelStartsWithItsScenarioPlaneAndPeopleAndAppliesTheTimeline() {
+			using (var play = new Play()) {
+				play.Session.Start(Level);
+				play.Session.Wait(1f);
+				Assert.Equal(6, Manager.passengers.Length);
+				Assert.Equal("Boeing777", Manager.emergencyScenario.StaticData.MandatoryData.AircraftModel.ToString());
+				Assert.Same(GameObject.Find("MaleUser").GetComponent<UserPassenger>(), Manager.userPassenger);
+				Passenger nearby = Manager.passengers.Single(p => p.name == "Passenger nearby");
+				Assert.Equal(GameObject.Find("B34").transform.position, nearby.transform.position);
+				Assert.All(Manager.passengers, p => Assert.NotNull(p.currentSeat.gameObject));
+				Assert.Equal(new[] { "Flight Assistant 3L", "Flight Assistant 3R", "Flight Assistant 4R" }, Manager.crew.Select(c => c.name));
+				Assert.Equal(10, Manager.doors.Length);
+
+				// 20 s in: the belt announcement, the passengers' belt behaviour and the user's choices.
+				Assert.True(Until(play, () => Clock() > 21, 30));
+				play.Session.Wait(0.2f);
+				Assert.Contains("[sound] CabinSpeaker: CPT1", play.Output);
+				Assert.Equal("InFlight_FastenSeatBelt", nearby.mainBehavior.behaviorName);
+				Assert.True(Offered("FastenSeatBelt"));
+			}
+		}
+
+		[Fact]
+		public void UnbeltedUserDiesAtTheFirstCheckSeesTheTipAndIsRewoundToPlayAgain() {
+			using (var play = new Play()) {
+				play.Session.Start(Level);
+				Assert.True(Until(play, () => Fatal(EvacGameErrorManager.FatalErrorCause.NoSeatBelt) == 1, 60));
+				Assert.InRange(Clock(), 45, 46);
+				Assert.Equal(0f, Manager.simulationClockSpeed);
+				Assert.True(Until(play, () => Manager.simulationClockSpeed > 0f, 30));
+				Assert.Contains(play.Output, l => l.StartsWith("[screen] GameOverText: "));
+				Assert.Contains("[screen] black", play.Output);
+				// BackInTime put the clock 11 s before the check: fastening the belt now passes it.
+				Assert.InRange(Clock(), 34, 35);
+				Assert.True(play.Session.Choose("FastenSeatBelt"));
+				Assert.True(Until(play, () => Clock() > 61, 40));
+				Assert.Equal(1, Fatal(EvacGameErrorManager.FatalErrorCause.NoSeatBelt));
+			}
+		}
+
+		[Fact]
+		public void UserWhoBracesAndLeavesByDoor3CompletesWithScoreMedalAndRecord() {
+			using (var play = new Play()) {
+				PlayerPrefs.SetInt("UseSubtitles", 1);
+				play.Session.Start(Level);
+				// The start scene makes the telemetry store, kept across scenes.
+				UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("DBManager")));
+				foreach (string line in new[] { "wait 22", "do FastenSeatBelt", "wait 50", "do Brace", "wait 24", "do Unbrace", "wait 2", "do UnfastenSeatBelt", "wait 2", "do StandUp", "wait 2", "do StepOnAisle", "wait 2", "do TakeLuggage", "wait 3" })
+					play.Session.Run(line);
+				// Taking the luggage is a non-fatal error, told by voice and subtitle.
+				Assert.Contains("[sound] 2DSoundEvent: GP7", play.Output);
+				Assert.Contains(play.Output, l => l.StartsWith("[screen] Subtitles: "));
+				Assert.True(play.Session.Choose("DropLuggage"));
+				play.Session.Wait(1f);
+				Face(play, 0f);
+				Transform door = GameObject.Find("3L").transform;
+				WalkUntil(play, () => Manager.userPassenger.transform.position.z >= door.position.z);
+				Face(play, 270f);
+				WalkUntil(play, () => Utils.FloorDistance(Manager.userPassenger.transform.position, door.position) < 0.6f);
+				play.Session.Wait(1f);
+				// The crew may have opened it already.
+				if (play.Session.Choose("OpenFloorLevelDoor", "3L"))
+					play.Session.Wait(4f);
+				Assert.True(play.Session.Choose("JumpAndSlide", "3L"));
+				Assert.True(Until(play, () => Manager.userPassenger.currentLeafBehavior.Name == "Idle", 20));
+				WalkUntil(play, () => play.Scene == "EG_Debriefing_Mobile");
+
+				EvacGameLogger logger = EvacGameLogger.loggerInstance;
+				Assert.Equal("Silver", logger.currentBadge);
+				Assert.Equal((int)logger.playSeconds + EvacGameLogger.nonFatalPenality, logger.timeScore);
+				Assert.Equal("Silver", PlayerPrefs.GetString("LV1BestScoreWings"));
+				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV1BestTimeScore"));
+				Assert.True(play.Until(() => File.Exists(Path.Combine(play.DataPath, "logData.db")) && new FileInfo(Path.Combine(play.DataPath, "logData.db")).Length > 0));
+			}
+		}
+
+		[Fact]
+		public void SavedLogScoresPenaltiesGivesTheMedalAndKeepsTheBest() {
+			using (var play = new Play()) {
+				EvacGameLogger logger = new GameObject("Logger", typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
+				logger.levelNum = 1;
+				var position = Vector3.zero;
+				// Each case: the errors of one run, its medal, its score, then the best medal and time kept.
+				Action<string, int, string, int> run = (badge, score, bestBadge, bestTime) => {
+					logger.playSeconds = 100.5f;
+					logger.SaveLog(true);
+					Assert.Equal(badge, logger.currentBadge);
+					Assert.Equal(score, logger.timeScore);
+					Assert.Equal(bestBadge, PlayerPrefs.GetString("LV1BestScoreWings"));
+					Assert.Equal(bestTime, PlayerPrefs.GetInt("LV1BestTimeScore"));
+					logger.eventList.Clear();
+				};
+				logger.eventList.Add(new EvacGameNonFatalErrorLogEventType(DateTime.Now, position, EvacGameErrorManager.NonFatalErrorCause.TakenLuggage));
+				logger.eventList.Add(new EvacGameNonFatalErrorLogEventType(DateTime.Now, position, EvacGameErrorManager.NonFatalErrorCause.TakenLuggage));
+				logger.eventList.Add(new EvacGameNonFatalErrorLogEventType(DateTime.Now, position, EvacGameErrorManager.NonFatalErrorCause.WastedTimeOnAisle));
+				run("Bronze", 115, "Bronze", 115);
+				logger.eventList.Add(new EvacGameFatalErrorLogEvent(DateTime.Now, position, EvacGameErrorManager.FatalErrorCause.NoBrace));
+				run("None", 115, "Bronze", 115);
+				logger.eventList.Add(new EvacGameNonFatalErrorLogEventType(DateTime.Now, position, EvacGameErrorManager.NonFatalErrorCause.TakenLuggage));
+				run("Silver", 105, "Silver", 105);
+				run("Gold", 100, "Gold", 100);
+				logger.eventList.Add(new EvacGameNonFatalErrorLogEventType(DateTime.Now, position, EvacGameErrorManager.NonFatalErrorCause.TakenLuggage));
+				run("Silver", 105, "Gold", 100);
+			}
+		}
+
+		private static AtomicBooleanConditionType Atom(AtomicBooleanConditionNameType name) {
+			return new AtomicBooleanConditionType { Name = name };
+		}
+
+		[Fact]
+		public void BooleanConditionCombinesNotAndOrOverThePersonAndTheExit() {
+			using (var play = new Play()) {
+				play.Session.Start(Level);
+				play.Session.Wait(0.5f);
+				UserPassenger user = Manager.userPassenger;
+				Assert.True(BooleanCondition.Evaluate(new NotBooleanConditionType { BooleanCondition = Atom(AtomicBooleanConditionNameType.SeatBeltFastened) }, user, "3L"));
+				Assert.True(BooleanCondition.Evaluate(new AndBooleanConditionType { BooleanCondition = new BooleanConditionType[] { Atom(AtomicBooleanConditionNameType.PersonSeated), Atom(AtomicBooleanConditionNameType.PersonIsOnLeftSeats), Atom(AtomicBooleanConditionNameType.DoorIsFloorLevel) } }, user, "3L"));
+				Assert.False(BooleanCondition.Evaluate(new AndBooleanConditionType { BooleanCondition = new BooleanConditionType[] { Atom(AtomicBooleanConditionNameType.AlwaysTrue), Atom(AtomicBooleanConditionNameType.ExitIsOnRight) } }, user, "3L"));
+				Assert.True(BooleanCondition.Evaluate(new OrBooleanConditionType { BooleanCondition = new BooleanConditionType[] { Atom(AtomicBooleanConditionNameType.ExitIsOnRight), Atom(AtomicBooleanConditionNameType.ExitIsOnLeft) } }, user, "3L"));
+				Assert.False(BooleanCondition.Evaluate(new OrBooleanConditionType { BooleanCondition = new BooleanConditionType[] { Atom(AtomicBooleanConditionNameType.DoorIsOpen), Atom(AtomicBooleanConditionNameType.PersonHasExited) } }, user, "3L"));
+			}
+		}
+
+		[Fact]
+		public void SequenceSkipsStepsWhoseConditionFailsAndChoiceTakesTheFirstThatHolds() {
+			using (var play = new Play()) {
+				play.Session.Start(Level);
+				play.Session.Wait(0.5f);
+				UserPassenger user = Manager.userPassenger;
+				// Seated, unbelted, not bracing: leaving the seat starts by standing up.
+				var leave = (UserSequenceBehavior)BehaviorManager.behaviorManagerInstance.InitializeUserBehavior(new PersonBehaviorType { Name = "LeaveSeat" });
+				Assert.Equal("StandUp", leave.GetCurrentSubBehavior(user).name);
+				user.hasSeatBeltFastened = true;
+				leave = (UserSequenceBehavior)BehaviorManager.behaviorManagerInstance.InitializeUserBehavior(new PersonBehaviorType { Name = "LeaveSeat" });
+				Assert.Equal("UnfastenSeatBelt", leave.GetCurrentSubBehavior(user).name);
+				Assert.Equal("StandUp", leave.GetCurrentSubBehavior(user).name);
+				// A floor-level door: the first choice, with the parent's target; a choice is made once.
+				var wayOut = (UserChoiceBehavior)BehaviorManager.behaviorManagerInstance.InitializeUserBehavior(new PersonBehaviorType { Name = "DoorWayOut", Target = "3L" });
+				UserBehavior chosen = wayOut.GetSubBehavior(user);
+				Assert.Equal("FloorLevelDoorWayOut", chosen.name);
+				Assert.Equal("3L", chosen.target);
+				Assert.Null(wayOut.GetSubBehavior(user));
+			}
+		}
+	}
+}
