@@ -86,6 +86,7 @@ namespace EvacGameHost {
 			StandInPlayer.AnimatorStates["StepOnRightAisleFrontFacing"] = "Idle";
 			StandInPlayer.AnimatorStates["StepOnLeftAisleFrontFacing"] = "Idle";
 			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
+			StandInPlayer.AnimatorStates["BentDown"] = "WalkBentDown";
 			Make("BehaviorManager", null, true, typeof(BehaviorManager));
 			Make("EvacGameLogger", null, true, typeof(EvacGameLogger));
 			Transform plane = Make("PlaneAndPlaceholders").transform;
