@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace EvacGame.Tests {
@@ -57,6 +58,29 @@ namespace EvacGame.Tests {
 				string[] received = File.ReadAllLines(recordsFile);
 				Assert.Single(received);
 				Assert.Contains("\"type\":\"DeviceProfile\"", received[0]);
+			}
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void SignInAtStartIsFollowedAndTheScoreAndAchievementsReachTheService(bool refused) {
+			using (var play = new Play()) {
+				if (refused)
+					StandInLocalUser.RefuseSignIn();
+				play.Session.Start("EvacGameStarterMobile");
+				Assert.Equal(refused ? 2 : 1, PlayerPrefs.GetInt("SocialAuthenticated"));
+
+				// A gold run of level 1 in 100 s, as the debriefing sends it.
+				EvacGameLogger logger = new GameObject("Logger", typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
+				logger.levelNum = 1;
+				logger.currentBadge = "Gold";
+				logger.playSeconds = 100.5f;
+				logger.timeScore = 100;
+				logger.UnlockAchievementAndSendTimeScore();
+				Assert.Contains("[log] Social: ReportProgress CgkIgsOIoowPEAIQBQ 100", play.Output);
+				Assert.Contains("[log] Social: ReportScore 100000 to leaderboard CgkIgsOIoowPEAIQAQ", play.Output);
+				Assert.Contains(refused ? "[log] Failed Post" : "[log] Success Post", play.Output);
 			}
 		}
 	}
