@@ -70,11 +70,12 @@ namespace EvacGameHost {
 		}
 
 		/// <summary>
-		/// A scene for any aircraft model and manager type: the plane with its seats, exits, aisles and cabin
-		/// placeholders, the user and the passenger and crew templates, the effect templates, the terrain, the
-		/// cameras, the UI root "Canvas" with the pause objects, and the manager object with BehaviorManager,
-		/// EvacGameErrorManager (or whatever the manager type needs), EvacGameLogger and the manager itself.
-		/// The scenario, when given, adds its audio placeholders. Returns the manager.
+		/// A scene for any aircraft model and manager type: BehaviorManager, EvacGameLogger, the plane with its
+		/// seats, exits, aisles and cabin placeholders, the user and the passenger and crew templates, the effect
+		/// templates, the terrain, the cameras, the UI root "Canvas" with the pause objects, and the object
+		/// "SimulationManager" with the manager (and, for an evacuation-game manager, its EvacGameErrorManager).
+		/// The scenario, when given (a level's; the random scenario is made at run time), adds the user's luggage
+		/// on the shelf and its audio placeholders. Returns the manager, its inspector fields set.
 		/// </summary>
 		public static SimulationManager BuildAircraftScene(AircraftModelType model, Type managerType, string scenarioName, EmergencyScenarioType scenario = null) {
 			AircraftDefinitionType aircraft = LoadAircraft(model);
@@ -102,7 +103,7 @@ namespace EvacGameHost {
 				capsule.center = new Vector3(0f, 1f, 0f);
 				capsule.radius = 0.3f;
 			}
-			Transform terrain = BuildTerrain(aircraft);
+			BuildTerrain(aircraft);
 			if (scenario != null) {
 				// The user's own luggage on the shelf over their seat.
 				SeatType userSeat = UserSeat(scenario);
