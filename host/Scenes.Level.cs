@@ -155,9 +155,9 @@ namespace EvacGameHost {
 			return groups.OrderBy(g => g.Value).ToList();
 		}
 
-		/// <summary>The z of a row (rows run backwards from the front), leaving a gap at each exit group between rows.</summary>
+		/// <summary>The z of a row (rows run backwards from the front), leaving a gap at each floor-level exit group between rows.</summary>
 		private static float RowZ(List<KeyValuePair<string, int>> groups, int row) {
-			return cabinFront - rowPitch * row - exitGap * groups.Count(g => g.Value > 0 && g.Value < row);
+			return cabinFront - rowPitch * row - exitGap * groups.Count(g => g.Key != "Wing" && g.Value > 0 && g.Value < row);
 		}
 
 		/// <summary>The z of an exit group: in its gap, or a pitch before the first row, or behind the last.</summary>
@@ -202,25 +202,23 @@ namespace EvacGameHost {
 				BuildExit(exit.DoorName, plane, exit.Side, new Vector3(exit.Side == SideType.Left ? -halfWidth : halfWidth, 0f, z), false, true);
 			}
 
-			// The aisles: a full-width one across each exit group, and between two groups one along each aisle.
+			// The aisles: a full-width one across each floor-level exit group, one along the aisle beside the
+			// overwing exits' rows, and between two groups one along each aisle.
 			Transform aisles = Make("Aisles", plane).transform;
+			int[] wingRows = (aircraft.OverwingExits ?? new OverwingExitType[0]).Select(e => e.Row).ToArray();
+			Func<KeyValuePair<string, int>, Vector2> span = g => g.Key == "Wing"
+				? new Vector2(RowZ(groups, wingRows.Min()) + rowPitch / 2f, RowZ(groups, wingRows.Max()) - rowPitch / 2f)
+				: new Vector2(ExitZ(groups, g.Value) + exitGap / 2f, ExitZ(groups, g.Value) - exitGap / 2f);
 			for (int i = 0; i < groups.Count; i++) {
-				string groupAisle = groups[i].Key == "Wing" ? "WingDoors" : "Doors" + groups[i].Key;
-				float z = groups[i].Key == "Wing" ? RowZ(groups, groups[i].Value) : ExitZ(groups, groups[i].Value);
-				BuildAisle(groupAisle, aisles, Aisle.AislePosition.FullWidth, new Vector3(0f, 1f, z), new Vector3(2f * halfWidth, 2f, exitGap));
-				if (i + 1 == groups.Count)
-					continue;
-				float nextZ = groups[i + 1].Key == "Wing" ? RowZ(groups, groups[i + 1].Value) : ExitZ(groups, groups[i + 1].Value);
-				string stretch = groups[i].Key == "Wing" || groups[i + 1].Key == "Wing"
-					? "WingsTo" + (groups[i].Key == "Wing" ? groups[i + 1].Key : groups[i].Key)
-					: "From" + groups[i].Key + "To" + groups[i + 1].Key;
-				var center = new Vector3(0f, 1f, (z + nextZ) / 2f);
-				var size = new Vector3(0.9f, 2f, Mathf.Abs(z - nextZ) - exitGap);
-				if (twoAisles) {
-					BuildAisle(stretch + "L", aisles, Aisle.AislePosition.Left, center - new Vector3(aisleX, 0f, 0f), size);
-					BuildAisle(stretch + "R", aisles, Aisle.AislePosition.Right, center + new Vector3(aisleX, 0f, 0f), size);
-				} else {
-					BuildAisle(stretch, aisles, Aisle.AislePosition.Center, center, size);
+				Vector2 here = span(groups[i]);
+				if (groups[i].Key == "Wing")
+					BuildAisles("WingDoors", aisles, twoAisles, aisleX, here.x, here.y);
+				else
+					BuildAisle("Doors" + groups[i].Key, aisles, Aisle.AislePosition.FullWidth, new Vector3(0f, 1f, (here.x + here.y) / 2f), new Vector3(2f * halfWidth, 2f, exitGap));
+				if (i + 1 < groups.Count) {
+					string other = groups[i].Key == "Wing" ? groups[i + 1].Key : groups[i].Key;
+					bool wing = groups[i].Key == "Wing" || groups[i + 1].Key == "Wing";
+					BuildAisles(wing ? "WingsTo" + other : "From" + groups[i].Key + "To" + groups[i + 1].Key, aisles, twoAisles, aisleX, here.y, span(groups[i + 1]).x);
 				}
 			}
 
@@ -229,7 +227,19 @@ namespace EvacGameHost {
 			Make("AisleRespawnPlace", plane).transform.localPosition = new Vector3(-aisleX, 0f, RowZ(groups, rows / 2));
 		}
 
-		/// <summary>An aisle stretch: a trigger box with its Aisle name and position.</summary>
+		/// <summary>A stretch along the aisles from one z to another: "Name" in a single aisle, "NameL" and "NameR" in two.</summary>
+		private static void BuildAisles(string name, Transform parent, bool twoAisles, float aisleX, float fromZ, float toZ) {
+			var center = new Vector3(0f, 1f, (fromZ + toZ) / 2f);
+			var size = new Vector3(0.9f, 2f, Mathf.Abs(fromZ - toZ));
+			if (twoAisles) {
+				BuildAisle(name + "L", parent, Aisle.AislePosition.Left, center - new Vector3(aisleX, 0f, 0f), size);
+				BuildAisle(name + "R", parent, Aisle.AislePosition.Right, center + new Vector3(aisleX, 0f, 0f), size);
+			} else {
+				BuildAisle(name, parent, Aisle.AislePosition.Center, center, size);
+			}
+		}
+
+		/// <summary>An aisle stretch: a trigger box with its Aisle name and position (a name Aisle doesn't know is left out).</summary>
 		private static void BuildAisle(string name, Transform parent, Aisle.AislePosition position, Vector3 center, Vector3 size) {
 			if (!Enum.TryParse(name, out Aisle.AisleName aisleName))
 				return;
