@@ -12,7 +12,7 @@ namespace EvacGameHost {
 	/// runs frames of 1/30 s and takes the player's commands. Prints each log line, scene load and
 	/// PlayerPrefs change.
 	/// </summary>
-	public sealed partial class Session : IDisposable {
+	public sealed class Session : IDisposable {
 		public const string StartScene = "EvacGameStarterMobile";
 		public const float FrameTime = 1f / 30f;
 
@@ -73,12 +73,12 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends. In a level (see
-		/// Session.Level.cs): "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the
-		/// first offered one of that name (and target) through UserControls.SelectBehavior, as its button does;
-		/// "hold Axis Value N" holds an input axis ("Vertical" walks, "Horizontal" turns the body, "Mouse X" /
-		/// "Mouse Y" look) at the value for N seconds, then lets it go; "where" tells where the user stands, which
-		/// way they face and which aisles they are in.
+		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends. In a level:
+		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
+		/// one of that name (and target) through UserControls.SelectBehavior; "where" tells where the user stands, faces
+		/// and which aisles they are in; "hold Axis Value N" holds an input
+		/// axis ("Vertical" walks, "Horizontal" turns the body, "Mouse X" / "Mouse Y" look) at the value for N
+		/// seconds, then lets it go.
 		/// Returns false when the game has quit.
 		/// </summary>
 		public bool Run(string line) {
@@ -140,6 +140,66 @@ namespace EvacGameHost {
 			}
 			print("[host] no button to tap: " + handler);
 			return false;
+		}
+			/// <summary>The behaviours the user's controls offer now; none outside a level.</summary>
+		private System.Collections.Generic.List<Schemas.PersonBehaviorType> Offered() {
+			UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
+			return controls != null ? controls.GetOfferedBehaviors() : new System.Collections.Generic.List<Schemas.PersonBehaviorType>();
+		}
+
+		/// <summary>Prints the user's position, heading (degrees, 0 towards the front, 90 to the right) and aisles.</summary>
+		private void Where() {
+			UserPassenger user = UnityEngine.Object.FindObjectOfType<UserPassenger>();
+			if (user == null)
+				return;
+			Vector3 p = user.transform.position;
+			print(string.Format(CultureInfo.InvariantCulture, "[host] user at ({0:0.0}, {1:0.0}, {2:0.0}) facing {3:0}, aisles: {4}", p.x, p.y, p.z, user.transform.eulerAngles.y,
+				string.Join(", ", user.currentAisles.Select(a => a.aisleName.ToString()))));
+		}
+
+		/// <summary>Chooses the first offered behaviour of that name (and target), as its on-screen button does.</summary>
+		public bool Choose(string name, string target = null) {
+			var offered = Offered();
+			int index = offered.FindIndex(b => b.Name == name && (target == null || b.Target == target));
+			if (index < 0) {
+				print("[host] not offered: " + name + (target == null ? string.Empty : " " + target));
+				return false;
+			}
+			UnityEngine.Object.FindObjectOfType<UserControls>().SelectBehavior(index);
+			return true;
+		}
+
+		private readonly System.Collections.Generic.Dictionary<Text, string> shownTexts = new System.Collections.Generic.Dictionary<Text, string>();
+		private readonly System.Collections.Generic.Dictionary<AudioSource, AudioClip> heardClips = new System.Collections.Generic.Dictionary<AudioSource, AudioClip>();
+		private bool screenDark;
+
+		/// <summary>
+		/// In a level, prints what the player sees and hears: each text that appears or changes (the subtitles, the
+		/// tip after a fatal error), the screen fading to black and back, and each clip a source starts playing.
+		/// </summary>
+		private void WatchLevelScreen() {
+			if (SimulationManager.simulationManagerInstance == null)
+				return;
+			foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
+				string shown = text.enabled && text.color.a > 0f ? text.text ?? string.Empty : string.Empty;
+				if (shownTexts.TryGetValue(text, out string before) ? before != shown : shown != string.Empty) {
+					shownTexts[text] = shown;
+					if (shown != string.Empty)
+						print("[screen] " + text.name + ": " + shown.Replace("\n", " / "));
+				}
+			}
+			foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) {
+				AudioClip playing = source.isPlaying ? source.clip : null;
+				if (heardClips.TryGetValue(source, out AudioClip before) ? before != playing : playing != null) {
+					heardClips[source] = playing;
+					if (playing != null)
+						print("[sound] " + source.name + ": " + playing.name);
+				}
+			}
+			if (FadeInOut.instance != null && FadeInOut.instance.GetComponent<Image>() is Image fade && (fade.color.a >= 1f) != screenDark) {
+				screenDark = !screenDark;
+				print(screenDark ? "[screen] black" : "[screen] fading in");
+			}
 		}
 	}
 }
