@@ -199,17 +199,7 @@ namespace EvacGameHost {
 			}
 			foreach (OverwingExitType exit in aircraft.OverwingExits ?? new OverwingExitType[0]) {
 				float z = RowZ(groups, exit.Row);
-				var position = new Vector3(exit.Side == SideType.Left ? -halfWidth : halfWidth, 0f, z);
-				GameObject door = BuildExit(exit.DoorName, plane, exit.Side, position, false, true);
-				// The wing's slide and jump place, shared by the exits on that side, found by the exit's name less its number.
-				string wing = exit.DoorName.TrimEnd("0123456789".ToCharArray());
-				if (plane.Find(exit.SlideName ?? wing + "Slide") == null) {
-					GameObject slide = Make(exit.SlideName ?? wing + "Slide", plane, true, typeof(AudioSource), typeof(Slide));
-					slide.transform.localPosition = position + new Vector3(exit.Side == SideType.Left ? -4f : 4f, -1f, -2f);
-					slide.transform.localRotation = door.transform.localRotation;
-					AddSlideModel(slide);
-					Make(wing + "JumpPlace", plane, true, typeof(JumpPlace)).transform.localPosition = position + new Vector3(exit.Side == SideType.Left ? -5f : 5f, -1f, 2f);
-				}
+				BuildExit(exit.DoorName, plane, exit.Side, new Vector3(exit.Side == SideType.Left ? -halfWidth : halfWidth, 0f, z), false, true);
 			}
 
 			// The aisles: a full-width one across each floor-level exit group, one along the aisle beside the
@@ -264,12 +254,12 @@ namespace EvacGameHost {
 		}
 
 		/// <summary>
-		/// An exit facing out of its side: Door with the door model and hand target (a floor-level exit also its
-		/// Slide, with the slide model, and JumpPlace), and the places the behaviours and the error manager find under it.
+		/// An exit facing out of its side: Door (and Slide, with its slide model) with the door model and hand
+		/// target, and the places the behaviours and the error manager find under it.
 		/// </summary>
-		private static GameObject BuildExit(string name, Transform plane, SideType side, Vector3 position, bool floorLevel, bool onWings) {
+		private static void BuildExit(string name, Transform plane, SideType side, Vector3 position, bool floorLevel, bool onWings) {
 			float outward = side == SideType.Left ? -1f : 1f;
-			GameObject exit = Make(name, plane, true, typeof(AudioSource), typeof(Door));
+			GameObject exit = Make(name, plane, true, typeof(AudioSource), typeof(Door), typeof(Slide), typeof(JumpPlace));
 			exit.transform.localPosition = position;
 			exit.transform.localRotation = Quaternion.Euler(0f, 90f * outward, 0f);
 			Door door = exit.GetComponent<Door>();
@@ -277,11 +267,14 @@ namespace EvacGameHost {
 			door.handTarget = Make("HandTarget", exit.transform).transform;
 			door.isFloorLevel = floorLevel;
 			door.isOnWings = onWings;
-			if (floorLevel) {
-				exit.AddComponent<Slide>();
-				exit.AddComponent<JumpPlace>();
-				AddSlideModel(exit);
-			}
+			// The slide runs outwards and down from the sill to the ground.
+			GameObject slide = Make("SlideModel", exit.transform, true, typeof(Animator), typeof(MeshRenderer), typeof(BoxCollider));
+			slide.transform.localPosition = new Vector3(0f, -2.5f, 3f);
+			slide.transform.localRotation = Quaternion.Euler(-30f, 0f, 0f);
+			slide.transform.localScale = new Vector3(1.5f, 0.3f, 6f);
+			slide.GetComponent<BoxCollider>().enabled = false;
+			Make("SlideCollider", slide.transform, false);
+			exit.GetComponent<Slide>().slideGameObject = slide;
 			// Local z points out of the cabin: inside places at negative z, outside ones at positive z.
 			Place("InsideRespawnPlace", exit.transform, new Vector3(0f, 0f, -1.5f), 180f);
 			Place("AislePlace", exit.transform, new Vector3(0f, 0f, -1f), 180f);
@@ -291,18 +284,6 @@ namespace EvacGameHost {
 			Place("JumpPlace", exit.transform, new Vector3(0f, 0f, 0.5f), 0f);
 			Transform crewPlace = Place("CrewPlace", exit.transform, new Vector3(side == SideType.Left ? 0.8f : -0.8f, 0f, -0.6f), 180f);
 			Place("CrewHandle", crewPlace, new Vector3(0f, 1.2f, 0.4f), 0f);
-			return exit;
-		}
-
-		/// <summary>The slide model of a Slide: out of the holder (its local z) and down to the ground, with its collider child.</summary>
-		private static void AddSlideModel(GameObject holder) {
-			GameObject slide = Make("SlideModel", holder.transform, true, typeof(Animator), typeof(MeshRenderer), typeof(BoxCollider));
-			slide.transform.localPosition = new Vector3(0f, -2.5f, 3f);
-			slide.transform.localRotation = Quaternion.Euler(-30f, 0f, 0f);
-			slide.transform.localScale = new Vector3(1.5f, 0.3f, 6f);
-			slide.GetComponent<BoxCollider>().enabled = false;
-			Make("SlideCollider", slide.transform, false);
-			holder.GetComponent<Slide>().slideGameObject = slide;
 		}
 
 		/// <summary>An empty placeholder at a local position and yaw.</summary>
