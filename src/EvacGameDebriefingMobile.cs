@@ -193,7 +193,7 @@ public class EvacGameDebriefingMobile : MonoBehaviour
 	IEnumerator FadeAndLoadLevel ()
 	{
 		string levelName = string.Empty;
-		// A levelNum outside 0 to 4 leaves the name empty.
+		// A levelNum outside 0 to 6 leaves the name empty.
 		switch (EvacGameLogger.loggerInstance.levelNum) {
 		case 0:
 			levelName = "EG00_Tutorial_A320";
@@ -209,6 +209,12 @@ public class EvacGameDebriefingMobile : MonoBehaviour
 			break;
 		case 4:
 			levelName = "EG04_Survivor";
+			break;
+		case 5:
+			levelName = "EG05_RejectedTakeOff";
+			break;
+		case 6:
+			levelName = "EG06_CabinSmoke";
 			break;
 		}
 		// The logger is destroyed before reloading, so the replayed level starts with a fresh one.

@@ -33,7 +33,6 @@ public class PausePanel : MonoBehaviour
         pauseButton = transform.Find("PauseButton").gameObject;
         pauseMenu = transform.Find("PauseMenu").gameObject;
         pauseButton.SetActive(true);
-        pauseMenu.SetActive(false);
 
         toggleActiveSprite = Resources.Load<Sprite>("Toggle_Active");
         toggleDeactiveSprite = Resources.Load<Sprite>("Toggle_Deactive");
@@ -122,6 +121,8 @@ public class PausePanel : MonoBehaviour
 
             PlayerPrefs.Save();
         }
+        // Hidden only now: GameObject.Find above skips the menu's children once it is inactive.
+        pauseMenu.SetActive(false);
     }
 
     public void PauseGame()

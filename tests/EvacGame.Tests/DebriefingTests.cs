@@ -1,0 +1,107 @@
+using System;
+using System.Reflection;
+using EvacGameHost;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Fatal = EvacGameErrorManager.FatalErrorCause;
+using NonFatal = EvacGameErrorManager.NonFatalErrorCause;
+
+namespace EvacGame.Tests {
+	public class DebriefingTests {
+		/// <summary>
+		/// The state a finished run leaves, then the debriefing: the logger (kept across scenes) of the level,
+		/// scored after the seconds played with the given errors, and the level's error manager with its texts.
+		/// </summary>
+		private static void Debrief(Play play, int level, float seconds, Fatal[] fatal, NonFatal[] nonFatal) {
+			EvacGameErrorManager errors = Scenes.Make("ErrorManager", null, true, typeof(EvacGameErrorManager)).GetComponent<EvacGameErrorManager>();
+			try {
+				// Start fills the error texts before it looks for the level's objects, which aren't here.
+				typeof(EvacGameErrorManager).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(errors, null);
+			} catch (TargetInvocationException) {
+			}
+			EvacGameLogger logger = Scenes.Make("Logger", null, true, typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
+			logger.levelNum = level;
+			logger.playSeconds = seconds;
+			foreach (Fatal cause in fatal)
+				logger.AddLogEvent(new EvacGameFatalErrorLogEvent(DateTime.Now, Vector3.zero, cause));
+			foreach (NonFatal cause in nonFatal)
+				logger.AddLogEvent(new EvacGameNonFatalErrorLogEventType(DateTime.Now, Vector3.zero, cause));
+			logger.SaveLog(true);
+			play.Session.Start("EG_Debriefing_Mobile");
+			play.Session.Wait(1.5f);
+		}
+
+		private static string Text(string path) {
+			return GameObject.Find(path).GetComponent<Text>().text;
+		}
+
+		[Fact]
+		public void ErrorPageListsTheErrorsThenTheScorePageThenTheMenuAndReplayReloadsTheLevel() {
+			using (var play = new Play()) {
+				Debrief(play, 1, 190.5f, new[] { Fatal.NoSeatBeltLanding }, new[] { NonFatal.TakenLuggage, NonFatal.TakenLuggage, NonFatal.WrongDirection });
+				string content = "Canvas/Debriefing/ErrorDebriefing/Base/Scroll/Viewport/Content/";
+				Assert.Contains("拿了行李\n", Text(content + "ErrorDescriptionText"));
+				Assert.Equal("x1\nx2\nx1\n", Text(content + "ErrorMultiplierText"));
+				Assert.Equal("+15\n+10\n+5\n", Text(content + "ErrorPenaltyText"));
+				Assert.Equal("0分30秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/PenaltyTime"));
+				Assert.Equal("3分10秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/EvacuationTime"));
+				Assert.Null(GameObject.Find("ScoreDebriefing"));
+
+				Assert.True(play.Session.Tap("ForwardPressed"));
+				Assert.Null(GameObject.Find("ErrorDebriefing"));
+				Assert.Equal("3分 40秒", Text("Canvas/Debriefing/ScoreDebriefing/Base/TimeScore"));
+				Assert.False(GameObject.Find("ScoreDebriefing").GetComponent<Animator>().GetBool("Trophy"));
+
+				Assert.True(play.Session.Tap("Replay"));
+				play.Session.Wait(1f);
+				Assert.Equal("EG01_Overrun_777", play.Scene);
+				Assert.False(EvacGameLogger.loggerInstance);
+			}
+		}
+
+		[Fact]
+		public void CleanRunShowsTheTrophyThenTheRatingPanelOnceAfterLevelTwo() {
+			using (var play = new Play()) {
+				Debrief(play, 2, 100f, new Fatal[0], new NonFatal[0]);
+				Assert.Null(GameObject.Find("ErrorDebriefing"));
+				Assert.True(GameObject.Find("ScoreDebriefing").GetComponent<Animator>().GetBool("Trophy"));
+				Assert.Null(GameObject.Find("TrophyLabelNone"));
+				Assert.True(play.Session.Tap("ForwardPressed"));
+				Assert.Null(GameObject.Find("ScoreDebriefing"));
+				Assert.True(play.Session.Tap("OpenStore"));
+				Assert.True(play.Session.Tap("SendFeedback"));
+				Assert.Contains("[log] OpenURL https://play.google.com/store/apps/details?id=com.example.prepareforimpact", play.Output);
+				Assert.Contains("[log] OpenURL mailto:feedback@studio.example?subject=Prepare%20for%20Impact%20-%20Feedback&body=", play.Output);
+				Assert.True(play.Session.Tap("ForwardPressed"));
+				Assert.Equal(1, PlayerPrefs.GetInt("RatingShown"));
+				play.Session.Wait(1.5f);
+				Assert.Equal("EG_Menu_Mobile", play.Scene);
+			}
+		}
+
+		[Theory]
+		[InlineData(2, 0, "EG_Menu_Mobile")]
+		[InlineData(4, 1, "EG_Test")]
+		public void ForwardFromTheScorePageGoesToTheMenuOrTheSecondTest(int level, int firstTestCompleted, string scene) {
+			using (var play = new Play()) {
+				PlayerPrefs.SetInt("RatingShown", 1);
+				PlayerPrefs.SetInt("FirstTestCompleted", firstTestCompleted);
+				Debrief(play, level, 100f, new Fatal[0], new NonFatal[0]);
+				Assert.True(play.Session.Tap("ForwardPressed"));
+				play.Session.Wait(1.5f);
+				Assert.Equal(scene, play.Scene);
+			}
+		}
+
+		[Fact]
+		public void ReplayAfterTheLastLevelsReloadsThem() {
+			using (var play = new Play()) {
+				Debrief(play, 6, 100f, new Fatal[0], new NonFatal[0]);
+				Assert.True(play.Session.Tap("Replay"));
+				play.Session.Wait(1f);
+				Assert.Equal("EG06_CabinSmoke", play.Scene);
+			}
+		}
+	}
+}
