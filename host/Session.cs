@@ -72,7 +72,7 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
+		/// of that name); "slide Name N" drags that slider to N; "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
 		/// Returns false when the game has quit.
 		/// </summary>
 		public bool Run(string line) {
@@ -82,6 +82,10 @@ namespace EvacGameHost {
 			switch (words[0]) {
 				case "tap":
 					Tap(words[1]);
+					Frame();
+					break;
+				case "slide":
+					Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
 					Frame();
 					break;
 				case "key":
@@ -99,6 +103,17 @@ namespace EvacGameHost {
 					break;
 			}
 			return !StandInPlayer.QuitRequested;
+		}
+
+		/// <summary>Drags the active, interactable slider of that name to the value; false when there is none.</summary>
+		public bool Slide(string name, float value) {
+			Slider slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => s.interactable && s.enabled && s.name == name);
+			if (slider == null) {
+				print("[host] no slider to slide: " + name);
+				return false;
+			}
+			slider.value = value;
+			return true;
 		}
 
 		/// <summary>
