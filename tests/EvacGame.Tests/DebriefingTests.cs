@@ -37,26 +37,54 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
-		public void ErrorPageListsTheErrorsThenTheScorePageThenTheMenuAndReplayReloadsTheLevel() {
+		public void RunWithAnErrorIsDebriefedErrorsFirstThenScoreAndReplayed() {
 			using (var play = new Play()) {
-				Debrief(play, 1, 190.5f, new[] { Fatal.NoSeatBeltLanding }, new[] { NonFatal.TakenLuggage, NonFatal.TakenLuggage, NonFatal.WrongDirection });
+				play.Session.Start("EG01_Overrun_777");
+				// Belted and braced, then out by door 3L after taking the luggage from the shelf (a non-fatal error).
+				foreach (string line in new[] { "wait 22", "do FastenSeatBelt", "wait 50", "do Brace", "wait 24", "do Unbrace", "wait 2", "do UnfastenSeatBelt", "wait 2", "do StandUp", "wait 2", "do StepOnAisle", "wait 2", "do TakeLuggage", "wait 3", "do DropLuggage", "wait 1", "hold Horizontal 1 0.92", "hold Vertical 1 9.5", "hold Horizontal -1 0.97", "hold Vertical 1 1", "do JumpAndSlide 3L", "wait 6" })
+					play.Session.Run(line);
+				StandInPlayer.SetAxis("Vertical", 1f);
+				Assert.True(play.Until(() => play.Scene == "EG_Debriefing_Mobile", 30));
+				StandInPlayer.SetAxis("Vertical", 0f);
+				play.Session.Wait(1.5f);
+				EvacGameLogger logger = EvacGameLogger.loggerInstance;
 				string content = "Canvas/Debriefing/ErrorDebriefing/Base/Scroll/Viewport/Content/";
-				Assert.Contains("拿了行李\n", Text(content + "ErrorDescriptionText"));
-				Assert.Equal("x1\nx2\nx1\n", Text(content + "ErrorMultiplierText"));
-				Assert.Equal("+15\n+10\n+5\n", Text(content + "ErrorPenaltyText"));
-				Assert.Equal("0分30秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/PenaltyTime"));
-				Assert.Equal("3分10秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/EvacuationTime"));
+				Assert.Equal(EvacGameErrorManager.errorManagerInstance.GetNonFatalErrorMessage(NonFatal.TakenLuggage) + "\n", Text(content + "ErrorDescriptionText"));
+				Assert.Equal("x1\n", Text(content + "ErrorMultiplierText"));
+				Assert.Equal("+5\n", Text(content + "ErrorPenaltyText"));
+				Assert.Equal("0分05秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/PenaltyTime"));
+				Assert.Equal((int)logger.playSeconds / 60 + "分" + ((int)logger.playSeconds % 60).ToString("00") + "秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/EvacuationTime"));
 				Assert.Null(GameObject.Find("ScoreDebriefing"));
 
 				Assert.True(play.Session.Tap("ForwardPressed"));
 				Assert.Null(GameObject.Find("ErrorDebriefing"));
-				Assert.Equal("3分 40秒", Text("Canvas/Debriefing/ScoreDebriefing/Base/TimeScore"));
-				Assert.False(GameObject.Find("ScoreDebriefing").GetComponent<Animator>().GetBool("Trophy"));
+				Assert.Equal(logger.timeScore / 60 + "分 " + (logger.timeScore % 60).ToString("00") + "秒", Text("Canvas/Debriefing/ScoreDebriefing/Base/TimeScore"));
+				Assert.True(GameObject.Find("ScoreDebriefing").GetComponent<Animator>().GetBool("Trophy"));
 
 				Assert.True(play.Session.Tap("Replay"));
 				play.Session.Wait(1f);
 				Assert.Equal("EG01_Overrun_777", play.Scene);
-				Assert.False(EvacGameLogger.loggerInstance);
+				Assert.False(logger);
+				Assert.Equal(1, EvacGameLogger.loggerInstance.levelNum);
+			}
+		}
+
+		[Fact]
+		public void ErrorPageListsFatalAndNonFatalErrorsThenTheScorePageWithoutTrophyThenTheMenu() {
+			using (var play = new Play()) {
+				Debrief(play, 1, 190.5f, new[] { Fatal.NoSeatBeltLanding }, new[] { NonFatal.TakenLuggage, NonFatal.TakenLuggage, NonFatal.WrongDirection });
+				string content = "Canvas/Debriefing/ErrorDebriefing/Base/Scroll/Viewport/Content/";
+				Assert.Equal("x1\nx2\nx1\n", Text(content + "ErrorMultiplierText"));
+				Assert.Equal("+15\n+10\n+5\n", Text(content + "ErrorPenaltyText"));
+				Assert.Equal("0分30秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/PenaltyTime"));
+				Assert.Equal("3分10秒", Text("Canvas/Debriefing/ErrorDebriefing/Base/EvacuationTime"));
+				Assert.True(play.Session.Tap("ForwardPressed"));
+				Assert.Equal("3分 40秒", Text("Canvas/Debriefing/ScoreDebriefing/Base/TimeScore"));
+				Assert.False(GameObject.Find("ScoreDebriefing").GetComponent<Animator>().GetBool("Trophy"));
+				Assert.NotNull(GameObject.Find("TrophyLabelNone"));
+				Assert.True(play.Session.Tap("ForwardPressed"));
+				play.Session.Wait(1.5f);
+				Assert.Equal("EG_Menu_Mobile", play.Scene);
 			}
 		}
 
@@ -98,6 +126,8 @@ namespace EvacGame.Tests {
 		public void ReplayAfterTheLastLevelsReloadsThem() {
 			using (var play = new Play()) {
 				Debrief(play, 6, 100f, new Fatal[0], new NonFatal[0]);
+				// Which scene is asked for is what counts here: an empty scene stands for each.
+				StandInPlayer.SceneBuilder = name => () => { };
 				Assert.True(play.Session.Tap("Replay"));
 				play.Session.Wait(1f);
 				Assert.Equal("EG06_CabinSmoke", play.Scene);
