@@ -32,6 +32,13 @@ namespace EvacGame.Tests {
 			play.Session.Wait(1.5f);
 		}
 
+		/// <summary>Walks forward until the condition holds.</summary>
+		private static void Walk(Play play, Func<bool> until) {
+			StandInPlayer.SetAxis("Vertical", 1f);
+			Assert.True(play.Until(until, 30));
+			StandInPlayer.SetAxis("Vertical", 0f);
+		}
+
 		private static string Text(string path) {
 			return GameObject.Find(path).GetComponent<Text>().text;
 		}
@@ -41,11 +48,16 @@ namespace EvacGame.Tests {
 			using (var play = new Play()) {
 				play.Session.Start("EG01_Overrun_777");
 				// Belted and braced, then out by door 3L after taking the luggage from the shelf (a non-fatal error).
-				foreach (string line in new[] { "wait 22", "do FastenSeatBelt", "wait 50", "do Brace", "wait 24", "do Unbrace", "wait 2", "do UnfastenSeatBelt", "wait 2", "do StandUp", "wait 2", "do StepOnAisle", "wait 2", "do TakeLuggage", "wait 3", "do DropLuggage", "wait 1", "hold Horizontal 1 0.92", "hold Vertical 1 9.5", "hold Horizontal -1 0.97", "hold Vertical 1 1", "do JumpAndSlide 3L", "wait 6" })
+				foreach (string line in new[] { "wait 22", "do FastenSeatBelt", "wait 50", "do Brace", "wait 24", "do Unbrace", "wait 2", "do UnfastenSeatBelt", "wait 2", "do StandUp", "wait 2", "do StepOnAisle", "wait 2", "do TakeLuggage", "wait 3", "do DropLuggage", "wait 1", "hold Horizontal 1 0.92" })
 					play.Session.Run(line);
-				StandInPlayer.SetAxis("Vertical", 1f);
-				Assert.True(play.Until(() => play.Scene == "EG_Debriefing_Mobile", 30));
-				StandInPlayer.SetAxis("Vertical", 0f);
+				UserPassenger user = SimulationManager.simulationManagerInstance.userPassenger;
+				// Into the cross aisle of doors 3, past where it meets the aisle behind.
+				Walk(play, () => user.currentAisles.Count == 1 && user.currentAisles[0].aisleName == Aisle.AisleName.Doors3);
+				play.Session.Run("hold Horizontal -1 0.97");
+				Walk(play, () => UnityEngine.Object.FindObjectOfType<UserControls>().GetOfferedBehaviors().Exists(b => b.Name == "JumpAndSlide"));
+				Assert.True(play.Session.Choose("JumpAndSlide", "3L"));
+				play.Session.Wait(6f);
+				Walk(play, () => play.Scene == "EG_Debriefing_Mobile");
 				play.Session.Wait(1.5f);
 				EvacGameLogger logger = EvacGameLogger.loggerInstance;
 				string content = "Canvas/Debriefing/ErrorDebriefing/Base/Scroll/Viewport/Content/";
