@@ -73,7 +73,8 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends. In a level:
+		/// of that name); "slide Name N" drags that slider to N; "key Escape" presses a key; "wait N" runs N seconds;
+		/// "quit" ends. In a level:
 		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
 		/// one of that name (and target) through UserControls.SelectBehavior; "where" tells where the user stands, faces
 		/// and which aisles they are in; "hold Axis Value N" holds an input
@@ -88,6 +89,10 @@ namespace EvacGameHost {
 			switch (words[0]) {
 				case "tap":
 					Tap(words[1]);
+					Frame();
+					break;
+				case "slide":
+					Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
 					Frame();
 					break;
 				case "key":
@@ -122,6 +127,17 @@ namespace EvacGameHost {
 					break;
 			}
 			return !StandInPlayer.QuitRequested;
+		}
+
+		/// <summary>Drags the active, interactable slider of that name to the value; false when there is none.</summary>
+		public bool Slide(string name, float value) {
+			Slider slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => s.interactable && s.enabled && s.name == name);
+			if (slider == null) {
+				print("[host] no slider to slide: " + name);
+				return false;
+			}
+			slider.value = value;
+			return true;
 		}
 
 		/// <summary>
@@ -174,11 +190,11 @@ namespace EvacGameHost {
 		private bool screenDark;
 
 		/// <summary>
-		/// In a level, prints what the player sees and hears: each text that appears or changes (the subtitles, the
+		/// In a level or the debriefing, prints what the player sees and hears: each text that appears or changes (the subtitles, the
 		/// tip after a fatal error), the screen fading to black and back, and each clip a source starts playing.
 		/// </summary>
 		private void WatchLevelScreen() {
-			if (SimulationManager.simulationManagerInstance == null)
+			if (SimulationManager.simulationManagerInstance == null && UnityEngine.Object.FindObjectOfType<EvacGameDebriefingMobile>() == null)
 				return;
 			foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
 				string shown = text.enabled && text.color.a > 0f ? text.text ?? string.Empty : string.Empty;
