@@ -1,5 +1,8 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace EvacGameHost {
 	public static partial class Scenes {
@@ -7,12 +10,136 @@ namespace EvacGameHost {
 		private static void BuildAirbusA320() {
 		}
 
-		/// <summary>The level editor scene.</summary>
+		/// <summary>
+		/// The level editor scene: the panels under the LevelEditor's canvas, in the editor's order, each with Next and
+		/// Back; the toggles named as the editor reads them (P place, D damage, F fire, S dynamics, M map area, O, L, C
+		/// passengers, luggage, crew), made from the scenario types; the loading panel with its touch-to-start button.
+		/// </summary>
 		private static void BuildLevelEditor() {
+			MakeEditorBase();
+			GameObject canvas = Make("Canvas", null, true, typeof(LevelEditor));
+			LevelEditor editor = canvas.GetComponent<LevelEditor>();
+			editor.locationMenu = MakeEditorPanel("LocationPanel", canvas.transform, editor.Next, editor.Back);
+			foreach (string place in new[] { "AirportRunway", "AirportOverrunArea", "WildField", "River" })
+				MakeToggle("P" + place + "Toggle", editor.locationMenu.transform, editor.ChangePlaceToggle);
+			editor.componentMenu = MakeEditorPanel("ComponentPanel", canvas.transform, editor.Next, editor.Back);
+			foreach (string component in Enum.GetNames(typeof(Schemas.ElevgenAircraftComponentType))) {
+				if (!component.EndsWith("Engine"))
+					MakeToggle("D" + component + "Toggle", editor.componentMenu.transform, editor.ChangeDamageToggle);
+				if (!component.EndsWith("Wing"))
+					MakeToggle("F" + component + "Toggle", editor.componentMenu.transform, editor.ChangeComponentFireToggle);
+			}
+			editor.dangerMenu = MakeEditorPanel("DangerPanel", canvas.transform, editor.Next, editor.Back);
+			foreach (string dynamics in new[] { "FireAndSmokeFromHeadToTail", "FireAndSmokeFromTailToHead", "FireAndSmokeFromWingsToHeadAndTail", "SmokeFromHeadToTail", "SmokeFromTailToHead", "None" })
+				MakeToggle("S" + dynamics + "Toggle", editor.dangerMenu.transform, editor.ChangeFireSmokeDynamicsToggle);
+			editor.userLocationMenu = MakeEditorPanel("UserLocationPanel", canvas.transform, editor.Next, editor.Back);
+			for (int i = 0; i < 6; i++)
+				MakeToggle("M" + i + "Toggle", editor.userLocationMenu.transform, editor.ChangeMapPlaceToggle);
+			editor.passengersMenu = MakeEditorPanel("PassengersAndCrewPanel", canvas.transform, editor.Next, editor.Back);
+			for (int i = 0; i < 3; i++) {
+				MakeToggle("O" + i + "Toggle", editor.passengersMenu.transform, editor.ChangeOtherPassengersToggle);
+				MakeToggle("L" + i + "Toggle", editor.passengersMenu.transform, editor.ChangeLuggageToggle);
+				MakeToggle("C" + i + "Toggle", editor.passengersMenu.transform, editor.ChangeCrewToggle);
+			}
+			editor.loadingMenu = MakeMenuPanel("LoadingPanel", canvas.transform);
+			Make("LoadingText", editor.loadingMenu.transform, true, typeof(Text));
+			MakeButton("TouchToStartButton", editor.loadingMenu.transform, editor.ContinueToScene);
 		}
 
-		/// <summary>The scenario editor scene.</summary>
+		/// <summary>
+		/// The scenario editor scene: the ElevgenUI object (kept into the simulation) and the canvas of its panels, which
+		/// the buttons open in turn: new or load, initial data, damage, danger, passengers and crew, simulate (which saves),
+		/// and the load list of the saved files with its entry template.
+		/// </summary>
 		private static void BuildElevgenUI() {
+			MakeEditorBase();
+			ElevgenUI ui = Make("ElevgenUI", null, true, typeof(ElevgenUI)).GetComponent<ElevgenUI>();
+			Transform canvas = Make("Canvas").transform;
+			MobileMenu newOrLoad = MakeMenuPanel("NewOrLoadPanel", canvas);
+			MobileMenu initialData = MakeMenuPanel("InitialDataPanel", canvas);
+			MobileMenu damage = MakeMenuPanel("DamagePanel", canvas);
+			MobileMenu danger = MakeMenuPanel("DangerPanel", canvas);
+			MobileMenu passengersAndCrew = MakeMenuPanel("PassengersAndCrewPanel", canvas);
+			MobileMenu simulate = MakeMenuPanel("SimulatePanel", canvas);
+			MobileMenu load = MakeMenuPanel("LoadPanel", canvas);
+			ui.createOrNewMenu = newOrLoad;
+			ui.initialDataMenu = initialData;
+
+			MakeButton("NewButton", newOrLoad.transform, ui.CreateNewScenario);
+			MakeButton("LoadButton", newOrLoad.transform, () => ui.ShowMenu(load));
+
+			Make("NameInputField", initialData.transform, true, typeof(InputField));
+			Make("DescriptionInputField", initialData.transform, true, typeof(InputField));
+			Dropdown place = Make("PlaceDropdown", initialData.transform, true, typeof(Dropdown)).GetComponent<Dropdown>();
+			place.captionText = Make("Label", place.transform, true, typeof(Text)).GetComponent<Text>();
+			MakeNextAndBack(ui, initialData, damage, newOrLoad);
+
+			foreach (string component in Enum.GetNames(typeof(Schemas.ElevgenAircraftComponentType)))
+				MakeToggle("D" + component + "Toggle", damage.transform, ui.ChangeDamageToggle);
+			MakeNextAndBack(ui, damage, danger, initialData);
+
+			foreach (string component in Enum.GetNames(typeof(Schemas.ElevgenAircraftComponentType)))
+				MakeToggle("F" + component + "Toggle", danger.transform, ui.ChangeComponentFireToggle);
+			Make("WaterInputField", danger.transform, true, typeof(InputField));
+			foreach (string prefix in new[] { "F", "S" }) {
+				MakeToggle(prefix == "F" ? "FireToggle" : "SmokeToggle", danger.transform, ui.ChangeFireSmokeToggle);
+				Make(prefix + "CoverPanel", danger.transform, true, typeof(Image));
+				foreach (string range in new[] { "Range1Pre", "Range2Pre", "Range1Post", "Range2Post" })
+					MakeSlider(prefix + range + "Slider", Make(prefix + range + "Panel", danger.transform).transform, ui.ChangeFireAndSmokeSlider);
+				Make(prefix + "TimeInputField", danger.transform, true, typeof(InputField));
+			}
+			MakeNextAndBack(ui, danger, passengersAndCrew, damage);
+
+			foreach (string share in new[] { "UserSeatLength", "UserSeatWidth", "OccupiedSeats", "TakeLuggage", "InjuredCrew" })
+				MakeSlider("Slider", Make(share + "PercentagePanel", passengersAndCrew.transform).transform, ui.ChangePassenderAndCrewSlider);
+			MakeNextAndBack(ui, passengersAndCrew, simulate, danger);
+
+			MakeButton("SimulateButton", simulate.transform, ui.StartSimulation);
+			MakeButton("BackButton", simulate.transform, () => ui.ShowMenu(passengersAndCrew));
+
+			Make("ScenariosContent", load.transform, true, typeof(RectTransform));
+			Button entry = MakeButton("ScenarioEntryPanelTemplate", load.transform, ui.ChangeExistingScenarioSelection);
+			Make("NameText", entry.transform, true, typeof(Text));
+			Make("DescriptionText", entry.transform, true, typeof(Text));
+			MakeButton("SimulateButton", load.transform, ui.StartSimulation);
+			MakeButton("EditButton", load.transform, () => ui.ShowMenu(initialData));
+			MakeButton("BackButton", load.transform, () => ui.ShowMenu(newOrLoad));
+		}
+
+		/// <summary>The editors' event system (the toggles' handlers read the one clicked) and their fade.</summary>
+		private static void MakeEditorBase() {
+			Make("EventSystem", null, true, typeof(EventSystem));
+			Make("Fade", null, true, typeof(Image), typeof(FadeInOut));
+		}
+
+		/// <summary>A closed panel that the editors open and close.</summary>
+		private static MobileMenu MakeMenuPanel(string name, Transform parent) {
+			return Make(name, parent, false, typeof(RectTransform), typeof(CanvasGroup), typeof(MobileMenu)).GetComponent<MobileMenu>();
+		}
+
+		/// <summary>A closed level editor panel with its Next and Back buttons.</summary>
+		private static MobileMenu MakeEditorPanel(string name, Transform parent, UnityAction next, UnityAction back) {
+			MobileMenu panel = MakeMenuPanel(name, parent);
+			MakeButton("NextButton", panel.transform, next);
+			MakeButton("BackButton", panel.transform, back);
+			return panel;
+		}
+
+		/// <summary>The scenario editor panel's Next and Back buttons, which open the panels after and before it.</summary>
+		private static void MakeNextAndBack(ElevgenUI ui, MobileMenu panel, MobileMenu next, MobileMenu back) {
+			MakeButton("NextButton", panel.transform, () => ui.ShowMenu(next));
+			MakeButton("BackButton", panel.transform, () => ui.ShowMenu(back));
+		}
+
+		/// <summary>A toggle under parent whose change calls the handler.</summary>
+		private static void MakeToggle(string name, Transform parent, UnityAction<bool> handler) {
+			Make(name, parent, true, typeof(Toggle)).GetComponent<Toggle>().onValueChanged.AddListener(handler);
+		}
+
+		/// <summary>A 0–100 slider under its panel, beside the panel's value text, whose change calls the handler.</summary>
+		private static void MakeSlider(string name, Transform panel, UnityAction<float> handler) {
+			Make(name, panel, true, typeof(Slider)).GetComponent<Slider>().onValueChanged.AddListener(handler);
+			Make("ValueText", panel, true, typeof(Text));
 		}
 	}
 }

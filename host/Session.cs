@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -72,7 +73,8 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
+		/// of that name, or clicks the toggle of that name); "set Name value" types into the input field, drags the slider or
+		/// picks the dropdown option of that name; "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
 		/// Returns false when the game has quit.
 		/// </summary>
 		public bool Run(string line) {
@@ -91,6 +93,10 @@ namespace EvacGameHost {
 				case "wait":
 					Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 					break;
+				case "set":
+					Set(words[1], string.Join(" ", words.Skip(2)));
+					Frame();
+					break;
 				case "quit":
 					Application.Quit();
 					break;
@@ -102,8 +108,8 @@ namespace EvacGameHost {
 		}
 
 		/// <summary>
-		/// Clicks the first active, interactable button that calls the handler, or that has that name.
-		/// Returns false when no such button is on screen.
+		/// Clicks the first active, interactable button that calls the handler, or that has that name, else the toggle
+		/// of that name, selecting it as a click does. Returns false when no such button or toggle is on screen.
 		/// </summary>
 		public bool Tap(string handler) {
 			foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
@@ -111,12 +117,40 @@ namespace EvacGameHost {
 					continue;
 				bool calls = Enumerable.Range(0, button.onClick.GetPersistentEventCount()).Any(i => button.onClick.GetPersistentMethodName(i) == handler);
 				if (calls || button.name == handler) {
+					EventSystem.current?.SetSelectedGameObject(button.gameObject);
 					button.onClick.Invoke();
+					return true;
+				}
+			}
+			foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>()) {
+				if (toggle.name == handler && toggle.interactable && toggle.enabled) {
+					EventSystem.current?.SetSelectedGameObject(toggle.gameObject);
+					toggle.isOn = !toggle.isOn;
 					return true;
 				}
 			}
 			print("[host] no button to tap: " + handler);
 			return false;
+		}
+
+		/// <summary>
+		/// Types the value into the active input field of that name (or "parent/name"), drags the slider to the value,
+		/// or picks the dropdown option with that text, selecting it as a touch does. Returns false when there is none.
+		/// </summary>
+		public bool Set(string name, string value) {
+			Selectable widget = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(w => w.interactable && (w.name == name || w.transform.parent?.name + "/" + w.name == name));
+			if (widget == null) {
+				print("[host] nothing to set: " + name);
+				return false;
+			}
+			EventSystem.current?.SetSelectedGameObject(widget.gameObject);
+			if (widget is InputField field)
+				field.text = value;
+			else if (widget is Slider slider)
+				slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+			else if (widget is Dropdown dropdown)
+				dropdown.value = dropdown.options.FindIndex(option => option.text == value);
+			return true;
 		}
 	}
 }

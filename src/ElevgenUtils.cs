@@ -199,7 +199,7 @@ public class ElevgenUtils{
 		errorExpectedFrequencies[(int)Schemas.ErrorType.NoLifeVest] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenNoTakeLifeVestPercentage;
 		errorExpectedFrequencies[(int)Schemas.ErrorType.InflateOnSeat] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenInflateLifeVestOnSeatPercentage;
 		errorExpectedFrequencies[(int)Schemas.ErrorType.AisleInflation] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenInflateLifeVestAfterAislePercentage;
-		errorExpectedFrequencies[(int)Schemas.ErrorType.ClaimLuggage] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenTakeLuggagePercentage;
+		errorExpectedFrequencies[(int)Schemas.ErrorType.TakeLuggage] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenTakeLuggagePercentage;
 		errorExpectedFrequencies[(int)Schemas.ErrorType.NonReachableExit] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenNonClosestExitPercentage;
 		errorExpectedFrequencies[(int)Schemas.ErrorType.IgnoreSmoke] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenIgnoreSmokePercentage;
 		errorExpectedFrequencies[(int)Schemas.ErrorType.IgnoreFlames] = elevgenScenario.ElevgenPassengersAndCrew.ElevgenIgnoreFlamesPercentage;

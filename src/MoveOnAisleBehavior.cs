@@ -339,7 +339,7 @@ public class MoveOnAisleBehavior : MelmevelBehavior
             {
                 if ((SimulationManager.simulationManagerInstance as SimulationManagerForMG) != null)
                 {
-                    collidedUP.ListenUnusableExits(myPassenger.unusableExits);
+                    collidedUP.ListenUnusableExits(myPerson.unusableExits);
                 }
 
                 // Will stop only if seated is with stopped, or seat is null (not seated, standing somewhere in the scene)
@@ -355,7 +355,7 @@ public class MoveOnAisleBehavior : MelmevelBehavior
                 {
                     if ((SimulationManager.simulationManagerInstance as SimulationManagerForMG) != null)
                     {
-                        collidedPas.ListenUnusableExits(myPassenger.unusableExits);
+                        collidedPas.ListenUnusableExits(myPerson.unusableExits);
                     }
                     collidedPassengers.Add(collidedPas);
                 }

@@ -374,6 +374,7 @@ public class SimulationManager : MonoBehaviour {
 			passengers[i].AssignInitialSeat(airplane.FindSeat(initialSeat.Row, initialSeat.Column));
 			passengers[i].transform.localPosition = Vector3.zero;
 			passengers[i].behaviorEventQueue = new Queue<PersonBehaviorEventType>(emergencyScenario.DynamicData.PassengersTracks[i].PersonBehaviorEvent);
+			passengers[i].errorType = emergencyScenario.DynamicData.PassengersTracks[i].Error;
 		}
 		// Templates are dropped after use. ChoosePassengerModel reads passengerModels and must not
 		// be called after this point.
