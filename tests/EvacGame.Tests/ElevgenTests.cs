@@ -20,6 +20,41 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
+		public void RandomScenariosKeepTheGeneratorsRules() {
+			using (var play = new Play()) {
+				PlaceType lastPlace = PlaceType.None;
+				bool? lastLeft = null;
+				for (int i = 0; i < 200; i++) {
+					ElevgenScenarioType scenario = new GameObject("ElevgenRandom", typeof(ElevgenRandom)).GetComponent<ElevgenRandom>().currentElevgenScenario;
+					Func<ElevgenAircraftComponentType, ElevgenAircraftDamageType> damage = component => Damage(scenario, component);
+					ElevgenPassengersAndCrewType people = scenario.ElevgenPassengersAndCrew;
+					PlaceType place = scenario.ElevgenInitialData.ElevgenPlace;
+					Assert.NotEqual(lastPlace, place);
+					lastPlace = place;
+					bool left = people.ElevgenUserSeatWidthPercentage < 50;
+					Assert.NotEqual(lastLeft, left);
+					lastLeft = left;
+					Assert.False(damage(ElevgenAircraftComponentType.LeftEngine).ElevgenIsBroken || damage(ElevgenAircraftComponentType.RightEngine).ElevgenIsBroken);
+					Assert.False(damage(ElevgenAircraftComponentType.LeftWing).ElevgenIsOnFire || damage(ElevgenAircraftComponentType.RightWing).ElevgenIsOnFire);
+					ElevgenAircraftDamageType head = damage(ElevgenAircraftComponentType.Head), tail = damage(ElevgenAircraftComponentType.Tail);
+					Assert.False(head.ElevgenIsOnFire && !head.ElevgenIsBroken && tail.ElevgenIsOnFire && !tail.ElevgenIsBroken);
+					if (head.ElevgenIsBroken || head.ElevgenIsOnFire)
+						Assert.InRange(people.ElevgenUserSeatLengthPercentage, 0, 60);
+					// The exits the damages leave: head, each wing with its engine, the tail unless it burns intact.
+					int exits = (head.ElevgenIsBroken || head.ElevgenIsOnFire ? 0 : 1) + (tail.ElevgenIsBroken || !tail.ElevgenIsOnFire ? 1 : 0)
+						+ (damage(ElevgenAircraftComponentType.LeftWing).ElevgenIsBroken || damage(ElevgenAircraftComponentType.LeftEngine).ElevgenIsOnFire ? 0 : 1)
+						+ (damage(ElevgenAircraftComponentType.RightWing).ElevgenIsBroken || damage(ElevgenAircraftComponentType.RightEngine).ElevgenIsOnFire ? 0 : 1);
+					if (exits < 3) {
+						Assert.InRange(people.ElevgenOccupiedSeatsPercentage, 10, 20);
+						Assert.InRange(people.ElevgenTakeLuggagePercentage, 0, 10);
+					}
+					Assert.Equal(100 - people.ElevgenTakeLuggagePercentage, people.ElevgenNoErrorPercentage);
+					Assert.Equal(place == PlaceType.River, scenario.ElevgenDanger.ElevgenWaterTimeToReachMaxLevelSpecified);
+				}
+			}
+		}
+
+		[Fact]
 		public void LevelEditorBuildsTheScenarioFromItsToggles() {
 			using (var play = new Play()) {
 				play.Session.Start("LevelEditor");
