@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -6,8 +7,53 @@ using UnityEngine.UI;
 
 namespace EvacGameHost {
 	public static partial class Scenes {
-		/// <summary>The random scenario's and the editors' A320 scene.</summary>
+		/// <summary>
+		/// The random scenario's and the editors' A320 scene: the aircraft scene with SimulationManagerForMG, its cabin
+		/// moved along so that it lies where the translation puts it (the front at MainGearDistanceFromFront, the rear at
+		/// CabinLength behind), the section bottoms, the crew seats at the exits, the wing areas and the wings' slides, the
+		/// flood activator, the audio placeholders the translation fills, and GameOverManager with its retry and exit buttons.
+		/// </summary>
 		private static void BuildAirbusA320() {
+			var manager = (SimulationManagerForMG)BuildAircraftScene(Schemas.AircraftModelType.AirbusA320, typeof(SimulationManagerForMG), null);
+			Schemas.AircraftDefinitionType aircraft = LoadAircraft(Schemas.AircraftModelType.AirbusA320);
+			Transform plane = GameObject.Find("PlaneAndPlaceholders").transform;
+			Transform[] floorExits = aircraft.FloorLevelExits.Select(e => plane.Find(e.Name)).ToArray();
+			float shift = (float)aircraft.MainGearDistanceFromFront - floorExits.Max(e => e.localPosition.z);
+			foreach (Transform child in plane.Cast<Transform>().ToList())
+				child.localPosition += new Vector3(0f, 0f, shift);
+			float front = floorExits.Max(e => e.localPosition.z), rear = floorExits.Min(e => e.localPosition.z), halfWidth = (float)aircraft.CabinWidth / 2f;
+			Make("HeadBottomLevel", plane).transform.localPosition = new Vector3(0f, 0f, front - exitGap);
+			Make("TailBottomLevel", plane).transform.localPosition = new Vector3(0f, 0f, rear - exitGap);
+			foreach (Transform exit in floorExits)
+				Make("CSeat" + exit.name, plane).transform.localPosition = exit.Find("CrewPlace").position - plane.position;
+			float wingZ = aircraft.OverwingExits.Average(e => plane.Find(e.DoorName).localPosition.z);
+			manager.wingColliders = new[] { -1f, 1f }.Select(side => Area(side < 0 ? "LeftWingCollider" : "RightWingCollider", plane, new Vector3(side * (halfWidth + 4f), 0f, wingZ), new Vector3(6f, 2f, 4f)).GetComponent<RedirectCollider>()).ToArray();
+			foreach (Schemas.OverwingExitType exit in aircraft.OverwingExits.GroupBy(e => e.SlideName).Select(g => g.First())) {
+				Slide slide = Make(exit.SlideName, plane, true, typeof(AudioSource), typeof(Slide)).GetComponent<Slide>();
+				slide.transform.localPosition = new Vector3((exit.Side == Schemas.SideType.Left ? -1f : 1f) * (halfWidth + 6f), -1f, wingZ - 2f);
+				slide.slideGameObject = Make("SlideModel", slide.transform, true, typeof(Animator), typeof(MeshRenderer), typeof(BoxCollider));
+				slide.slideGameObject.GetComponent<BoxCollider>().enabled = false;
+				Make("SlideCollider", slide.slideGameObject.transform, false);
+			}
+			BoxCollider water = Make("WaterActivator", plane, true, typeof(BoxCollider), typeof(WaterActivator)).GetComponent<BoxCollider>();
+			water.transform.localPosition = new Vector3(0f, -1f, (front + rear) / 2f);
+			water.size = new Vector3(2f * halfWidth + 2f, 0.5f, front - rear + 2f);
+			water.isTrigger = true;
+
+			Make("PublicAddressSystemEN", plane, true, typeof(AudioSource), typeof(MelmevelAudioSource));
+			Transform sounds = Make("PassengerTriggeredAudioSources", plane).transform;
+			Transform aisleSounds = Make("Aisles", sounds).transform, seatSounds = Make("SeatBlocks", sounds).transform;
+			foreach (Transform aisle in plane.Find("Aisles"))
+				Make("AisleSound" + aisle.name, aisleSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource)).transform.localPosition = aisle.localPosition;
+			foreach (Schemas.SeatRowSetType set in aircraft.SeatRowSets)
+				foreach (string side in new[] { "L", "R" })
+					Make("SeatSound" + set.FromRow + "To" + set.ToRow + side, seatSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource));
+
+			GameOverManager gameOver = Make("GameOverManager", null, true, typeof(GameOverManager)).GetComponent<GameOverManager>();
+			Transform buttons = Make("RetryOrExitButtons", GameObject.Find("MessageTextPanel").transform).transform;
+			MakeButton("ExitToMenu", buttons, gameOver.ExitToMenu);
+			MakeButton("Retry", buttons, gameOver.Retry);
+			Make("Text", MakeButton("NewEdit", buttons, gameOver.NewEdit).transform, true, typeof(Text));
 		}
 
 		/// <summary>
