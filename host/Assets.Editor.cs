@@ -6,6 +6,8 @@ namespace EvacGameHost {
 		/// <summary>The random scenario's and the editors' prefabs and art.</summary>
 		private static UnityEngine.Object BuildEditorAsset(string path, Type type) {
 			switch (path) {
+				case "Prefabs/ElevgenRandom":
+					return Scenes.Make("ElevgenRandom", null, true, typeof(ElevgenRandom));
 				case "Prefabs/ElevgenEditorScenario":
 					return Scenes.Make("ElevgenEditorScenario", null, true, typeof(ElevgenEditorScenario));
 			}

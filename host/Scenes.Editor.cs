@@ -10,8 +10,10 @@ namespace EvacGameHost {
 		/// <summary>
 		/// The random scenario's and the editors' A320 scene: the aircraft scene with SimulationManagerForMG, its cabin
 		/// moved along so that it lies where the translation puts it (the front at MainGearDistanceFromFront, the rear at
-		/// CabinLength behind), the section bottoms, the crew seats at the exits, the wing areas and the wings' slides, the
-		/// flood activator, the audio placeholders the translation fills, and GameOverManager with its retry and exit buttons.
+		/// CabinLength behind), the section bottoms, the crew seats at the exits, the overhead bins over each row's seat
+		/// blocks, the wing areas and the wings' slides, the
+		/// flood activator, the audio placeholders the translation fills, and GameOverManager with the drowning effect and
+		/// its retry and exit buttons.
 		/// </summary>
 		private static void BuildAirbusA320() {
 			var manager = (SimulationManagerForMG)BuildAircraftScene(Schemas.AircraftModelType.AirbusA320, typeof(SimulationManagerForMG), null);
@@ -28,6 +30,12 @@ namespace EvacGameHost {
 				Make("CSeat" + exit.name, plane).transform.localPosition = exit.Find("CrewPlace").position - plane.position;
 			float wingZ = aircraft.OverwingExits.Average(e => plane.Find(e.DoorName).localPosition.z);
 			manager.wingColliders = new[] { -1f, 1f }.Select(side => Area(side < 0 ? "LeftWingCollider" : "RightWingCollider", plane, new Vector3(side * (halfWidth + 4f), 0f, wingZ), new Vector3(6f, 2f, 4f)).GetComponent<RedirectCollider>()).ToArray();
+			foreach (IGrouping<string, Transform> row in plane.Find("Seats").Cast<Transform>().GroupBy(seat => (seat.localPosition.x < 0f ? "L " : "R ") + seat.name.Substring(seat.name.Length - 2))) {
+				BoxCollider bin = Make("OverHeadBin_" + row.Key, plane, true, typeof(BoxCollider)).GetComponent<BoxCollider>();
+				bin.transform.localPosition = new Vector3(row.Average(seat => seat.localPosition.x), 2f, row.First().localPosition.z);
+				bin.size = new Vector3(halfWidth - 0.5f, 0.4f, rowPitch);
+				bin.isTrigger = true;
+			}
 			foreach (Schemas.OverwingExitType exit in aircraft.OverwingExits.GroupBy(e => e.SlideName).Select(g => g.First())) {
 				Slide slide = Make(exit.SlideName, plane, true, typeof(AudioSource), typeof(Slide)).GetComponent<Slide>();
 				slide.transform.localPosition = new Vector3((exit.Side == Schemas.SideType.Left ? -1f : 1f) * (halfWidth + 6f), -1f, wingZ - 2f);
@@ -49,6 +57,7 @@ namespace EvacGameHost {
 				foreach (string side in new[] { "L", "R" })
 					Make("SeatSound" + set.FromRow + "To" + set.ToRow + side, seatSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource));
 
+			Make("DrownEffect", null, true, typeof(DrownEffect));
 			GameOverManager gameOver = Make("GameOverManager", null, true, typeof(GameOverManager)).GetComponent<GameOverManager>();
 			Transform buttons = Make("RetryOrExitButtons", GameObject.Find("MessageTextPanel").transform).transform;
 			MakeButton("ExitToMenu", buttons, gameOver.ExitToMenu);

@@ -19,6 +19,57 @@ namespace EvacGame.Tests {
 			return scenario.ElevgenAircraftDamageSet.Single(d => d.ElevgenAircraftComponent == component);
 		}
 
+		/// <summary>Runs until the game over message offers its buttons; returns the tip shown.</summary>
+		private static string GameOverTip(Play play) {
+			Assert.True(play.Until(() => GameObject.Find("RetryOrExitButtons") != null, 30));
+			return GameObject.Find("GameOverText").GetComponent<Text>().text;
+		}
+
+		/// <summary>Ends the run for the cause, as the user's rules do, and waits for the message.</summary>
+		private static string GameOver(Play play, GameOverManager.FatalErrorCause cause) {
+			GameOverManager.gameOverManagerInstance.GameOver(cause);
+			return GameOverTip(play);
+		}
+
+		[Fact]
+		public void RandomScenarioPlaysToItsGameOverAndTheButtonsLeadOn() {
+			using (var play = new Play()) {
+				play.Session.Start("AirbusA320");
+				ElevgenScenarioType first = ElevgenRandom.instance.currentElevgenScenario;
+				SimulationManagerForMG manager = (SimulationManagerForMG)SimulationManager.simulationManagerInstance;
+				play.Session.Wait(2f);
+				// The translation as played: the seats taken, the user's track first, the luggage share on TakeLuggage
+				// and in each passenger's error, the crew the static data counts, every exit a door track.
+				EmergencyScenarioType played = manager.emergencyScenario;
+				Assert.Equal((int)(first.ElevgenPassengersAndCrew.ElevgenOccupiedSeatsPercentage / 100 * manager.airplane.GetSeatNumber()), manager.passengers.Length);
+				Assert.Equal("User", played.DynamicData.PassengersTracks[0].Tag[0]);
+				Assert.DoesNotContain(played.DynamicData.PassengersTracks, t => t.Error != ErrorType.NoError && t.Error != ErrorType.TakeLuggage);
+				Assert.Equal(played.DynamicData.PassengersTracks.Select(t => t.Error), manager.passengers.Select(p => p.errorType));
+				Assert.Equal(played.DynamicData.CrewTracks.Length, manager.crew.Length);
+				Assert.Equal(manager.airplane.aircraftDefinitionType.FloorLevelExits.Length + manager.airplane.aircraftDefinitionType.OverwingExits.Length, played.DynamicData.AircraftTracks.DoorStatusTrack.Length);
+
+				Assert.Equal("把你的行李\n留在飞机上", GameOver(play, GameOverManager.FatalErrorCause.KeepLuggage));
+				Assert.NotNull(GameObject.Find("Image").GetComponent<Image>().sprite);
+				Assert.True(PlayerPrefs.GetFloat("TotalAppUsage") > 0f);
+				Assert.Equal("重新开始", GameObject.Find("NewEdit").transform.Find("Text").GetComponent<Text>().text);
+				Assert.True(play.Session.Tap("Retry"));
+				Assert.True(play.Until(() => play.Scene == "AirbusA320" && SimulationManager.simulationManagerInstance != manager));
+				Assert.Same(first, ElevgenRandom.instance.currentElevgenScenario);
+
+				play.Session.Wait(2f);
+				Assert.Equal("已经成功完成疏散", GameOver(play, GameOverManager.FatalErrorCause.Success));
+				Assert.Equal("Gold", PlayerPrefs.GetString("LV7BestScoreWings"));
+				Assert.True(play.Session.Tap("NewEdit"));
+				Assert.True(play.Until(() => play.Scene == "AirbusA320" && ElevgenRandom.instance && ElevgenRandom.instance.currentElevgenScenario != first));
+
+				play.Session.Wait(2f);
+				GameOver(play, GameOverManager.FatalErrorCause.BurstOnAisle);
+				Assert.True(play.Session.Tap("ExitToMenu"));
+				Assert.True(play.Until(() => play.Scene == "EG_Menu_Mobile"));
+				Assert.False(ElevgenRandom.instance);
+			}
+		}
+
 		[Fact]
 		public void RandomScenariosKeepTheGeneratorsRules() {
 			using (var play = new Play()) {
@@ -88,6 +139,21 @@ namespace EvacGame.Tests {
 				Assert.Equal(10, scenario.ElevgenPassengersAndCrew.ElevgenTakeLuggagePercentage);
 				Assert.Equal(90, scenario.ElevgenPassengersAndCrew.ElevgenNoErrorPercentage);
 				Assert.Equal(50, scenario.ElevgenPassengersAndCrew.ElevgenInjuredCrewPercentage);
+
+				// Played: the broken head's exits stay shut by wreckage, the burning left engine's by fire; half the crew.
+				play.Session.Wait(2f);
+				SimulationManagerForMG manager = (SimulationManagerForMG)SimulationManager.simulationManagerInstance;
+				Func<string, Door> door = name => manager.doors.Single(d => d.name == name);
+				Assert.True(door("1L").isNearDebris && door("1R").isNearDebris && !door("2L").isNearDebris);
+				Assert.True(door("LeftOverwing1").isNearFire && !door("RightOverwing1").isNearFire);
+				Assert.All(manager.emergencyScenario.DynamicData.AircraftTracks.DoorStatusTrack.Where(t => t.ExitName == "1L" || t.ExitName == "LeftOverwing2"), t => Assert.False(t.DoorStatusEvent[0].Openable));
+				Assert.Equal(2, manager.crew.Length);
+				GameOver(play, GameOverManager.FatalErrorCause.FallFromBrokenCabin);
+				Assert.Equal("EDIT", GameObject.Find("NewEdit").transform.Find("Text").GetComponent<Text>().text);
+				Assert.True(play.Session.Tap("NewEdit"));
+				Assert.True(play.Until(() => play.Scene == "LevelEditor"));
+				play.Session.Wait(1f);
+				Assert.NotNull(GameObject.Find("PassengersAndCrewPanel"));
 			}
 		}
 
@@ -100,7 +166,7 @@ namespace EvacGame.Tests {
 				try {
 					play.Session.Start("ElevgenUI");
 					Run(play, "wait 1", "tap CreateNewScenario", "set NameInputField Ditching", "set PlaceDropdown River", "tap NextButton",
-						"tap DTailToggle", "tap NextButton", "tap SmokeToggle", "set SRange2PreSlider 20", "set STimeInputField 45", "set WaterInputField 90", "tap NextButton",
+						"tap DTailToggle", "tap NextButton", "tap SmokeToggle", "set SRange2PreSlider 20", "set STimeInputField 45", "set WaterInputField 5", "tap NextButton",
 						"set OccupiedSeatsPercentagePanel/Slider 30", "set TakeLuggagePercentagePanel/Slider 25", "tap NextButton");
 					string file = Path.Combine(play.DataPath, "ELEVGENScenarios", "Ditching.xml");
 					ElevgenScenarioType saved;
@@ -111,7 +177,7 @@ namespace EvacGame.Tests {
 					Assert.Equal(20, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenRange2Pre);
 					Assert.Equal(45, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenTimeFromPreToPost);
 					Assert.Null(saved.ElevgenDanger.ElevgenFireSource);
-					Assert.Equal(90, saved.ElevgenDanger.ElevgenWaterTimeToReachMaxLevel);
+					Assert.Equal(5, saved.ElevgenDanger.ElevgenWaterTimeToReachMaxLevel);
 					Assert.Equal(30, saved.ElevgenPassengersAndCrew.ElevgenOccupiedSeatsPercentage);
 					Assert.Equal(75, saved.ElevgenPassengersAndCrew.ElevgenNoErrorPercentage);
 
@@ -130,6 +196,9 @@ namespace EvacGame.Tests {
 					Run(play, "tap BackButton", "tap LoadButton", choose == "tap ScenarioButton0" ? "wait 0" : choose, "tap StartSimulation", "wait 1");
 					Assert.Equal("AirbusA320", play.Scene);
 					Assert.Equal("Ditching", UnityEngine.Object.FindObjectOfType<ElevgenUI>().currentElevgenScenario.ElevgenInitialData.ElevgenScenarioName);
+					// The user who stays seated drowns once the cabin is flooded, after the file's 5 s.
+					Assert.True(SimulationManager.simulationManagerInstance.evacuationIsOnWater);
+					Assert.Equal("不要在座位上浪费时间\n快速抵达最近的可用出口", GameOverTip(play));
 				} finally {
 					Directory.SetCurrentDirectory(previous);
 				}
