@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -73,8 +74,8 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "slide Name N" drags that slider to N; "key Escape" presses a key; "wait N" runs N seconds;
-		/// "quit" ends. In a level:
+		/// of that name, or clicks the toggle of that name); "set Name value" types into the input field, drags the slider or
+		/// picks the dropdown option of that name; "key Escape" presses a key; "wait N" runs N seconds; "quit" ends. In a level:
 		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
 		/// one of that name (and target) through UserControls.SelectBehavior; "where" tells where the user stands, faces
 		/// and which aisles they are in; "hold Axis Value N" holds an input
@@ -91,16 +92,16 @@ namespace EvacGameHost {
 					Tap(words[1]);
 					Frame();
 					break;
-				case "slide":
-					Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
-					Frame();
-					break;
 				case "key":
 					StandInPlayer.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
 					Frame();
 					break;
 				case "wait":
 					Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+					break;
+				case "set":
+					Set(words[1], string.Join(" ", words.Skip(2)));
+					Frame();
 					break;
 				case "quit":
 					Application.Quit();
@@ -129,20 +130,9 @@ namespace EvacGameHost {
 			return !StandInPlayer.QuitRequested;
 		}
 
-		/// <summary>Drags the active, interactable slider of that name to the value; false when there is none.</summary>
-		public bool Slide(string name, float value) {
-			Slider slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => s.interactable && s.enabled && s.name == name);
-			if (slider == null) {
-				print("[host] no slider to slide: " + name);
-				return false;
-			}
-			slider.value = value;
-			return true;
-		}
-
 		/// <summary>
-		/// Clicks the first active, interactable button that calls the handler, or that has that name.
-		/// Returns false when no such button is on screen.
+		/// Clicks the first active, interactable button that calls the handler, or that has that name, else the toggle
+		/// of that name, selecting it as a click does. Returns false when no such button or toggle is on screen.
 		/// </summary>
 		public bool Tap(string handler) {
 			foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
@@ -150,13 +140,42 @@ namespace EvacGameHost {
 					continue;
 				bool calls = Enumerable.Range(0, button.onClick.GetPersistentEventCount()).Any(i => button.onClick.GetPersistentMethodName(i) == handler);
 				if (calls || button.name == handler) {
+					EventSystem.current?.SetSelectedGameObject(button.gameObject);
 					button.onClick.Invoke();
+					return true;
+				}
+			}
+			foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>()) {
+				if (toggle.name == handler && toggle.interactable && toggle.enabled) {
+					EventSystem.current?.SetSelectedGameObject(toggle.gameObject);
+					toggle.isOn = !toggle.isOn;
 					return true;
 				}
 			}
 			print("[host] no button to tap: " + handler);
 			return false;
 		}
+
+		/// <summary>
+		/// Types the value into the active input field of that name (or "parent/name"), drags the slider to the value,
+		/// or picks the dropdown option with that text, selecting it as a touch does. Returns false when there is none.
+		/// </summary>
+		public bool Set(string name, string value) {
+			Selectable widget = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(w => w.interactable && (w.name == name || w.transform.parent?.name + "/" + w.name == name));
+			if (widget == null) {
+				print("[host] nothing to set: " + name);
+				return false;
+			}
+			EventSystem.current?.SetSelectedGameObject(widget.gameObject);
+			if (widget is InputField field)
+				field.text = value;
+			else if (widget is Slider slider)
+				slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+			else if (widget is Dropdown dropdown)
+				dropdown.value = dropdown.options.FindIndex(option => option.text == value);
+			return true;
+		}
+
 			/// <summary>The behaviours the user's controls offer now; none outside a level.</summary>
 		private System.Collections.Generic.List<Schemas.PersonBehaviorType> Offered() {
 			UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();

@@ -22,7 +22,7 @@ namespace EvacGame.Tests {
 				Assert.Equal(played, logger.playSeconds);
 
 				// Stored at once, applied on resume.
-				Assert.True(play.Session.Slide("Slider", 80f));
+				Assert.True(play.Session.Set("Slider", "80"));
 				Assert.True(play.Session.Tap("Toggle_Enabled"));
 				Assert.Equal(80, PlayerPrefs.GetInt("IntSensitivity"));
 				Assert.False(SimulationManager.simulationManagerInstance.useSubtitles);
