@@ -68,7 +68,9 @@ public class SimulationManagerForEvacGame : SimulationManager {
 	IEnumerator FadeOutAndLoadDebriefing(){
 
 		// The log is saved before the fade so it is written even though the scene change ends this
-		// object.
+		// object. Completing the tutorial (level 0) unlocks the first level's card in the menu.
+		if (EvacGameLogger.loggerInstance.levelNum == 0)
+			PlayerPrefs.SetInt ("TutorialPlayed", 1);
 		EvacGameLogger.loggerInstance.SaveLog (true);
 
 		FadeInOut.instance.FadeOut (1f);
