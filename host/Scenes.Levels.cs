@@ -77,6 +77,7 @@ namespace EvacGameHost {
 				}
 			}
 			Make("OverheadBinDoor_29", plane);
+			LifeVestProps();
 		}
 
 		/// <summary>
@@ -195,6 +196,16 @@ namespace EvacGameHost {
 			Make("OverheadBin_00", plane);
 			manager.wingColliders = WingColliders(plane);
 			manager.insideAudioSourcesParents = new[] { Make("InsideAudioSources", plane).transform };
+		}
+
+		/// <summary>The life vest in its pouch and in the hand, which the people of a level on water take from under their seat.</summary>
+		private static void LifeVestProps() {
+			Transform characters = GameObject.Find("Characters").transform;
+			foreach (Transform person in new[] { characters.Find("MaleUser") }.Concat(characters.Find("PassengerTemplates").Cast<Transform>())) {
+				Transform hand = person.Find("Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
+				Make("LifeVest_Pouch", hand, false);
+				Make("LifeVest", hand, false);
+			}
 		}
 
 		/// <summary>Moves the plane (and with it the ground, which starts at the plane's position) along z so the exit stands at z.</summary>
