@@ -110,6 +110,8 @@ namespace EvacGameHost {
 			manager.insideAudioSourcesParents = new[] { Make("InsideAudioSources", plane).transform };
 			manager.objectToHideAtImpact = new[] { Make("HiddenAtImpact", plane) };
 			manager.scrap = Make("Scrap", plane, true, typeof(Animator));
+			// The other plane burns in front of the cabin.
+			UnsafeAreasAt(plane.Find("1L").localPosition.z + 60f);
 		}
 
 		/// <summary>
@@ -211,6 +213,15 @@ namespace EvacGameHost {
 		/// <summary>Moves the plane (and with it the ground, which starts at the plane's position) along z so the exit stands at z.</summary>
 		private static void Align(Transform plane, string exit, float z) {
 			plane.position = new Vector3(0f, 0f, z - plane.Find(exit).localPosition.z);
+		}
+
+		/// <summary>
+		/// Moves the unsafe areas beside the plane to the given z (a cabin length away from the exits the level's
+		/// people use): the level's dangers lie there, not between its exits and the safe areas.
+		/// </summary>
+		private static void UnsafeAreasAt(float z) {
+			foreach (Transform area in GameObject.Find("UnsafeAreas").transform)
+				area.localPosition = new Vector3(area.localPosition.x, area.localPosition.y, z);
 		}
 
 		/// <summary>The z of a seat row in the plane, read off its first seat.</summary>
