@@ -277,6 +277,11 @@ namespace EvacGameHost {
 				doors.Add(Make("OxygenMaskDoor" + seat.name, mask.transform).transform);
 			}
 			manager.omDoors = doors.ToArray();
+			// The people's controller: the trigger takes the mask, slips it on and tightens it, then goes back.
+			string[] states = { "WearOxygenMask", "TakeMask_PRE", "TakeMask_POST", "SlipMask_PRE", "SlipMask_POST", "Tighten_PRE", "Tighten_POST" };
+			for (int i = 0; i + 1 < states.Length; i++)
+				StandInPlayer.AnimatorStates[states[i]] = states[i + 1];
+			StandInPlayer.AnimatorStates["Tighten_POST"] = string.Empty;
 		}
 
 		/// <summary>The places on the wings' trailing edges where the overwing exits' people jump down.</summary>

@@ -192,7 +192,10 @@ namespace UnityEngine {
 					if (type.IsInstanceOfType(component))
 						found.Add(component);
 			}
-			return found.ToArray();
+			// As the engine: an array of the type asked for, which callers cast to that type's array.
+			Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+			found.CopyTo(result);
+			return result;
 		}
 	}
 }
