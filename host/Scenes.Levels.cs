@@ -172,6 +172,8 @@ namespace EvacGameHost {
 			Place("DoorAisleRespawnPlace", plane, new Vector3(0f, 0f, z1 - 1f), 0f);
 			ExternalRespawnPlaces(plane, "1");
 			manager.insideAudioSourcesParents = new[] { Make("InsideAudioSources", plane).transform };
+			// The fire is on the wings and behind them.
+			UnsafeAreasAt(z1 - 60f);
 		}
 
 		/// <summary>
