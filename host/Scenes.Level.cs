@@ -56,6 +56,11 @@ namespace EvacGameHost {
 			}
 		}
 
+		/// <summary>The seat of the scenario's user track (Tag "User"), or null.</summary>
+		private static SeatType UserSeat(EmergencyScenarioType scenario) {
+			return scenario.DynamicData.PassengersTracks.FirstOrDefault(t => t.Tag != null && t.Tag.Contains("User"))?.InitialSeat;
+		}
+
 		/// <summary>The aircraft definition Airplane reads for the model.</summary>
 		public static AircraftDefinitionType LoadAircraft(AircraftModelType model) {
 			string file = Path.Combine(StandInPlayer.ResourcesPath, "XML", "AircraftDefinitions", model + ".xml");
@@ -73,6 +78,14 @@ namespace EvacGameHost {
 		/// </summary>
 		public static SimulationManager BuildAircraftScene(AircraftModelType model, Type managerType, string scenarioName, EmergencyScenarioType scenario = null) {
 			AircraftDefinitionType aircraft = LoadAircraft(model);
+			// The controller asset's states that aren't named after the parameter leading to them, and where a
+			// side step's state goes on to.
+			StandInPlayer.AnimatorStates["Brace"] = "KeepBracePosition";
+			StandInPlayer.AnimatorStates["SideStepRight"] = "StepOnRightAisleFrontFacing";
+			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
+			StandInPlayer.AnimatorStates["StepOnRightAisleFrontFacing"] = "Idle";
+			StandInPlayer.AnimatorStates["StepOnLeftAisleFrontFacing"] = "Idle";
+			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			Make("BehaviorManager", null, true, typeof(BehaviorManager));
 			Make("EvacGameLogger", null, true, typeof(EvacGameLogger));
 			Transform plane = Make("PlaneAndPlaceholders").transform;
@@ -90,6 +103,10 @@ namespace EvacGameHost {
 			}
 			Transform terrain = BuildTerrain(aircraft);
 			if (scenario != null) {
+				// The user's own luggage on the shelf over their seat.
+				SeatType userSeat = UserSeat(scenario);
+				if (userSeat != null)
+					Make("LuggageOnShelf", plane).transform.position = GameObject.Find(userSeat.Column + userSeat.Row.ToString("00")).transform.position + new Vector3(0f, 2f, 0f);
 				foreach (AudioTrackType track in scenario.DynamicData.AudioTracks) {
 					if (GameObject.Find(track.Source.PlaceholderName) == null)
 						Make(track.Source.PlaceholderName, plane, true, typeof(AudioSource), typeof(MelmevelAudioSource));
@@ -208,7 +225,6 @@ namespace EvacGameHost {
 			Make("AircraftFront", plane).transform.localPosition = new Vector3(0f, 1f, cabinFront + 5f);
 			Make("StepCube", plane);
 			Make("AisleRespawnPlace", plane).transform.localPosition = new Vector3(-aisleX, 0f, RowZ(groups, rows / 2));
-			Make("LuggageOnShelf", plane);
 		}
 
 		/// <summary>An aisle stretch: a trigger box with its Aisle name and position.</summary>
@@ -278,7 +294,7 @@ namespace EvacGameHost {
 			Transform hand = spine2;
 			foreach (string bone in new[] { "Bip001 R Clavicle", "Bip001 R UpperArm", "Bip001 R Forearm", "Bip001 R Hand" })
 				hand = Place(bone, hand, new Vector3(0.15f, 0f, 0f), 0f);
-			Make("LuggageHorizontal", hand, false);
+			Make("LuggageHorizontal", hand, false, typeof(BoxCollider)).GetComponent<BoxCollider>().enabled = false;
 			Place("HandMaskPlaceholder", hand, Vector3.zero, 0f);
 			Make("LifeVest", spine2, false, typeof(SkinnedMeshRenderer));
 			if (camera != null)
@@ -422,7 +438,9 @@ namespace EvacGameHost {
 				Make(part, plane);
 			GameObject lights = Make("B777_Lights", plane, true, typeof(EmergencyLightManager));
 			Make("LightStrip", lights.transform, true, typeof(MeshRenderer));
-			Make("OverHeadBin_RC 19", plane);
+			// The bin over the user's luggage seat (the aisle seat of the user's block), where TakeLuggage looks up.
+			GameObject bin = Make("OverHeadBin_RC 19", plane, true, typeof(BoxCollider));
+			bin.transform.position = GameObject.Find("LuggageOnShelf").transform.position;
 			Place("ExternalRespawnPlaceL", plane, door3L.localPosition + new Vector3(-10f, -5f, 0f), -90f);
 			Place("ExternalRespawnPlaceR", plane, door3R.localPosition + new Vector3(10f, -5f, 0f), 90f);
 			// The wings: beside doors 3, out of reach of a user who slides down.
@@ -432,29 +450,21 @@ namespace EvacGameHost {
 	}
 
 	/// <summary>
-	/// Stands for the animator controller asset of the people and slides where the engine stand-in's rule (a
-	/// trigger plays the state named after it once) doesn't give the state the scripts wait for: it names the
-	/// states a parameter leads to (StandInPlayer.AnimatorStates), ends a side step's state after its length, and
-	/// rests a person who stands up on the seat block (Seated false) in IdleOnSeatBlockStill.
+	/// Stands for the people's animator controller asset where the engine stand-in's rules and the states the
+	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true, and a person who stands up on the
+	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill.
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
 		private Animator animator;
 
 		private void Awake() {
-			StandInPlayer.AnimatorStates["Brace"] = "KeepBracePosition";
-			StandInPlayer.AnimatorStates["SideStepRight"] = "StepOnRightAisleFrontFacing";
-			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
-			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			animator = GetComponent<Animator>();
-			// The controller's default: seated.
 			animator.SetBool("Seated", true);
 		}
 
 		private void Update() {
 			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-			if ((state.IsName("StepOnRightAisleFrontFacing") || state.IsName("StepOnLeftAisleFrontFacing")) && state.normalizedTime >= 1f)
-				animator.Play("Locomotion.Idle");
-			else if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
+			if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
 				animator.Play("IdleOnSeatBlockStill");
 		}
 	}
