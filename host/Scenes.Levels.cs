@@ -132,9 +132,12 @@ namespace EvacGameHost {
 			SeatRowLods(plane, 27);
 			Trigger<CallToHeadCollider>("NearWingsCTHCollider", plane, new Vector3(0f, 1f, RowZ(plane, 12)), new Vector3(6f, 2f, 0.5f));
 			WingJumpPlaces(plane);
+			OverwingExits(plane);
 			Place("WingRespawnPlace", plane, plane.Find("LeftOverwing2").localPosition + new Vector3(-2f, 0f, 0f), -90f);
 			Place("ExternalRespawnPlace", plane, plane.Find("LeftOverwing2").localPosition + new Vector3(-8f, -3f, 0f), -90f);
 			Make("OverheadBinDoor_11", plane);
+			// The engines burn in front of the wings.
+			UnsafeAreasAt(plane.Find("1L").localPosition.z + 40f);
 			manager.wingColliders = WingColliders(plane);
 			manager.insideAudioSourcesParents = new[] { Make("InsideAudioSources", plane).transform };
 			manager.objectToHideAtImpact = new[] { Make("HiddenAtImpact", plane) };
@@ -195,6 +198,7 @@ namespace EvacGameHost {
 			for (int i = 1; i <= 4; i++)
 				Make("CabinSmoke" + i, plane).transform.localPosition = new Vector3(0f, 1f, RowZ(plane, i));
 			WingJumpPlaces(plane);
+			OverwingExits(plane);
 			Place("DoorAisleRespawnPlace", plane, new Vector3(0f, 0f, zWing), 0f);
 			ExternalRespawnPlaces(plane, "Overwing1");
 			Make("OverheadBin_00", plane);
@@ -210,6 +214,21 @@ namespace EvacGameHost {
 				Make("LifeVest_Pouch", hand, false);
 				Make("LifeVest", hand, false);
 			}
+		}
+
+		/// <summary>
+		/// The overwing exits' aisle places in the aisle, by the exit's row: people reach them along the aisle, then
+		/// step onto the seat block towards the exit. The user steps as the people's controller has it.
+		/// </summary>
+		private static void OverwingExits(Transform plane) {
+			foreach (Door door in plane.GetComponentsInChildren<Door>().Where(d => !d.isFloorLevel)) {
+				Transform aislePlace = door.transform.Find("AislePlace");
+				aislePlace.position = new Vector3(plane.position.x, aislePlace.position.y, door.transform.position.z);
+				// Out of the exit the people stand on the wing, with the wing's jump place a little further out.
+				door.transform.Find("OutsideRespawnPlace").localPosition = new Vector3(0f, 0f, 1.2f);
+				door.transform.Find("JumpPlace").localPosition = new Vector3(0f, 0f, 2f);
+			}
+			GameObject.Find("MaleUser").AddComponent<SeatBlockAnimatorController>();
 		}
 
 		/// <summary>Moves the plane (and with it the ground, which starts at the plane's position) along z so the exit stands at z.</summary>
@@ -309,6 +328,36 @@ namespace EvacGameHost {
 				Transform exit = plane.Find(exitGroup == "1" ? "1" + side : (side == "L" ? "Left" : "Right") + exitGroup);
 				Place("ExternalRespawnPlace" + side, plane, exit.localPosition + new Vector3(side == "L" ? -8f : 8f, -3f, 0f), side == "L" ? -90f : 90f);
 			}
+		}
+	}
+
+	/// <summary>
+	/// Stands for the people's animator controller where a side step's state depends on where it starts (the engine
+	/// stand-in leads the trigger to one state, StandInPlayer.AnimatorStates): from the aisle a side step steps onto
+	/// the seat block (facing the way the person faces), from a seat on the seat block it steps to the next seat;
+	/// both end standing on the seat block.
+	/// </summary>
+	public sealed class SeatBlockAnimatorController : MonoBehaviour {
+		private Animator animator;
+		private bool wasInAisle, wasOnSeatBlock;
+
+		private void Awake() {
+			animator = GetComponent<Animator>();
+		}
+
+		private void Update() {
+			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+			foreach (string side in new[] { "Left", "Right" }) {
+				if (state.IsName("StepOn" + side + "AisleFrontFacing") && wasInAisle && GetComponent<StepOnSeatBlockBehavior>())
+					animator.Play("StepOn" + side + "SeatBlock" + (animator.GetBool("Backwards") ? "Back" : "Front") + "Facing");
+				else if (state.IsName("StepOn" + side + "AisleFrontFacing") && wasOnSeatBlock && GetComponent<SideStepBehavior>())
+					animator.Play("SideStep" + side);
+				else if ((state.IsName("StepOn" + side + "SeatBlockFrontFacing") || state.IsName("StepOn" + side + "SeatBlockBackFacing") || state.IsName("SideStep" + side)) && state.normalizedTime >= 1f)
+					animator.Play("IdleOnSeatBlockStill");
+			}
+			state = animator.GetCurrentAnimatorStateInfo(0);
+			wasInAisle = state.IsName("Locomotion.Idle");
+			wasOnSeatBlock = state.IsName("IdleOnSeatBlockStill");
 		}
 	}
 }
