@@ -290,7 +290,7 @@ namespace EvacGameHost {
 				Transform seat = seats.GetChild(i);
 				if (!seat.name.EndsWith(row.ToString("00")))
 					continue;
-				GameObject mask = Make("OxygenMask" + seat.name, plane, true, typeof(Animator), typeof(OxygenMask));
+				GameObject mask = Make("OxygenMask" + seat.name, plane, true, typeof(Animator), typeof(LODGroup), typeof(OxygenMask));
 				mask.transform.localPosition = seat.localPosition + new Vector3(0f, 1.8f, 0f);
 				Transform model = Make("Mask", Make("OxygenMask", mask.transform).transform).transform;
 				Make("Top", model);
