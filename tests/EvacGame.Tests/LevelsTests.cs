@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace EvacGame.Tests {
+	/// <summary>The tutorial and the levels EG02 to EG06 played through the host, from start to the debriefing.</summary>
+	public class LevelsTests {
+		/// <summary>Scenario seconds since the level's first flight phase.</summary>
+		private static double Clock() {
+			FieldInfo current = typeof(SimulationManager).GetField("currentTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			FieldInfo initial = typeof(SimulationManager).GetField("initialTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			return ((DateTime)current.GetValue(SimulationManager.simulationManagerInstance) - (DateTime)initial.GetValue(SimulationManager.simulationManagerInstance)).TotalSeconds;
+		}
+
+		/// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>
+		private static bool Until(Play play, Func<bool> condition, float seconds) {
+			for (float t = 0f; !condition(); t += EvacGameHost.Session.FrameTime) {
+				if (t > seconds)
+					return false;
+				play.Session.Frame();
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Plays host commands; "await Name [Target]" waits until the behaviour is offered, then chooses it.
+		/// </summary>
+		private static void Play(Play play, string commands) {
+			foreach (string line in commands.Split(';').Select(c => c.Trim())) {
+				if (line.StartsWith("await ")) {
+					string[] words = line.Split(' ');
+					UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
+					Assert.True(Until(play, () => controls.GetOfferedBehaviors().Any(b => b.Name == words[1] && (words.Length < 3 || b.Target == words[2])), 20), line);
+					Assert.True(play.Session.Choose(words[1], words.Length > 2 ? words[2] : null), line);
+				} else {
+					play.Session.Run(line);
+				}
+			}
+		}
+
+		[Theory]
+		[InlineData("EG00_Tutorial_A320", 0, "wait 1; await StandUp; await StepOnAisle; wait 1.5; hold Vertical 1 3.6; hold Horizontal -1 0.5; await OpenFloorLevelDoor 1L; wait 3; hold Vertical 1 0.6; await JumpAndSlide 1L; wait 6; hold Vertical 1 18")]
+		[InlineData("EG02_UnplannedDitching_A320", 2, "wait 20; await FastenSeatBelt; await Brace; wait 62; await Unbrace; await UnfastenSeatBelt; await TakeAndWearLifeVest; await StandUp; await StepOnAisle; wait 1.5; hold Vertical 1 3.6; hold Horizontal -1 0.5; await OpenFloorLevelDoor 1L; wait 3; hold Vertical 1 0.6; await InflateLifeVest; await ExitFLDoorOnRaft 1L; await SeatOnRaft 1L; wait 3")]
+		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 2; hold Vertical 1 3.8; hold Horizontal 1 0.5; await OpenFloorLevelDoor 4L; wait 3; hold Vertical 1 0.6; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
+		[InlineData("EG04_Survivor", 4, "wait 23.5; await FastenSeatBelt; await TakeAndWearOxygenMask; await Brace; wait 30; await Unbrace; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 1; hold Vertical 1 0.33; hold Horizontal -1 1; hold Vertical 1 1.2; await ReachAndExitDoorOnWings LeftOverwing2; await JumpDown LeftOverwing2; wait 4; hold Vertical 1 14")]
+		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 1; hold Vertical 1 0.4; hold Horizontal -1 1; hold Vertical 1 11.2; hold Horizontal 1 1; await OpenFloorLevelDoor 1R; wait 3; hold Vertical 1 0.4; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
+		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 1; hold Vertical 1 0.4; hold Horizontal 1 1; hold Vertical 1 3.6; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
+		public void UserWhoFollowsTheRightStepsCompletesTheLevelWithGoldAndItsRecord(string scene, int levelNum, string commands) {
+			using (var play = new Play()) {
+				play.Session.Start(scene);
+				Play(play, commands);
+				Assert.True(Until(play, () => play.Scene == "EG_Debriefing_Mobile", 5));
+
+				EvacGameLogger logger = EvacGameLogger.loggerInstance;
+				Assert.Equal(levelNum, logger.levelNum);
+				Assert.True(logger.isCompleted);
+				Assert.Equal("Gold", logger.currentBadge);
+				Assert.Equal((int)logger.playSeconds, logger.timeScore);
+				Assert.Equal("Gold", PlayerPrefs.GetString("LV" + levelNum + "BestScoreWings"));
+				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV" + levelNum + "BestTimeScore"));
+				// Finishing the tutorial unlocks the first level's card.
+				Assert.Equal(levelNum == 0 ? 1 : 0, PlayerPrefs.GetInt("TutorialPlayed", 0));
+			}
+		}
+
+		[Theory]
+		[InlineData("EG02_UnplannedDitching_A320", EvacGameErrorManager.FatalErrorCause.NoSeatBelt, 45, 40)]
+		[InlineData("EG03_AFatalEncounter", EvacGameErrorManager.FatalErrorCause.NoSeatBeltTaxi, 57, 21)]
+		[InlineData("EG04_Survivor", EvacGameErrorManager.FatalErrorCause.NoOxygenMask, 33, 24)]
+		[InlineData("EG05_RejectedTakeOff", EvacGameErrorManager.FatalErrorCause.NoSeatBeltTakeOff, 58, 35)]
+		[InlineData("EG06_CabinSmoke", EvacGameErrorManager.FatalErrorCause.NoOxygenMask, 33, 23)]
+		public void UserWhoDoesNothingMeetsTheFirstTimedFatalErrorAndIsRewound(string scene, EvacGameErrorManager.FatalErrorCause cause, double at, double rewoundTo) {
+			using (var play = new Play()) {
+				play.Session.Start(scene);
+				Func<int> fatal = () => EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Count();
+				Assert.True(Until(play, () => fatal() > 0, 90));
+				Assert.Equal(cause, EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Single().errorCause);
+				Assert.InRange(Clock(), at, at + 1);
+				Assert.True(Until(play, () => SimulationManager.simulationManagerInstance.simulationClockSpeed > 0f, 30));
+				Assert.Contains(play.Output, l => l.StartsWith("[screen] GameOverText: "));
+				Assert.InRange(Clock(), rewoundTo, rewoundTo + 1);
+			}
+		}
+	}
+}
