@@ -199,9 +199,6 @@ namespace EvacGameHost {
 				Make("CabinSmoke" + i, plane).transform.localPosition = new Vector3(0f, 1f, RowZ(plane, i));
 			WingJumpPlaces(plane);
 			OverwingExits(plane);
-			// The aisle runs on behind the front doors' stretch, across the wing row to the back.
-			float zBack = RowZ(plane, 18) - 1f;
-			BuildAisle("WingsTo2", plane.Find("Aisles"), Aisle.AislePosition.Center, new Vector3(0f, 1f, (zWing + 0.5f + zBack) / 2f), new Vector3(0.9f, 2f, zWing + 0.5f - zBack));
 			Place("DoorAisleRespawnPlace", plane, new Vector3(0f, 0f, zWing), 0f);
 			ExternalRespawnPlaces(plane, "Overwing1");
 			Make("OverheadBin_00", plane);

@@ -24,29 +24,56 @@ namespace EvacGame.Tests {
 			return true;
 		}
 
+		/// <summary>Walks forward until the condition holds.</summary>
+		private static void WalkUntil(Play play, Func<bool> condition, string line) {
+			StandInPlayer.SetAxis("Vertical", 1f);
+			Assert.True(Until(play, condition, 30), line);
+			StandInPlayer.SetAxis("Vertical", 0f);
+		}
+
 		/// <summary>
-		/// Plays host commands; "await Name [Target]" waits until the behaviour is offered, then chooses it.
+		/// Plays host commands and the player's moves: "await Name [Target]" waits until the behaviour is offered,
+		/// then chooses it; "face H" turns the body to the heading H (0 towards the front); "walkto Name" walks
+		/// until level with the object; "walkx X" walks until at x X (the aisle); "walknear Name [D]" walks until D (0.6)
+		/// from the object.
 		/// </summary>
 		private static void Play(Play play, string commands) {
 			foreach (string line in commands.Split(';').Select(c => c.Trim())) {
-				if (line.StartsWith("await ")) {
-					string[] words = line.Split(' ');
-					UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
-					Assert.True(Until(play, () => controls.GetOfferedBehaviors().Any(b => b.Name == words[1] && (words.Length < 3 || b.Target == words[2])), 20), line);
-					Assert.True(play.Session.Choose(words[1], words.Length > 2 ? words[2] : null), line);
-				} else {
-					play.Session.Run(line);
+				string[] words = line.Split(' ');
+				Transform user = UnityEngine.Object.FindObjectOfType<UserPassenger>()?.transform;
+				switch (words[0]) {
+					case "await":
+						UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
+						Assert.True(Until(play, () => controls.GetOfferedBehaviors().Any(b => b.Name == words[1] && (words.Length < 3 || b.Target == words[2])), 20), line);
+						Assert.True(play.Session.Choose(words[1], words.Length > 2 ? words[2] : null), line);
+						break;
+					case "face":
+						float turn = ((float.Parse(words[1]) - user.eulerAngles.y) % 360f + 540f) % 360f - 180f;
+						play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
+						break;
+					case "walkto":
+						WalkUntil(play, () => Math.Abs(user.position.z - GameObject.Find(words[1]).transform.position.z) < 0.1f, line);
+						break;
+					case "walkx":
+						WalkUntil(play, () => Math.Abs(user.position.x - float.Parse(words[1])) < 0.05f, line);
+						break;
+					case "walknear":
+						WalkUntil(play, () => Utils.FloorDistance(user.position, GameObject.Find(words[1]).transform.position) < (words.Length > 2 ? float.Parse(words[2]) : 0.6f), line);
+						break;
+					default:
+						play.Session.Run(line);
+						break;
 				}
 			}
 		}
 
 		[Theory]
-		[InlineData("EG00_Tutorial_A320", 0, "wait 1; await StandUp; await StepOnAisle; wait 1.5; hold Vertical 1 3.6; hold Horizontal -1 0.5; await OpenFloorLevelDoor 1L; wait 3; hold Vertical 1 0.6; await JumpAndSlide 1L; wait 6; hold Vertical 1 18")]
-		[InlineData("EG02_UnplannedDitching_A320", 2, "wait 20; await FastenSeatBelt; await Brace; wait 62; await Unbrace; await UnfastenSeatBelt; await TakeAndWearLifeVest; await StandUp; await StepOnAisle; wait 1.5; hold Vertical 1 3.6; hold Horizontal -1 0.5; await OpenFloorLevelDoor 1L; wait 3; hold Vertical 1 0.6; await InflateLifeVest; await ExitFLDoorOnRaft 1L; await SeatOnRaft 1L; wait 3")]
-		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 2; hold Vertical 1 3.8; hold Horizontal 1 0.5; await OpenFloorLevelDoor 4L; wait 3; hold Vertical 1 0.6; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
-		[InlineData("EG04_Survivor", 4, "wait 23.5; await FastenSeatBelt; await TakeAndWearOxygenMask; await Brace; wait 30; await Unbrace; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 1; hold Vertical 1 0.33; hold Horizontal -1 1; hold Vertical 1 1.2; await ReachAndExitDoorOnWings LeftOverwing2; await JumpDown LeftOverwing2; wait 4; hold Vertical 1 14")]
-		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 1; hold Vertical 1 0.4; hold Horizontal -1 1; hold Vertical 1 11.2; hold Horizontal 1 1; await OpenFloorLevelDoor 1R; wait 3; hold Vertical 1 0.4; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
-		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; hold Horizontal 1 1; hold Vertical 1 0.4; hold Horizontal 1 1; hold Vertical 1 3.6; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
+		[InlineData("EG00_Tutorial_A320", 0, "wait 1; await StandUp; await StepOnAisle; wait 1.5; walkto 1L; face 315; await OpenFloorLevelDoor 1L; wait 3; walknear 1L; await JumpAndSlide 1L; wait 6; hold Vertical 1 18")]
+		[InlineData("EG02_UnplannedDitching_A320", 2, "wait 20; await FastenSeatBelt; await Brace; wait 62; await Unbrace; await UnfastenSeatBelt; await TakeAndWearLifeVest; await StandUp; await StepOnAisle; wait 1.5; walkto 1L; face 315; await OpenFloorLevelDoor 1L; wait 3; walknear 1L; await InflateLifeVest; await ExitFLDoorOnRaft 1L; await SeatOnRaft 1L; wait 3")]
+		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180; walkto 4L; face 270; walknear 4L 1.4; await OpenFloorLevelDoor 4L; wait 3; walknear 4L; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
+		[InlineData("EG04_Survivor", 4, "wait 23.5; await FastenSeatBelt; await TakeAndWearOxygenMask; await Brace; wait 30; await Unbrace; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; walkto LeftOverwing2; await ReachAndExitDoorOnWings LeftOverwing2; await JumpDown LeftOverwing2; wait 4; hold Vertical 1 14")]
+		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; walkto 1R; face 90; await OpenFloorLevelDoor 1R; wait 3; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
+		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 180; walkto LeftOverwing1; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
 		public void UserWhoFollowsTheRightStepsCompletesTheLevelWithGoldAndItsRecord(string scene, int levelNum, string commands) {
 			using (var play = new Play()) {
 				play.Session.Start(scene);
