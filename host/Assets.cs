@@ -15,7 +15,7 @@ namespace EvacGameHost {
 		private static UnityEngine.Object BuildStart(string path, Type type) {
 			switch (path) {
 				case "DBManager":
-					return Scenes.Make("DBManager", null, true, typeof(DBManager));
+					return Scenes.Make("DBManager", null, true, typeof(DBManager), typeof(DoOnMainThread));
 			}
 			return null;
 		}

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -72,7 +73,11 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// Runs one command, then one frame: "tap Handler" clicks the button that calls that handler (or the button
-		/// of that name); "key Escape" presses a key; "wait N" runs N seconds; "quit" ends.
+		/// of that name or path end, e.g. "Question_3/Answer_B"); "key Escape" presses a key; "slide Name V" sets a
+		/// slider; "touch [Name]" puts a finger down and lifts it on the object of that name (its pointer handlers) or
+		/// on the bare screen; "swipe DX [S]" drags a finger DX pixels across in S seconds (0.1 if left out);
+		/// "show Name" prints whether the object of that name or path is on screen, and its text or sprite; "wait N" runs N seconds;
+		/// "quit" ends.
 		/// Returns false when the game has quit.
 		/// </summary>
 		public bool Run(string line) {
@@ -83,6 +88,19 @@ namespace EvacGameHost {
 				case "tap":
 					Tap(words[1]);
 					Frame();
+					break;
+				case "slide":
+					Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+					Frame();
+					break;
+				case "touch":
+					Touch(words.Length > 1 ? words[1] : null);
+					break;
+				case "swipe":
+					Swipe(float.Parse(words[1], CultureInfo.InvariantCulture), words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0.1f);
+					break;
+				case "show":
+					Show(words[1]);
 					break;
 				case "key":
 					StandInPlayer.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
@@ -102,21 +120,90 @@ namespace EvacGameHost {
 		}
 
 		/// <summary>
-		/// Clicks the first active, interactable button that calls the handler, or that has that name.
-		/// Returns false when no such button is on screen.
+		/// Clicks (and selects, as a click does) the first active, interactable button that calls the handler, or
+		/// whose name or path ends with it. Returns false when no such button is on screen.
 		/// </summary>
 		public bool Tap(string handler) {
 			foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
 				if (!button.interactable || !button.enabled)
 					continue;
 				bool calls = Enumerable.Range(0, button.onClick.GetPersistentEventCount()).Any(i => button.onClick.GetPersistentMethodName(i) == handler);
-				if (calls || button.name == handler) {
+				if (calls || IsNamed(button, handler)) {
+					EventSystem.current?.SetSelectedGameObject(button.gameObject);
 					button.onClick.Invoke();
 					return true;
 				}
 			}
 			print("[host] no button to tap: " + handler);
 			return false;
+		}
+	
+		/// <summary>Whether the component's object has that name, or a path ending with that one ("Base/Slider").</summary>
+		private static bool IsNamed(Component component, string name) {
+			string path = component.name;
+			for (Transform t = component.transform.parent; t != null; t = t.parent)
+				path = t.name + "/" + path;
+			return ("/" + path).EndsWith("/" + name);
+		}
+
+		/// <summary>The first active object whose name or path ends with that one, or null.</summary>
+		private static GameObject OnScreen(string name) {
+			return UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => IsNamed(t, name))?.gameObject;
+		}
+
+		/// <summary>Prints whether the object of that name or path is on screen, and its text or its image's sprite.</summary>
+		public void Show(string name) {
+			GameObject shown = OnScreen(name);
+			string text = shown?.GetComponent<Text>()?.text ?? shown?.GetComponent<Image>()?.sprite?.name;
+			print("[show] " + name + (shown == null ? " not on screen" : " on screen" + (text == null ? string.Empty : ": " + text)));
+		}
+
+		/// <summary>Sets the value of the first active slider of that name or path end, as a drag does.</summary>
+		public bool Slide(string name, float value) {
+			Slider slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => s.interactable && IsNamed(s, name));
+			if (slider != null)
+				slider.value = value;
+			else
+				print("[host] no slider: " + name);
+			return slider != null;
+		}
+
+		/// <summary>
+		/// A finger put down and lifted on the spot, one frame each: the active pointer handlers on the object of that
+		/// name or path (and its children) get the press and the release; with none, the finger touches the bare
+		/// screen. Returns false when nothing there takes pointers.
+		/// </summary>
+		public bool Touch(string target) {
+			GameObject hit = target == null ? null : OnScreen(target);
+			var data = new PointerEventData(EventSystem.current);
+			IPointerDownHandler[] downs = hit == null ? new IPointerDownHandler[0] : hit.GetComponentsInChildren<IPointerDownHandler>();
+			foreach (IPointerDownHandler handler in downs)
+				handler.OnPointerDown(data);
+			Finger(TouchPhase.Began, 0f);
+			if (hit != null)
+				foreach (IPointerUpHandler handler in hit.GetComponentsInChildren<IPointerUpHandler>())
+					handler.OnPointerUp(data);
+			Finger(TouchPhase.Ended, 0f);
+			StandInPlayer.SetTouches();
+			if (target != null && downs.Length == 0)
+				print("[host] nothing to touch at " + target + ": the finger touched the screen");
+			return downs.Length > 0;
+		}
+
+		/// <summary>A finger put down, dragged dx pixels across in the given seconds, then lifted.</summary>
+		public void Swipe(float dx, float seconds) {
+			Finger(TouchPhase.Began, 0f);
+			int steps = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+			for (int i = 1; i <= steps; i++)
+				Finger(TouchPhase.Moved, dx * i / steps);
+			Finger(TouchPhase.Ended, dx);
+			StandInPlayer.SetTouches();
+		}
+
+		/// <summary>One finger at x on the screen's bottom edge, in the given phase, for one frame.</summary>
+		private void Finger(TouchPhase phase, float x) {
+			StandInPlayer.SetTouches(new Touch { phase = phase, position = new Vector2(x, 0f) });
+			Frame();
 		}
 	}
 }

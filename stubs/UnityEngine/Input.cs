@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine API (Input, KeyCode, Touch, Cursor): keys pressed by the host through
-// StandInPlayer.PressKey and axes it sets through StandInPlayer.SetAxis; no touches, mouse or axes move on their own.
+// StandInPlayer.PressKey, axes it sets through StandInPlayer.SetAxis and fingers through StandInPlayer.SetTouches;
+// no touches, mouse or axes move on their own.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -14,6 +15,7 @@ namespace UnityEngine {
 
 	public static class Input {
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		internal static Touch[] fingers = new Touch[0];
 
 		public static bool GetKeyDown(KeyCode key) {
 			return StandInPlayer.keysDown.Contains(key);
@@ -33,13 +35,13 @@ namespace UnityEngine {
 			get { return Vector3.zero; }
 		}
 
-		/// <summary>No touch screen: no touches.</summary>
+		/// <summary>The fingers the host has on the screen this frame.</summary>
 		public static int touchCount {
-			get { return 0; }
+			get { return fingers.Length; }
 		}
 
 		public static Touch[] touches {
-			get { return new Touch[0]; }
+			get { return (Touch[])fingers.Clone(); }
 		}
 	}
 

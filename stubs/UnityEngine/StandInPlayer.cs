@@ -65,6 +65,11 @@ namespace UnityEngine {
 			Input.axes[axisName] = value;
 		}
 
+		/// <summary>Sets the fingers Input.touches gives until they are set again.</summary>
+		public static void SetTouches(params Touch[] touches) {
+			Input.fingers = touches;
+		}
+
 		/// <summary>Ends the running game: destroys every object and clears the engine's state, as a closed app.</summary>
 		public static void Reset() {
 			foreach (GameObject go in live.ToList())
@@ -77,6 +82,7 @@ namespace UnityEngine {
 			keysDown.Clear();
 			keysPressedNext.Clear();
 			Input.axes.Clear();
+			Input.fingers = new Touch[0];
 			activeScene = default(Scene);
 			QuitRequested = false;
 			Time.ResetClock();
