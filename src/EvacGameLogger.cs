@@ -320,6 +320,9 @@ public class EvacGameLogger : MonoBehaviour{
 
 			PlayerPrefs.SetString ("LV" + levelNum + "BestScoreWings", bestScoreBadge);
 			PlayerPrefs.SetInt ("LV" + levelNum + "BestTimeScore", bestScoreTime);
+			// Finishing the tutorial is what the menu's card 1, the promotion and the profile read as TutorialPlayed.
+			if (levelNum == 0)
+				PlayerPrefs.SetInt ("TutorialPlayed", 1);
 			PlayerPrefs.Save ();
 		} else {
 			// Incomplete runs get a fixed 3599 score and badge -1 and never touch stored bests.
