@@ -76,8 +76,8 @@ namespace EvacGameHost {
 		/// of that name or path end, e.g. "Question_3/Answer_B"); "key Escape" presses a key; "slide Name V" sets a
 		/// slider; "touch [Name]" puts a finger down and lifts it on the object of that name (its pointer handlers) or
 		/// on the bare screen; "swipe DX [S]" drags a finger DX pixels across in S seconds (0.1 if left out);
-		/// "show Name" prints whether the object of that name or path is on screen, and its text or sprite; "wait N" runs N seconds;
-		/// "quit" ends.
+		/// "show Name" prints whether the object of that name or path is on screen, and its text or sprite (no frame);
+		/// "wait N" runs N seconds; "quit" ends.
 		/// Returns false when the game has quit.
 		/// </summary>
 		public bool Run(string line) {
@@ -137,7 +137,7 @@ namespace EvacGameHost {
 			print("[host] no button to tap: " + handler);
 			return false;
 		}
-	
+
 		/// <summary>Whether the component's object has that name, or a path ending with that one ("Base/Slider").</summary>
 		private static bool IsNamed(Component component, string name) {
 			string path = component.name;

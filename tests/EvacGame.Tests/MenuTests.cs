@@ -116,6 +116,20 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
+		public void FastSwipeStepsByItsLengthAndSlowSwipeSnapsToTheNearestCard() {
+			using (var play = new Play()) {
+				PlayerPrefs.SetInt("GraphicsWarningShown", 1);
+				OpenMenu(play);
+				play.Session.Tap("PlayButton");
+				play.Session.Swipe(-200f, 0.1f);
+				play.Session.Wait(1f);
+				Assert.Equal("Radio_Active", Sprite("GUI/Levels/PointsPanel/Point2"));
+				play.Session.Swipe(-400f, 0.5f);
+				Assert.Equal("Radio_Active", Sprite("GUI/Levels/PointsPanel/Point3"));
+			}
+		}
+
+		[Fact]
 		public void FinishingTheTutorialReturnsToCardOneUnlocked() {
 			using (var play = new Play()) {
 				OpenMenu(play);
