@@ -27,6 +27,7 @@ namespace EvacGameHost {
 			StandInPlayer.Reset();
 			StandInPlayer.SceneBuilder = Scenes.Find;
 			StandInPlayer.AssetBuilder = Assets.Build;
+			StandInPlayer.AssetNames = Assets.Names;
 			Application.logMessageReceived += OnLog;
 			SceneManager.sceneLoaded += OnSceneLoaded;
 			StandInPlayer.PlayerPrefsChanged += OnPref;

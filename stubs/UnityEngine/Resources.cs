@@ -71,9 +71,8 @@ namespace UnityEngine {
 
 		private static Object[] LoadAll(string path, Type type) {
 			string folder = Path.Combine(StandInPlayer.ResourcesPath, path);
-			if (!Directory.Exists(folder))
-				return new Object[0];
-			return Directory.GetFiles(folder).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct().OrderBy(n => n, StringComparer.Ordinal)
+			string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+			return files.Select(f => Path.GetFileNameWithoutExtension(f)).Concat(StandInPlayer.AssetNames?.Invoke(path) ?? new string[0]).Distinct().OrderBy(n => n, StringComparer.Ordinal)
 				.Select(n => Load(path + "/" + n, type)).Where(a => a != null).ToArray();
 		}
 

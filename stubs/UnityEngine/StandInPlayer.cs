@@ -29,6 +29,8 @@ namespace UnityEngine {
 		public static Func<string, Action> SceneBuilder;
 		/// <summary>Builds the asset at a Resources path (a prefab, or placeholder art); null when there is none.</summary>
 		public static Func<string, Type, Object> AssetBuilder;
+		/// <summary>Gives the names of the assets the asset builder has in a Resources folder, which LoadAll lists with its files.</summary>
+		public static Func<string, string[]> AssetNames;
 		/// <summary>Called with each PlayerPrefs key and its new value.</summary>
 		public static event Action<string, object> PlayerPrefsChanged;
 

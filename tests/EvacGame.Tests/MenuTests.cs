@@ -107,7 +107,7 @@ namespace EvacGame.Tests {
 				play.Session.Tap("PlayButton");
 
 				Assert.Equal("2分 15秒", GameObject.Find(Levels + "1/Base/Unlocked/Label_Score").GetComponent<Text>().text);
-				Assert.NotNull(GameObject.Find(Levels + "1/Base/Unlocked/Badge"));
+				Assert.Equal("SilverMedal", Sprite(Levels + "1/Base/Unlocked/Badge"));
 				Assert.NotNull(GameObject.Find(Levels + "2/Base/Unlocked/Label_Description1"));
 				Assert.Null(GameObject.Find(Levels + "2/Base/Unlocked/Badge"));
 				Assert.NotNull(GameObject.Find(Levels + "3/Base/Locked"));
