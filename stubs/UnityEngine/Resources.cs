@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine API (Resources, TextAsset and the art assets): text assets are read from the
-// resources folder; prefabs come from the host's asset builder; missing art is a blank placeholder.
+// resources folder; prefabs come from the host's asset builder, which also names what LoadAll lists besides the files;
+// missing art is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
