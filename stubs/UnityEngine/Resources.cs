@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine API (Resources, TextAsset and the art assets): text assets are read from the
-// resources folder; prefabs come from the host's asset builder; missing art is a blank placeholder.
+// resources folder; prefabs come from the host's asset builder, which also names what LoadAll lists besides the files;
+// missing art is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -71,9 +72,8 @@ namespace UnityEngine {
 
 		private static Object[] LoadAll(string path, Type type) {
 			string folder = Path.Combine(StandInPlayer.ResourcesPath, path);
-			if (!Directory.Exists(folder))
-				return new Object[0];
-			return Directory.GetFiles(folder).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct().OrderBy(n => n, StringComparer.Ordinal)
+			string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+			return files.Select(f => Path.GetFileNameWithoutExtension(f)).Concat(StandInPlayer.AssetNames?.Invoke(path) ?? new string[0]).Distinct().OrderBy(n => n, StringComparer.Ordinal)
 				.Select(n => Load(path + "/" + n, type)).Where(a => a != null).ToArray();
 		}
 

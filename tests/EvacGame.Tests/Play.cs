@@ -17,6 +17,8 @@ namespace EvacGame.Tests {
 		public Session Session { get; private set; }
 
 		public Play(string deviceModel = null, string dataPath = null) {
+			// The game's background sends must not post back to xunit's context, which waits for them when a test ends.
+			SynchronizationContext.SetSynchronizationContext(null);
 			DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "evacgame-tests", Guid.NewGuid().ToString("N"));
 			Session = new Session(line => { lock (Output) Output.Add(line); }, DataPath, deviceModel);
 		}
