@@ -13,12 +13,9 @@ namespace EvacGame.Tests {
 		private static readonly string[] rightAnswers = { "BCD", "B", "D", "C", "CD", "E", "BC", "E", "D", "B", "CD", "AC" };
 
 		/// <summary>
-		/// A first launch past the terms into the test, with the DBManager that stores the record. DBManager's
-		/// background sends are left out of the test framework's wait for pending work: one still queued when the
-		/// game is closed never ends.
+		/// A first launch past the terms into the test, with the DBManager that stores the record.
 		/// </summary>
 		private static Play FirstLaunch() {
-			SynchronizationContext.SetSynchronizationContext(null);
 			var play = new Play();
 			play.Session.Start("EvacGameStarterMobile");
 			play.Session.Wait(1f);
