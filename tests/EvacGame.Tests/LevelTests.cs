@@ -22,6 +22,17 @@ namespace EvacGame.Tests {
 			return ((DateTime)current.GetValue(Manager) - (DateTime)initial.GetValue(Manager)).TotalSeconds;
 		}
 
+		/// <summary>The stored records, decrypted as DBManager does.</summary>
+		private static string[] Records(Play play) {
+			string file = Path.Combine(play.DataPath, "logData.db");
+			DBManager manager = UnityEngine.Object.FindObjectOfType<DBManager>();
+			if (!File.Exists(file) || manager == null)
+				return new string[0];
+			MethodInfo decrypt = typeof(DBManager).GetMethod("Decrypt", BindingFlags.Instance | BindingFlags.NonPublic);
+			string key = (string)typeof(DBManager).GetField("key", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			return File.ReadAllLines(file).Select(line => (string)decrypt.Invoke(manager, new object[] { line, key })).ToArray();
+		}
+
 		private static int Fatal(EvacGameErrorManager.FatalErrorCause cause) {
 			return EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Count(e => e.errorCause == cause);
 		}
@@ -99,8 +110,8 @@ namespace EvacGame.Tests {
 			using (var play = new Play()) {
 				PlayerPrefs.SetInt("UseSubtitles", 1);
 				play.Session.Start(Level);
-				// The start scene makes the telemetry store, kept across scenes.
-				UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("DBManager")));
+				// The telemetry store the start scene makes, as it does.
+				UnityEngine.Object.Instantiate(Resources.Load("DBManager"));
 				foreach (string line in new[] { "wait 22", "do FastenSeatBelt", "wait 50", "do Brace", "wait 24", "do Unbrace", "wait 2", "do UnfastenSeatBelt", "wait 2", "do StandUp", "wait 2", "do StepOnAisle", "wait 2", "do TakeLuggage", "wait 3" })
 					play.Session.Run(line);
 				// Taking the luggage is a non-fatal error, told by voice and subtitle.
@@ -126,7 +137,11 @@ namespace EvacGame.Tests {
 				Assert.Equal((int)logger.playSeconds + EvacGameLogger.nonFatalPenality, logger.timeScore);
 				Assert.Equal("Silver", PlayerPrefs.GetString("LV1BestScoreWings"));
 				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV1BestTimeScore"));
-				Assert.True(play.Until(() => File.Exists(Path.Combine(play.DataPath, "logData.db")) && new FileInfo(Path.Combine(play.DataPath, "logData.db")).Length > 0));
+				// The "EGSession" record, read back through DBManager's own decryption, with the medal and the error.
+				Assert.True(play.Until(() => Records(play).Any(r => r.Contains("\"type\":\"EGSession\""))));
+				string session = Records(play).Single(r => r.Contains("\"type\":\"EGSession\""));
+				Assert.Contains("\"Badge\":2", session);
+				Assert.Contains("\"Cause\":\"TakenLuggage\"", session);
 			}
 		}
 
