@@ -20,8 +20,9 @@ namespace EvacGameHost {
 			Transform plane = GameObject.Find("PlaneAndPlaceholders").transform;
 			switch (scene) {
 				case "EG00_Tutorial_A320":
-					// No script of the tutorial turns the choices on: its scene shows them from the start.
+					// No script of the tutorial turns the choices on or fades the scene in: its scene shows both from the start.
 					GameObject.Find("MaleUser").GetComponent<EvacGameUserControlsNew>().showGUI = true;
+					GameObject.Find("FadePanel").GetComponent<UnityEngine.UI.Image>().color = new Color(0f, 0f, 0f, 0f);
 					break;
 				case "EG02_UnplannedDitching_A320":
 					BuildDitchingExtras((SMForA320UnplannedDitchingEG6bis)manager, plane);
