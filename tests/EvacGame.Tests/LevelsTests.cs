@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 namespace EvacGame.Tests {
-	/// <summary>The tutorial and the levels EG02 to EG06 played through the host, from start to the debriefing.</summary>
+	/// <summary>The tutorial and the levels EG02 to EG06 played through the host, from the menu to the debriefing.</summary>
 	public class LevelsTests {
 		/// <summary>Scenario seconds since the level's first flight phase.</summary>
 		private static double Clock() {
@@ -76,7 +76,14 @@ namespace EvacGame.Tests {
 		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 180; walkto LeftOverwing1; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
 		public void UserWhoFollowsTheRightStepsCompletesTheLevelWithGoldAndItsRecord(string scene, int levelNum, string commands) {
 			using (var play = new Play()) {
-				play.Session.Start(scene);
+				// The level's card is unlocked by the levels before it; the menu's loading screen continues to it.
+				PlayerPrefs.SetInt("GraphicsWarningShown", 1);
+				PlayerPrefs.SetInt("TutorialPlayed", levelNum > 0 ? 1 : 0);
+				for (int i = 1; i < levelNum; i++)
+					PlayerPrefs.SetString("LV" + i + "BestScoreWings", "Gold");
+				play.Session.Start("EG_Menu_Mobile");
+				Play(play, "wait 0.5; tap PlayButton; tap Point" + levelNum + "; touch Level_0" + levelNum + "; wait 1; tap ContinueToScene; wait 1");
+				Assert.Equal(scene, play.Scene);
 				Play(play, commands);
 				Assert.True(Until(play, () => play.Scene == "EG_Debriefing_Mobile", 5));
 
@@ -88,7 +95,7 @@ namespace EvacGame.Tests {
 				Assert.Equal("Gold", PlayerPrefs.GetString("LV" + levelNum + "BestScoreWings"));
 				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV" + levelNum + "BestTimeScore"));
 				// Finishing the tutorial unlocks the first level's card.
-				Assert.Equal(levelNum == 0 ? 1 : 0, PlayerPrefs.GetInt("TutorialPlayed", 0));
+				Assert.Equal(1, PlayerPrefs.GetInt("TutorialPlayed", 0));
 			}
 		}
 
