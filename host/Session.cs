@@ -27,6 +27,7 @@ namespace EvacGameHost {
 			StandInPlayer.Reset();
 			StandInPlayer.SceneBuilder = Scenes.Find;
 			StandInPlayer.AssetBuilder = Assets.Build;
+			StandInPlayer.AssetNames = Assets.Names;
 			Application.logMessageReceived += OnLog;
 			SceneManager.sceneLoaded += OnSceneLoaded;
 			StandInPlayer.PlayerPrefsChanged += OnPref;
@@ -77,8 +78,8 @@ namespace EvacGameHost {
 		/// of that name or path end, e.g. "Question_3/Answer_B"); "key Escape" presses a key; "slide Name V" sets a
 		/// slider; "touch [Name]" puts a finger down and lifts it on the object of that name (its pointer handlers) or
 		/// on the bare screen; "swipe DX [S]" drags a finger DX pixels across in S seconds (0.1 if left out);
-		/// "show Name" prints whether the object of that name or path is on screen, and its text or sprite; "wait N" runs N seconds;
-		/// "quit" ends. In a level:
+		/// "show Name" prints whether the object of that name or path is on screen, and its text or sprite (no frame);
+		/// "wait N" runs N seconds; "quit" ends. In a level:
 		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
 		/// one of that name (and target) through UserControls.SelectBehavior; "where" tells where the user stands, faces
 		/// and which aisles they are in; "hold Axis Value N" holds an input

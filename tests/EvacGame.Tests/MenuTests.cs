@@ -107,11 +107,25 @@ namespace EvacGame.Tests {
 				play.Session.Tap("PlayButton");
 
 				Assert.Equal("2分 15秒", GameObject.Find(Levels + "1/Base/Unlocked/Label_Score").GetComponent<Text>().text);
-				Assert.NotNull(GameObject.Find(Levels + "1/Base/Unlocked/Badge"));
+				Assert.Equal("SilverMedal", Sprite(Levels + "1/Base/Unlocked/Badge"));
 				Assert.NotNull(GameObject.Find(Levels + "2/Base/Unlocked/Label_Description1"));
 				Assert.Null(GameObject.Find(Levels + "2/Base/Unlocked/Badge"));
 				Assert.NotNull(GameObject.Find(Levels + "3/Base/Locked"));
 				Assert.Null(GameObject.Find(Levels + "3/Base/Unlocked"));
+			}
+		}
+
+		[Fact]
+		public void FastSwipeStepsByItsLengthAndSlowSwipeSnapsToTheNearestCard() {
+			using (var play = new Play()) {
+				PlayerPrefs.SetInt("GraphicsWarningShown", 1);
+				OpenMenu(play);
+				play.Session.Tap("PlayButton");
+				play.Session.Swipe(-200f, 0.1f);
+				play.Session.Wait(1f);
+				Assert.Equal("Radio_Active", Sprite("GUI/Levels/PointsPanel/Point2"));
+				play.Session.Swipe(-400f, 0.5f);
+				Assert.Equal("Radio_Active", Sprite("GUI/Levels/PointsPanel/Point3"));
 			}
 		}
 
