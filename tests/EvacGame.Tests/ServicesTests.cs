@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
 using Xunit;
 
 namespace EvacGame.Tests {
@@ -61,15 +62,30 @@ namespace EvacGame.Tests {
 			}
 		}
 
+		/// <summary>Stores the progress the menu reads: terms, first test and quality warning seen, and the given levels.</summary>
+		private static void Progress(bool tutorial, string level1Wings) {
+			foreach (string seen in new[] { "TermsAccepted", "FirstTestProposed", "GraphicsWarningShown" })
+				PlayerPrefs.SetInt(seen, 1);
+			PlayerPrefs.SetInt("TutorialPlayed", tutorial ? 1 : 0);
+			PlayerPrefs.SetString("LV1BestScoreWings", level1Wings);
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
-		public void SignInAtStartIsFollowedAndTheScoreAndAchievementsReachTheService(bool refused) {
+		public void SignInAtStartIsFollowedByTheMenuAndTheScoreAndAchievementsReachTheService(bool refused) {
 			using (var play = new Play()) {
 				if (refused)
 					StandInLocalUser.RefuseSignIn();
+				Progress(false, string.Empty);
 				play.Session.Start("EvacGameStarterMobile");
+				Assert.True(play.Until(() => play.Scene == "EG_Menu_Mobile"));
+				play.Session.Wait(0.5f);
 				Assert.Equal(refused ? 2 : 1, PlayerPrefs.GetInt("SocialAuthenticated"));
+				Assert.Equal(!refused, GameObject.Find("GUI/Main/GameServiceButton/Active") != null);
+				Assert.Equal(refused, GameObject.Find("GUI/Main/GameServiceButton/Deactive") != null);
+				Assert.Equal(!refused, play.Session.Tap("ShowAchievementsUI") && play.Session.Tap("ShowLeaderboardUI"));
+				Assert.Equal(!refused, play.Output.Contains("[log] Social: ShowAchievementsUI") && play.Output.Contains("[log] Social: ShowLeaderboardUI"));
 
 				// A gold run of level 1 in 100 s, as the debriefing sends it.
 				EvacGameLogger logger = new GameObject("Logger", typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
@@ -81,6 +97,32 @@ namespace EvacGame.Tests {
 				Assert.Contains("[log] Social: ReportProgress CgkIgsOIoowPEAIQBQ 100", play.Output);
 				Assert.Contains("[log] Social: ReportScore 100000 to leaderboard CgkIgsOIoowPEAIQAQ", play.Output);
 				Assert.Contains(refused ? "[log] Failed Post" : "[log] Success Post", play.Output);
+			}
+		}
+
+		[Theory]
+		[InlineData(true, "Silver")]
+		[InlineData(false, "Silver")]
+		[InlineData(true, "")]
+		public void MenuShowsThePromotionOnceLevelOneIsDoneAndTheServerAnswers(bool serverUp, string level1Wings) {
+			using (serverUp ? new PromoServer(promoPort, Path.Combine(AppContext.BaseDirectory, "promo-site")) : null)
+			using (var play = new Play()) {
+				Progress(true, level1Wings);
+				play.Session.Start("EG_Menu_Mobile");
+				Transform news = GameObject.Find("GUI/Main").transform.Find("NewsButton");
+				bool shown = serverUp && level1Wings != string.Empty;
+				Assert.Equal(shown, play.Until(() => news.gameObject.activeSelf, shown ? 10 : 2));
+				Assert.NotNull(GameObject.Find("GUI/Main"));
+				if (!shown)
+					return;
+				Assert.True(play.Session.Tap("NewsButton"));
+				Assert.NotNull(GameObject.Find("GUI/AdsPanel/AdsImage").GetComponent<Image>().sprite);
+				Assert.True(play.Session.Tap("AdsBack"));
+				Assert.NotNull(GameObject.Find("GUI/Main"));
+				Assert.True(play.Session.Tap("NewsButton"));
+				Assert.True(play.Session.Tap("OpenStore"));
+				Assert.Contains("[log] OpenURL https://store.example/apps/details?id=com.example.promoted", play.Output);
+				Assert.NotNull(GameObject.Find("GUI/Main"));
 			}
 		}
 	}
