@@ -38,6 +38,7 @@ public sealed class PromoServer : IDisposable {
 		Task.Run(Serve);
 	}
 
+	/// <summary>Answers each request in turn with the file at its path, until the listener closes.</summary>
 	private async Task Serve() {
 		while (listener.IsListening) {
 			HttpListenerContext context;
@@ -59,6 +60,7 @@ public sealed class PromoServer : IDisposable {
 		}
 	}
 
+	/// <summary>Stops listening.</summary>
 	public void Dispose() {
 		listener.Close();
 	}

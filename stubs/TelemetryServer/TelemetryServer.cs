@@ -43,6 +43,7 @@ public sealed class TelemetryServer : IDisposable {
 		Task.Run(Serve);
 	}
 
+	/// <summary>Answers each request in turn until the listener closes.</summary>
 	private async Task Serve() {
 		while (listener.IsListening) {
 			HttpListenerContext context;
@@ -55,6 +56,7 @@ public sealed class TelemetryServer : IDisposable {
 		}
 	}
 
+	/// <summary>401 without the expected Basic authorization; else stores the posted records and answers 200 (400 for data that isn't JSON).</summary>
 	private void Answer(HttpListenerContext context) {
 		int status = 200;
 		string reply = "OK";
@@ -102,6 +104,7 @@ public sealed class TelemetryServer : IDisposable {
 		return lines.Count;
 	}
 
+	/// <summary>Stops listening.</summary>
 	public void Dispose() {
 		listener.Close();
 	}

@@ -59,6 +59,7 @@ namespace UnityEngine {
 			get { return user; }
 		}
 
+		/// <summary>Ends the session with the service, as closing the app does.</summary>
 		internal static void SignOut() {
 			user.SignOut();
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -19,10 +18,12 @@ namespace EvacGame.Tests {
 			Environment.SetEnvironmentVariable("EVACGAME_SERVERS", "data.example=http://localhost:" + telemetryPort + ";promo.example=http://localhost:" + promoPort);
 		}
 
+		/// <summary>Leaves the code's server addresses as written.</summary>
 		public void Dispose() {
 			Environment.SetEnvironmentVariable("EVACGAME_SERVERS", null);
 		}
 
+		/// <summary>A localhost port nothing listens on now.</summary>
 		private static int FreePort() {
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
@@ -31,10 +32,12 @@ namespace EvacGame.Tests {
 			return port;
 		}
 
+		/// <summary>The telemetry stand-in on its own credentials file, storing into this test's records file.</summary>
 		private TelemetryServer StartTelemetry() {
 			return new TelemetryServer(telemetryPort, Path.Combine(AppContext.BaseDirectory, "telemetry-credentials.txt"), recordsFile);
 		}
 
+		/// <summary>The records waiting in the app's telemetry file.</summary>
 		private static int StoredLines(Play play) {
 			string file = Path.Combine(play.DataPath, "logData.db");
 			return File.Exists(file) ? File.ReadAllLines(file).Length : 0;
@@ -62,11 +65,10 @@ namespace EvacGame.Tests {
 			}
 		}
 
-		/// <summary>Stores the progress the menu reads: terms, first test and quality warning seen, and the given levels.</summary>
-		private static void Progress(bool tutorial, string level1Wings) {
-			foreach (string seen in new[] { "TermsAccepted", "FirstTestProposed", "GraphicsWarningShown" })
-				PlayerPrefs.SetInt(seen, 1);
-			PlayerPrefs.SetInt("TutorialPlayed", tutorial ? 1 : 0);
+		/// <summary>Stores the progress the menu reads: terms, first test, quality warning and tutorial done, and level 1's medal.</summary>
+		private static void Progress(string level1Wings) {
+			foreach (string done in new[] { "TermsAccepted", "FirstTestProposed", "GraphicsWarningShown", "TutorialPlayed" })
+				PlayerPrefs.SetInt(done, 1);
 			PlayerPrefs.SetString("LV1BestScoreWings", level1Wings);
 		}
 
@@ -77,7 +79,7 @@ namespace EvacGame.Tests {
 			using (var play = new Play()) {
 				if (refused)
 					StandInLocalUser.RefuseSignIn();
-				Progress(false, string.Empty);
+				Progress(string.Empty);
 				play.Session.Start("EvacGameStarterMobile");
 				Assert.True(play.Until(() => play.Scene == "EG_Menu_Mobile"));
 				play.Session.Wait(0.5f);
@@ -107,7 +109,7 @@ namespace EvacGame.Tests {
 		public void MenuShowsThePromotionOnceLevelOneIsDoneAndTheServerAnswers(bool serverUp, string level1Wings) {
 			using (serverUp ? new PromoServer(promoPort, Path.Combine(AppContext.BaseDirectory, "promo-site")) : null)
 			using (var play = new Play()) {
-				Progress(true, level1Wings);
+				Progress(level1Wings);
 				play.Session.Start("EG_Menu_Mobile");
 				Transform news = GameObject.Find("GUI/Main").transform.Find("NewsButton");
 				bool shown = serverUp && level1Wings != string.Empty;
