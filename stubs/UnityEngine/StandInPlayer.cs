@@ -32,6 +32,8 @@ namespace UnityEngine {
 		public static Func<string, Type, Object> AssetBuilder;
 		/// <summary>The animator controllers' transitions the names don't give: parameter or state → the state it leads to (see Animator).</summary>
 		public static readonly Dictionary<string, string> AnimatorStates = new Dictionary<string, string>();
+		/// <summary>Gives the names of the assets the asset builder has in a Resources folder, which LoadAll lists with its files.</summary>
+		public static Func<string, string[]> AssetNames;
 		/// <summary>Called with each PlayerPrefs key and its new value.</summary>
 		public static event Action<string, object> PlayerPrefsChanged;
 
@@ -68,6 +70,11 @@ namespace UnityEngine {
 			Input.axes[axisName] = value;
 		}
 
+		/// <summary>Sets the fingers Input.touches gives until they are set again.</summary>
+		public static void SetTouches(params Touch[] touches) {
+			Input.fingers = touches;
+		}
+
 		/// <summary>Ends the running game: destroys every object and clears the engine's state, as a closed app.</summary>
 		public static void Reset() {
 			foreach (GameObject go in live.ToList())
@@ -80,6 +87,7 @@ namespace UnityEngine {
 			keysDown.Clear();
 			keysPressedNext.Clear();
 			Input.axes.Clear();
+			Input.fingers = new Touch[0];
 			activeScene = default(Scene);
 			QuitRequested = false;
 			Physics.Reset();
