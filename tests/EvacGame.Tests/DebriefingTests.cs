@@ -72,6 +72,7 @@ namespace EvacGame.Tests {
 				Assert.Null(GameObject.Find("ErrorDebriefing"));
 				Assert.Equal(logger.timeScore / 60 + "分 " + (logger.timeScore % 60).ToString("00") + "秒", Text("Canvas/Debriefing/ScoreDebriefing/Base/TimeScore"));
 				Assert.True(GameObject.Find("ScoreDebriefing").GetComponent<Animator>().GetBool("Trophy"));
+				Assert.Equal("SilverMedal", GameObject.Find("Canvas/Debriefing/ScoreDebriefing/Base/Trophy").GetComponent<Image>().sprite.name);
 
 				Assert.True(play.Session.Tap("Replay"));
 				play.Session.Wait(1f);
