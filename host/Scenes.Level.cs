@@ -38,9 +38,10 @@ namespace EvacGameHost {
 		/// <summary>The objects only one level's script finds by name; each level's extras live with its setup.</summary>
 		static partial void BuildLevelExtras(string scene, SimulationManager manager);
 
-		/// <summary>A level scene, generated from its scenario and aircraft definition.</summary>
+		/// <summary>A level scene, generated from its scenario and aircraft definition; empty for a level not set up.</summary>
 		private static void BuildLevel(string scene) {
-			LevelSetup setup = Levels()[scene];
+			if (!Levels().TryGetValue(scene, out LevelSetup setup))
+				return;
 			EmergencyScenarioType scenario = LoadScenario(setup.scenarioName);
 			SimulationManager manager = BuildAircraftScene(scenario.StaticData.MandatoryData.AircraftModel, setup.managerType, setup.scenarioName, scenario);
 			if (scene == "EG01_Overrun_777")
