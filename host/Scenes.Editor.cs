@@ -10,9 +10,10 @@ namespace EvacGameHost {
 		/// <summary>
 		/// The random scenario's and the editors' A320 scene: the aircraft scene with SimulationManagerForMG, its cabin
 		/// moved along so that it lies where the translation puts it (the front at MainGearDistanceFromFront, the rear at
-		/// CabinLength behind), the section bottoms, the crew seats at the exits, the overhead bins over each row's seat
+		/// CabinLength behind), the section bottoms, the crew seats at the exits, the rafts' seats, the overhead bins over each row's seat
 		/// blocks, the wing areas and the wings' slides, the
-		/// flood activator, the audio placeholders the translation fills, and GameOverManager with the drowning effect and
+		/// flood activator, the audio placeholders the translation fills, the life vest in the hands that take one (for the
+		/// scenarios on water), and GameOverManager with the drowning effect and
 		/// its retry and exit buttons.
 		/// </summary>
 		private static void BuildAirbusA320() {
@@ -27,12 +28,21 @@ namespace EvacGameHost {
 			Make("HeadBottomLevel", plane).transform.localPosition = new Vector3(0f, 0f, front - exitGap);
 			Make("TailBottomLevel", plane).transform.localPosition = new Vector3(0f, 0f, rear - exitGap);
 			foreach (Transform exit in floorExits)
-				Make("CSeat" + exit.name, plane).transform.localPosition = exit.Find("CrewPlace").position - plane.position;
+				Make("CSeat" + exit.name, plane).transform.position = exit.Find("CrewPlace").position;
+			// On water each floor-level slide is a raft with seats, named by row and column as the slide reads them.
+			foreach (Transform exit in floorExits) {
+				Transform raftSeats = Make("Seats", exit.GetComponent<Slide>().slideGameObject.transform).transform;
+				for (int i = 0; i < 48; i++) {
+					BoxCollider raftSeat = Make((1 + i / 6).ToString("00") + "ABCDEF"[i % 6], raftSeats, true, typeof(BoxCollider)).GetComponent<BoxCollider>();
+					raftSeat.transform.localPosition = new Vector3((i % 6 - 2.5f) * 0.2f, 1f, 0.1f + i / 6 * 0.06f);
+					raftSeat.isTrigger = true;
+				}
+			}
 			float wingZ = aircraft.OverwingExits.Average(e => plane.Find(e.DoorName).localPosition.z);
 			manager.wingColliders = new[] { -1f, 1f }.Select(side => Area(side < 0 ? "LeftWingCollider" : "RightWingCollider", plane, new Vector3(side * (halfWidth + 4f), 0f, wingZ), new Vector3(6f, 2f, 4f)).GetComponent<RedirectCollider>()).ToArray();
-			foreach (IGrouping<string, Transform> row in plane.Find("Seats").Cast<Transform>().GroupBy(seat => (seat.localPosition.x < 0f ? "L " : "R ") + seat.name.Substring(seat.name.Length - 2))) {
+			foreach (IGrouping<string, Transform> row in plane.Find("Seats").Cast<Transform>().GroupBy(seat => (seat.position.x < 0f ? "L " : "R ") + seat.name.Substring(seat.name.Length - 2))) {
 				BoxCollider bin = Make("OverHeadBin_" + row.Key, plane, true, typeof(BoxCollider)).GetComponent<BoxCollider>();
-				bin.transform.localPosition = new Vector3(row.Average(seat => seat.localPosition.x), 2f, row.First().localPosition.z);
+				bin.transform.position = new Vector3(row.Average(seat => seat.position.x), 2f, row.First().position.z);
 				bin.size = new Vector3(halfWidth - 0.5f, 0.4f, rowPitch);
 				bin.isTrigger = true;
 			}
@@ -52,11 +62,17 @@ namespace EvacGameHost {
 			Transform sounds = Make("PassengerTriggeredAudioSources", plane).transform;
 			Transform aisleSounds = Make("Aisles", sounds).transform, seatSounds = Make("SeatBlocks", sounds).transform;
 			foreach (Transform aisle in plane.Find("Aisles"))
-				Make("AisleSound" + aisle.name, aisleSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource)).transform.localPosition = aisle.localPosition;
+				Make("AisleSound" + aisle.name, aisleSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource)).transform.position = aisle.position;
 			foreach (Schemas.SeatRowSetType set in aircraft.SeatRowSets)
 				foreach (string side in new[] { "L", "R" })
 					Make("SeatSound" + set.FromRow + "To" + set.ToRow + side, seatSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource));
 
+			Transform characters = GameObject.Find("Characters").transform;
+			foreach (Transform person in new[] { characters.Find("MaleUser") }.Concat(characters.Find("PassengerTemplates").Cast<Transform>())) {
+				Transform hand = person.Find("Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
+				Make("LifeVest_Pouch", hand, false);
+				Make("LifeVest", hand, false);
+			}
 			Make("DrownEffect", null, true, typeof(DrownEffect));
 			GameOverManager gameOver = Make("GameOverManager", null, true, typeof(GameOverManager)).GetComponent<GameOverManager>();
 			Transform buttons = Make("RetryOrExitButtons", GameObject.Find("MessageTextPanel").transform).transform;

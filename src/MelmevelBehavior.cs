@@ -39,6 +39,9 @@ public abstract class MelmevelBehavior : MonoBehaviour
 
         SimulationManager.simulationManagerInstance.EnqueueRuntimeEvent(gameObject, behaviorName, target, false);
 
+        // Disabled first: a behavior replaced before its Update in this frame must not start a
+        // sub-behavior that would outlive it.
+        enabled = false;
         Destroy(this);
     }
 }
