@@ -9,12 +9,10 @@ namespace EvacGameHost {
 	public static partial class Scenes {
 		/// <summary>
 		/// The random scenario's and the editors' A320 scene: the aircraft scene with SimulationManagerForMG, its cabin
-		/// moved along so that it lies where the translation puts it (the front at MainGearDistanceFromFront, the rear at
-		/// CabinLength behind), the section bottoms, the crew seats at the exits, the rafts' seats, the overhead bins over each row's seat
-		/// blocks, the wing areas and the wings' slides, the
-		/// flood activator, the audio placeholders the translation fills, the life vest in the hands that take one (for the
-		/// scenarios on water), and GameOverManager with the drowning effect and
-		/// its retry and exit buttons.
+		/// moved along so that it lies where the translation puts it (the front at MainGearDistanceFromFront), the section
+		/// bottoms, the crew seats at the exits, the rafts' seats, the wing areas, the overhead bins, the wings' slides,
+		/// the flood activator, the audio placeholders the translation fills, the life vests in the hands, and
+		/// GameOverManager with the drowning effect and its retry and exit buttons.
 		/// </summary>
 		private static void BuildAirbusA320() {
 			var manager = (SimulationManagerForMG)BuildAircraftScene(Schemas.AircraftModelType.AirbusA320, typeof(SimulationManagerForMG), null);
