@@ -167,7 +167,7 @@ namespace EvacGame.Tests {
 					play.Session.Start("ElevgenUI");
 					Run(play, "wait 1", "tap CreateNewScenario", "set NameInputField Ditching", "set PlaceDropdown River", "tap NextButton",
 						"tap DTailToggle", "tap NextButton", "tap SmokeToggle", "set SRange2PreSlider 20", "set STimeInputField 45", "set WaterInputField 5", "tap NextButton",
-						"set OccupiedSeatsPercentagePanel/Slider 30", "set TakeLuggagePercentagePanel/Slider 25", "tap NextButton");
+						"set OccupiedSeatsPercentagePanel/Slider 10", "set TakeLuggagePercentagePanel/Slider 25", "tap NextButton");
 					string file = Path.Combine(play.DataPath, "ELEVGENScenarios", "Ditching.xml");
 					ElevgenScenarioType saved;
 					using (var stream = File.OpenRead(file))
@@ -178,7 +178,7 @@ namespace EvacGame.Tests {
 					Assert.Equal(45, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenTimeFromPreToPost);
 					Assert.Null(saved.ElevgenDanger.ElevgenFireSource);
 					Assert.Equal(5, saved.ElevgenDanger.ElevgenWaterTimeToReachMaxLevel);
-					Assert.Equal(30, saved.ElevgenPassengersAndCrew.ElevgenOccupiedSeatsPercentage);
+					Assert.Equal(10, saved.ElevgenPassengersAndCrew.ElevgenOccupiedSeatsPercentage);
 					Assert.Equal(75, saved.ElevgenPassengersAndCrew.ElevgenNoErrorPercentage);
 
 					// A second scenario with no name is written, as the editor says, to ".xml".
