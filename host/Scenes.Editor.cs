@@ -82,10 +82,12 @@ namespace EvacGameHost {
 		/// <summary>
 		/// The level editor scene: the panels under the LevelEditor's canvas, in the editor's order, each with Next and
 		/// Back; the toggles named as the editor reads them (P place, D damage, F fire, S dynamics, M map area, O, L, C
-		/// passengers, luggage, crew), made from the scenario types; the loading panel with its touch-to-start button.
+		/// passengers, luggage, crew), made from the scenario types; the loading panel with its touch-to-start button;
+		/// the fade.
 		/// </summary>
 		private static void BuildLevelEditor() {
 			MakeEditorBase();
+			Make("Fade", null, true, typeof(Image), typeof(FadeInOut));
 			GameObject canvas = Make("Canvas", null, true, typeof(LevelEditor));
 			LevelEditor editor = canvas.GetComponent<LevelEditor>();
 			editor.locationMenu = MakeEditorPanel("LocationPanel", canvas.transform, editor.Next, editor.Back);
@@ -175,10 +177,9 @@ namespace EvacGameHost {
 			MakeButton("BackButton", load.transform, () => ui.ShowMenu(newOrLoad));
 		}
 
-		/// <summary>The editors' event system (the toggles' handlers read the one clicked) and their fade.</summary>
+		/// <summary>The editors' event system: the toggles' handlers read the one clicked.</summary>
 		private static void MakeEditorBase() {
 			Make("EventSystem", null, true, typeof(EventSystem));
-			Make("Fade", null, true, typeof(Image), typeof(FadeInOut));
 		}
 
 		/// <summary>A closed panel that the editors open and close.</summary>

@@ -209,11 +209,11 @@ namespace EvacGameHost {
 		private bool screenDark;
 
 		/// <summary>
-		/// In a level, prints what the player sees and hears: each text that appears or changes (the subtitles, the
+		/// In a level (and the scenario editor), prints what the player sees and hears: each text that appears or changes (the subtitles, the
 		/// tip after a fatal error), the screen fading to black and back, and each clip a source starts playing.
 		/// </summary>
 		private void WatchLevelScreen() {
-			if (SimulationManager.simulationManagerInstance == null)
+			if (SimulationManager.simulationManagerInstance == null && ElevgenUI.instance == null)
 				return;
 			foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
 				string shown = text.enabled && text.color.a > 0f ? text.text ?? string.Empty : string.Empty;
