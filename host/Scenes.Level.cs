@@ -86,6 +86,8 @@ namespace EvacGameHost {
 			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
 			StandInPlayer.AnimatorStates["StepOnRightAisleFrontFacing"] = "Idle";
 			StandInPlayer.AnimatorStates["StepOnLeftAisleFrontFacing"] = "Idle";
+			StandInPlayer.AnimatorStates["StepOnRightAisleBackFacing"] = "Idle";
+			StandInPlayer.AnimatorStates["StepOnLeftAisleBackFacing"] = "Idle";
 			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			StandInPlayer.AnimatorStates["BentDown"] = "WalkBentDown";
 			Make("BehaviorManager", null, true, typeof(BehaviorManager));
@@ -463,8 +465,9 @@ namespace EvacGameHost {
 
 	/// <summary>
 	/// Stands for the people's animator controller asset where the engine stand-in's rules and the states the
-	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true, and a person who stands up on the
-	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill.
+	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true, a person who stands up on the
+	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill, and a step on the aisle with Backwards on
+	/// faces back.
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
 		private Animator animator;
@@ -478,6 +481,9 @@ namespace EvacGameHost {
 			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
 			if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
 				animator.Play("IdleOnSeatBlockStill");
+			foreach (string side in new[] { "Left", "Right" })
+				if (animator.GetBool("Backwards") && state.IsName("StepOn" + side + "AisleFrontFacing"))
+					animator.Play("StepOn" + side + "AisleBackFacing");
 		}
 	}
 }
