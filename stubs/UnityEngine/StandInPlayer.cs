@@ -32,6 +32,8 @@ namespace UnityEngine {
 		public static Func<string, Type, Object> AssetBuilder;
 		/// <summary>The animator controllers' transitions the names don't give: parameter or state → the state it leads to (see Animator).</summary>
 		public static readonly Dictionary<string, string> AnimatorStates = new Dictionary<string, string>();
+		/// <summary>Gives the names of the assets the asset builder has in a Resources folder, which LoadAll lists with its files.</summary>
+		public static Func<string, string[]> AssetNames;
 		/// <summary>Called with each PlayerPrefs key and its new value.</summary>
 		public static event Action<string, object> PlayerPrefsChanged;
 
