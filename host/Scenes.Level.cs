@@ -467,8 +467,8 @@ namespace EvacGameHost {
 	/// <summary>
 	/// Stands for the people's animator controller asset where the engine stand-in's rules and the states the
 	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true, a person who stands up on the
-	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill, and a step on the aisle with Backwards on
-	/// faces back.
+	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill, and a step onto the aisle (StepOnAisle)
+	/// with Backwards on faces back.
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
 		private Animator animator;
@@ -483,7 +483,7 @@ namespace EvacGameHost {
 			if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
 				animator.Play("IdleOnSeatBlockStill");
 			foreach (string side in new[] { "Left", "Right" })
-				if (animator.GetBool("Backwards") && state.IsName("StepOn" + side + "AisleFrontFacing"))
+				if (animator.GetBool("Backwards") && GetComponent<StepOnAisleBehavior>() && state.IsName("StepOn" + side + "AisleFrontFacing"))
 					animator.Play("StepOn" + side + "AisleBackFacing");
 		}
 	}
