@@ -35,12 +35,8 @@ namespace EvacGame.Tests {
 
 		/// <summary>The stored "KnowledgeTest" record, read back through DBManager's own decryption once written.</summary>
 		private static string Record(Play play) {
-			string file = Path.Combine(play.DataPath, "logData.db"), record = null;
-			DBManager manager = Object.FindObjectOfType<DBManager>();
-			MethodInfo decrypt = typeof(DBManager).GetMethod("Decrypt", BindingFlags.Instance | BindingFlags.NonPublic);
-			string key = (string)typeof(DBManager).GetField("key", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			Assert.True(play.Until(() => (record = File.Exists(file) ? File.ReadAllLines(file).Select(line => (string)decrypt.Invoke(manager, new object[] { line, key }))
-				.FirstOrDefault(line => line.Contains("\"type\":\"KnowledgeTest\"")) : null) != null));
+			string record = null;
+			Assert.True(play.Until(() => (record = play.Records().FirstOrDefault(line => line.Contains("\"type\":\"KnowledgeTest\""))) != null));
 			return record;
 		}
 

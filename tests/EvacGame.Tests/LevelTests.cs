@@ -22,17 +22,6 @@ namespace EvacGame.Tests {
 			return ((DateTime)current.GetValue(Manager) - (DateTime)initial.GetValue(Manager)).TotalSeconds;
 		}
 
-		/// <summary>The stored records, decrypted as DBManager does.</summary>
-		private static string[] Records(Play play) {
-			string file = Path.Combine(play.DataPath, "logData.db");
-			DBManager manager = UnityEngine.Object.FindObjectOfType<DBManager>();
-			if (!File.Exists(file) || manager == null)
-				return new string[0];
-			MethodInfo decrypt = typeof(DBManager).GetMethod("Decrypt", BindingFlags.Instance | BindingFlags.NonPublic);
-			string key = (string)typeof(DBManager).GetField("key", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			return File.ReadAllLines(file).Select(line => (string)decrypt.Invoke(manager, new object[] { line, key })).ToArray();
-		}
-
 		private static int Fatal(EvacGameErrorManager.FatalErrorCause cause) {
 			return EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Count(e => e.errorCause == cause);
 		}
@@ -138,8 +127,8 @@ namespace EvacGame.Tests {
 				Assert.Equal("Silver", PlayerPrefs.GetString("LV1BestScoreWings"));
 				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV1BestTimeScore"));
 				// The "EGSession" record, read back through DBManager's own decryption, with the medal and the error.
-				Assert.True(play.Until(() => Records(play).Any(r => r.Contains("\"type\":\"EGSession\""))));
-				string session = Records(play).Single(r => r.Contains("\"type\":\"EGSession\""));
+				Assert.True(play.Until(() => play.Records().Any(r => r.Contains("\"type\":\"EGSession\""))));
+				string session = play.Records().Single(r => r.Contains("\"type\":\"EGSession\""));
 				Assert.Contains("\"Badge\":2", session);
 				Assert.Contains("\"Cause\":\"TakenLuggage\"", session);
 			}

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using EvacGameHost;
 using UnityEngine.SceneManagement;
@@ -37,6 +39,17 @@ namespace EvacGame.Tests {
 				Thread.Sleep(5);
 			}
 			return true;
+		}
+
+		/// <summary>The stored records, read back through DBManager's own decryption.</summary>
+		public string[] Records() {
+			string file = Path.Combine(DataPath, "logData.db");
+			DBManager manager = UnityEngine.Object.FindObjectOfType<DBManager>();
+			if (!File.Exists(file) || manager == null)
+				return new string[0];
+			MethodInfo decrypt = typeof(DBManager).GetMethod("Decrypt", BindingFlags.Instance | BindingFlags.NonPublic);
+			string key = (string)typeof(DBManager).GetField("key", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			return File.ReadAllLines(file).Select(line => (string)decrypt.Invoke(manager, new object[] { line, key })).ToArray();
 		}
 
 		public void Dispose() {

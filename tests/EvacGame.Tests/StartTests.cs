@@ -6,29 +6,18 @@ using Xunit;
 
 namespace EvacGame.Tests {
 	public class StartTests {
-		/// <summary>The stored records, read back through DBManager's own decryption.</summary>
-		private static string[] Records(Play play) {
-			string file = Path.Combine(play.DataPath, "logData.db");
-			if (!File.Exists(file))
-				return new string[0];
-			DBManager manager = Object.FindObjectOfType<DBManager>();
-			MethodInfo decrypt = typeof(DBManager).GetMethod("Decrypt", BindingFlags.Instance | BindingFlags.NonPublic);
-			string key = (string)typeof(DBManager).GetField("key", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			return File.ReadAllLines(file).Select(line => (string)decrypt.Invoke(manager, new object[] { line, key })).ToArray();
-		}
-
 		[Fact]
 		public void FirstLaunchWritesDefaultsStoresTheProfileAndHoldsTheTermsUntilAccepted() {
 			using (var play = new Play()) {
 				play.Session.Start("EvacGameStarterMobile");
-				Assert.True(play.Until(() => Records(play).Length == 1));
+				Assert.True(play.Until(() => play.Records().Length == 1));
 				play.Session.Wait(2f);
 
 				Assert.Equal(50, PlayerPrefs.GetInt("IntSensitivity"));
 				Assert.Equal("High", PlayerPrefs.GetString("MobileQuality"));
 				Assert.Equal("No", PlayerPrefs.GetString("InvertVerticalAxis"));
 				Assert.Equal(0, PlayerPrefs.GetInt("UseSubtitles", -1));
-				Assert.Contains("\"type\":\"DeviceProfile\"", Records(play)[0]);
+				Assert.Contains("\"type\":\"DeviceProfile\"", play.Records()[0]);
 				Assert.Equal("EvacGameStarterMobile", play.Scene);
 				Assert.NotNull(GameObject.Find("Terms"));
 
@@ -45,7 +34,7 @@ namespace EvacGame.Tests {
 				data = first.DataPath;
 				first.Session.Start("EvacGameStarterMobile");
 				first.Session.Tap("AcceptTerms");
-				Assert.True(first.Until(() => Records(first).Length == 1));
+				Assert.True(first.Until(() => first.Records().Length == 1));
 				PlayerPrefs.SetInt("FirstTestProposed", 1);
 				PlayerPrefs.Save();
 			}
@@ -53,7 +42,7 @@ namespace EvacGame.Tests {
 				second.Session.Start("EvacGameStarterMobile");
 				second.Session.Wait(1f);
 				Assert.Equal("EG_Menu_Mobile", second.Scene);
-				Assert.Single(Records(second));
+				Assert.Single(second.Records());
 			}
 		}
 
