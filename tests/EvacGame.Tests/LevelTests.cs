@@ -32,23 +32,6 @@ namespace EvacGame.Tests {
 			play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
 		}
 
-		/// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>
-		private static bool Until(Play play, Func<bool> condition, float seconds) {
-			for (float t = 0f; !condition(); t += EvacGameHost.Session.FrameTime) {
-				if (t > seconds)
-					return false;
-				play.Session.Frame();
-			}
-			return true;
-		}
-
-		/// <summary>Walks forward until the condition holds.</summary>
-		private static void WalkUntil(Play play, Func<bool> condition) {
-			StandInPlayer.SetAxis("Vertical", 1f);
-			Assert.True(Until(play, condition, 30));
-			StandInPlayer.SetAxis("Vertical", 0f);
-		}
-
 		private static bool Offered(string name) {
 			return UnityEngine.Object.FindObjectOfType<UserControls>().GetOfferedBehaviors().Any(b => b.Name == name);
 		}
@@ -68,7 +51,7 @@ namespace EvacGame.Tests {
 				Assert.Equal(10, Manager.doors.Length);
 
 				// 20 s in: the belt announcement, the passengers' belt behaviour and the user's choices.
-				Assert.True(Until(play, () => Clock() > 21, 30));
+				Assert.True(play.UntilGameTime(() => Clock() > 21, 30));
 				play.Session.Wait(0.2f);
 				Assert.Contains("[sound] CabinSpeaker: CPT1", play.Output);
 				Assert.Equal("InFlight_FastenSeatBelt", nearby.mainBehavior.behaviorName);
@@ -80,16 +63,16 @@ namespace EvacGame.Tests {
 		public void UnbeltedUserDiesAtTheFirstCheckSeesTheTipAndIsRewoundToPlayAgain() {
 			using (var play = new Play()) {
 				play.Session.Start(Level);
-				Assert.True(Until(play, () => Fatal(EvacGameErrorManager.FatalErrorCause.NoSeatBelt) == 1, 60));
+				Assert.True(play.UntilGameTime(() => Fatal(EvacGameErrorManager.FatalErrorCause.NoSeatBelt) == 1, 60));
 				Assert.InRange(Clock(), 45, 46);
 				Assert.Equal(0f, Manager.simulationClockSpeed);
-				Assert.True(Until(play, () => Manager.simulationClockSpeed > 0f, 30));
+				Assert.True(play.UntilGameTime(() => Manager.simulationClockSpeed > 0f, 30));
 				Assert.Contains(play.Output, l => l.StartsWith("[screen] GameOverText: "));
 				Assert.Contains("[screen] black", play.Output);
 				// BackInTime put the clock 11 s before the check: fastening the belt now passes it.
 				Assert.InRange(Clock(), 34, 35);
 				Assert.True(play.Session.Choose("FastenSeatBelt"));
-				Assert.True(Until(play, () => Clock() > 61, 40));
+				Assert.True(play.UntilGameTime(() => Clock() > 61, 40));
 				Assert.Equal(1, Fatal(EvacGameErrorManager.FatalErrorCause.NoSeatBelt));
 			}
 		}
@@ -110,16 +93,16 @@ namespace EvacGame.Tests {
 				play.Session.Wait(1f);
 				Face(play, 0f);
 				Transform door = GameObject.Find("3L").transform;
-				WalkUntil(play, () => Manager.userPassenger.transform.position.z >= door.position.z);
+				play.WalkUntil(() => Manager.userPassenger.transform.position.z >= door.position.z);
 				Face(play, 270f);
-				WalkUntil(play, () => Utils.FloorDistance(Manager.userPassenger.transform.position, door.position) < 0.6f);
+				play.WalkUntil(() => Utils.FloorDistance(Manager.userPassenger.transform.position, door.position) < 0.6f);
 				play.Session.Wait(1f);
 				// The crew may have opened it already.
 				if (play.Session.Choose("OpenFloorLevelDoor", "3L"))
 					play.Session.Wait(4f);
 				Assert.True(play.Session.Choose("JumpAndSlide", "3L"));
-				Assert.True(Until(play, () => Manager.userPassenger.currentLeafBehavior.Name == "Idle", 20));
-				WalkUntil(play, () => play.Scene == "EG_Debriefing_Mobile");
+				Assert.True(play.UntilGameTime(() => Manager.userPassenger.currentLeafBehavior.Name == "Idle", 20));
+				play.WalkUntil(() => play.Scene == "EG_Debriefing_Mobile");
 
 				EvacGameLogger logger = EvacGameLogger.loggerInstance;
 				Assert.Equal("Silver", logger.currentBadge);

@@ -14,23 +14,6 @@ namespace EvacGame.Tests {
 			return ((DateTime)current.GetValue(SimulationManager.simulationManagerInstance) - (DateTime)initial.GetValue(SimulationManager.simulationManagerInstance)).TotalSeconds;
 		}
 
-		/// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>
-		private static bool Until(Play play, Func<bool> condition, float seconds) {
-			for (float t = 0f; !condition(); t += EvacGameHost.Session.FrameTime) {
-				if (t > seconds)
-					return false;
-				play.Session.Frame();
-			}
-			return true;
-		}
-
-		/// <summary>Walks forward until the condition holds.</summary>
-		private static void WalkUntil(Play play, Func<bool> condition, string line) {
-			StandInPlayer.SetAxis("Vertical", 1f);
-			Assert.True(Until(play, condition, 30), line);
-			StandInPlayer.SetAxis("Vertical", 0f);
-		}
-
 		/// <summary>
 		/// Plays host commands and the player's moves: "await Name [Target]" waits until the behaviour is offered,
 		/// then chooses it; "face H" turns the body to the heading H (0 towards the front); "walkto Name" walks
@@ -44,7 +27,7 @@ namespace EvacGame.Tests {
 				switch (words[0]) {
 					case "await":
 						UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
-						Assert.True(Until(play, () => controls.GetOfferedBehaviors().Any(b => b.Name == words[1] && (words.Length < 3 || b.Target == words[2])), 20), line);
+						Assert.True(play.UntilGameTime(() => controls.GetOfferedBehaviors().Any(b => b.Name == words[1] && (words.Length < 3 || b.Target == words[2])), 20), line);
 						Assert.True(play.Session.Choose(words[1], words.Length > 2 ? words[2] : null), line);
 						break;
 					case "face":
@@ -52,13 +35,13 @@ namespace EvacGame.Tests {
 						play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
 						break;
 					case "walkto":
-						WalkUntil(play, () => Math.Abs(user.position.z - GameObject.Find(words[1]).transform.position.z) < 0.1f, line);
+						play.WalkUntil(() => Math.Abs(user.position.z - GameObject.Find(words[1]).transform.position.z) < 0.1f, line);
 						break;
 					case "walkx":
-						WalkUntil(play, () => Math.Abs(user.position.x - float.Parse(words[1])) < 0.05f, line);
+						play.WalkUntil(() => Math.Abs(user.position.x - float.Parse(words[1])) < 0.05f, line);
 						break;
 					case "walknear":
-						WalkUntil(play, () => Utils.FloorDistance(user.position, GameObject.Find(words[1]).transform.position) < (words.Length > 2 ? float.Parse(words[2]) : 0.6f), line);
+						play.WalkUntil(() => Utils.FloorDistance(user.position, GameObject.Find(words[1]).transform.position) < (words.Length > 2 ? float.Parse(words[2]) : 0.6f), line);
 						break;
 					default:
 						play.Session.Run(line);
@@ -85,7 +68,7 @@ namespace EvacGame.Tests {
 				Play(play, "wait 0.5; tap PlayButton; tap Point" + levelNum + "; touch Level_0" + levelNum + "; wait 1; tap ContinueToScene; wait 1");
 				Assert.Equal(scene, play.Scene);
 				Play(play, commands);
-				Assert.True(Until(play, () => play.Scene == "EG_Debriefing_Mobile", 5));
+				Assert.True(play.UntilGameTime(() => play.Scene == "EG_Debriefing_Mobile", 5));
 
 				EvacGameLogger logger = EvacGameLogger.loggerInstance;
 				Assert.Equal(levelNum, logger.levelNum);
@@ -109,10 +92,10 @@ namespace EvacGame.Tests {
 			using (var play = new Play()) {
 				play.Session.Start(scene);
 				Func<int> fatal = () => EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Count();
-				Assert.True(Until(play, () => fatal() > 0, 90));
+				Assert.True(play.UntilGameTime(() => fatal() > 0, 90));
 				Assert.Equal(cause, EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Single().errorCause);
 				Assert.InRange(Clock(), at, at + 1);
-				Assert.True(Until(play, () => SimulationManager.simulationManagerInstance.simulationClockSpeed > 0f, 30));
+				Assert.True(play.UntilGameTime(() => SimulationManager.simulationManagerInstance.simulationClockSpeed > 0f, 30));
 				Assert.Contains(play.Output, l => l.StartsWith("[screen] GameOverText: "));
 				Assert.InRange(Clock(), rewoundTo, rewoundTo + 1);
 			}

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using EvacGameHost;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -39,6 +40,23 @@ namespace EvacGame.Tests {
 				Thread.Sleep(5);
 			}
 			return true;
+		}
+
+		/// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>
+		public bool UntilGameTime(Func<bool> condition, float seconds) {
+			for (float t = 0f; !condition(); t += Session.FrameTime) {
+				if (t > seconds)
+					return false;
+				Session.Frame();
+			}
+			return true;
+		}
+
+		/// <summary>Walks forward until the condition holds, for at most 30 s of game time.</summary>
+		public void WalkUntil(Func<bool> condition, string message = null) {
+			StandInPlayer.SetAxis("Vertical", 1f);
+			Assert.True(UntilGameTime(condition, 30), message);
+			StandInPlayer.SetAxis("Vertical", 0f);
 		}
 
 		/// <summary>The stored records, read back through DBManager's own decryption.</summary>
