@@ -65,12 +65,7 @@ namespace EvacGameHost {
 				foreach (string side in new[] { "L", "R" })
 					Make("SeatSound" + set.FromRow + "To" + set.ToRow + side, seatSounds, true, typeof(AudioSource), typeof(MelmevelAudioSource));
 
-			Transform characters = GameObject.Find("Characters").transform;
-			foreach (Transform person in new[] { characters.Find("MaleUser") }.Concat(characters.Find("PassengerTemplates").Cast<Transform>())) {
-				Transform hand = person.Find("Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
-				Make("LifeVest_Pouch", hand, false);
-				Make("LifeVest", hand, false);
-			}
+			LifeVestProps();
 			Make("DrownEffect", null, true, typeof(DrownEffect));
 			GameOverManager gameOver = Make("GameOverManager", null, true, typeof(GameOverManager)).GetComponent<GameOverManager>();
 			Transform buttons = Make("RetryOrExitButtons", GameObject.Find("MessageTextPanel").transform).transform;
@@ -112,7 +107,7 @@ namespace EvacGameHost {
 				MakeToggle("L" + i + "Toggle", editor.passengersMenu.transform, editor.ChangeLuggageToggle);
 				MakeToggle("C" + i + "Toggle", editor.passengersMenu.transform, editor.ChangeCrewToggle);
 			}
-			editor.loadingMenu = MakeMenuPanel("LoadingPanel", canvas.transform);
+			editor.loadingMenu = MakeMobileMenuPanel("LoadingPanel", canvas.transform);
 			Make("LoadingText", editor.loadingMenu.transform, true, typeof(Text));
 			MakeButton("TouchToStartButton", editor.loadingMenu.transform, editor.ContinueToScene);
 		}
@@ -126,13 +121,13 @@ namespace EvacGameHost {
 			MakeEditorBase();
 			ElevgenUI ui = Make("ElevgenUI", null, true, typeof(ElevgenUI)).GetComponent<ElevgenUI>();
 			Transform canvas = Make("Canvas").transform;
-			MobileMenu newOrLoad = MakeMenuPanel("NewOrLoadPanel", canvas);
-			MobileMenu initialData = MakeMenuPanel("InitialDataPanel", canvas);
-			MobileMenu damage = MakeMenuPanel("DamagePanel", canvas);
-			MobileMenu danger = MakeMenuPanel("DangerPanel", canvas);
-			MobileMenu passengersAndCrew = MakeMenuPanel("PassengersAndCrewPanel", canvas);
-			MobileMenu simulate = MakeMenuPanel("SimulatePanel", canvas);
-			MobileMenu load = MakeMenuPanel("LoadPanel", canvas);
+			MobileMenu newOrLoad = MakeMobileMenuPanel("NewOrLoadPanel", canvas);
+			MobileMenu initialData = MakeMobileMenuPanel("InitialDataPanel", canvas);
+			MobileMenu damage = MakeMobileMenuPanel("DamagePanel", canvas);
+			MobileMenu danger = MakeMobileMenuPanel("DangerPanel", canvas);
+			MobileMenu passengersAndCrew = MakeMobileMenuPanel("PassengersAndCrewPanel", canvas);
+			MobileMenu simulate = MakeMobileMenuPanel("SimulatePanel", canvas);
+			MobileMenu load = MakeMobileMenuPanel("LoadPanel", canvas);
 			ui.createOrNewMenu = newOrLoad;
 			ui.initialDataMenu = initialData;
 
@@ -182,14 +177,9 @@ namespace EvacGameHost {
 			Make("EventSystem", null, true, typeof(EventSystem));
 		}
 
-		/// <summary>A closed panel that the editors open and close.</summary>
-		private static MobileMenu MakeMenuPanel(string name, Transform parent) {
-			return Make(name, parent, false, typeof(RectTransform), typeof(CanvasGroup), typeof(MobileMenu)).GetComponent<MobileMenu>();
-		}
-
 		/// <summary>A closed level editor panel with its Next and Back buttons.</summary>
 		private static MobileMenu MakeEditorPanel(string name, Transform parent, UnityAction next, UnityAction back) {
-			MobileMenu panel = MakeMenuPanel(name, parent);
+			MobileMenu panel = MakeMobileMenuPanel(name, parent);
 			MakeButton("NextButton", panel.transform, next);
 			MakeButton("BackButton", panel.transform, back);
 			return panel;
