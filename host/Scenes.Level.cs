@@ -71,7 +71,7 @@ namespace EvacGameHost {
 		}
 
 		/// <summary>
-		/// A scene for any aircraft model and manager type: BehaviorManager, EvacGameLogger, the plane with its
+		/// A scene for any aircraft model and manager type: BehaviorManager, "Logger" (EvacGameLogger), the plane with its
 		/// seats, exits, aisles and cabin placeholders, the user and the passenger and crew templates, the effect
 		/// templates, the terrain, the cameras, the UI root "Canvas" with the pause objects, and the object
 		/// "SimulationManager" with the manager (and, for an evacuation-game manager, its EvacGameErrorManager).
@@ -92,7 +92,7 @@ namespace EvacGameHost {
 			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			StandInPlayer.AnimatorStates["BentDown"] = "WalkBentDown";
 			Make("BehaviorManager", null, true, typeof(BehaviorManager));
-			Make("EvacGameLogger", null, true, typeof(EvacGameLogger));
+			Make("Logger", null, true, typeof(EvacGameLogger));
 			Transform plane = Make("PlaneAndPlaceholders").transform;
 			BuildCabin(aircraft, plane);
 			Transform characters = Make("Characters").transform;

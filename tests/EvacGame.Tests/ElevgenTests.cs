@@ -67,6 +67,9 @@ namespace EvacGame.Tests {
 				Assert.True(play.Session.Tap("ExitToMenu"));
 				Assert.True(play.Until(() => play.Scene == "EG_Menu_Mobile"));
 				Assert.False(ElevgenRandom.instance);
+				// The menu opens on the random scenario's card.
+				play.Session.Wait(0.5f);
+				Assert.Equal("Radio_Active", GameObject.Find("GUI/Levels/PointsPanel/Point7").GetComponent<UnityEngine.UI.Image>().sprite.name);
 			}
 		}
 

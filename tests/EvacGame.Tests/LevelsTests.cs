@@ -79,6 +79,14 @@ namespace EvacGame.Tests {
 				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV" + levelNum + "BestTimeScore"));
 				// Finishing the tutorial unlocks the first level's card.
 				Assert.Equal(1, PlayerPrefs.GetInt("TutorialPlayed", 0));
+
+				// Forward through the debriefing's pages (and level 2's rating request) back to the menu, which
+				// opens on the next level's card, unlocked, and ends the level's logger.
+				Play(play, "tap ForwardPressed; wait 1; tap ForwardPressed; wait 0.5" + (levelNum == 2 ? "; tap ForwardPressed" : "") + "; wait 2");
+				Assert.Equal("EG_Menu_Mobile", play.Scene);
+				Assert.Equal("Radio_Active", GameObject.Find("GUI/Levels/PointsPanel/Point" + (levelNum + 1)).GetComponent<UnityEngine.UI.Image>().sprite.name);
+				Assert.NotNull(GameObject.Find("GUI/Levels/LevelPanel/Level_0" + (levelNum + 1) + "/Base/Unlocked"));
+				Assert.Null(GameObject.Find("Logger"));
 			}
 		}
 

@@ -129,21 +129,6 @@ namespace EvacGame.Tests {
 			}
 		}
 
-		[Fact]
-		public void FinishingTheTutorialReturnsToCardOneUnlocked() {
-			using (var play = new Play()) {
-				OpenMenu(play);
-				var logger = new GameObject("Logger", typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
-				logger.SaveLog(true);
-				SceneManager.LoadScene("EG_Menu_Mobile");
-				play.Session.Wait(1f);
-
-				Assert.NotNull(GameObject.Find(Levels + "1/Base/Unlocked"));
-				Assert.Equal("Radio_Active", Sprite("GUI/Levels/PointsPanel/Point1"));
-				Assert.Null(GameObject.Find("Logger"));
-			}
-		}
-
 		[Theory]
 		[InlineData(7, "AirbusA320")]
 		[InlineData(8, "LevelEditor")]
