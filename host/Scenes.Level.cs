@@ -119,7 +119,10 @@ namespace EvacGameHost {
 			}
 			Make("2DSoundEvent", null, true, typeof(AudioSource));
 			Make("FrontDoorCamera", null, true, typeof(Camera));
-			Make("TopCamera", null, true, typeof(Camera));
+			// The top view looks down on the aircraft: its local up is the cabin's length.
+			Transform topCamera = Make("TopCamera", null, true, typeof(Camera)).transform;
+			topCamera.position = new Vector3(0f, 40f, 0f);
+			topCamera.rotation = Quaternion.Euler(90f, 0f, 0f);
 			Make("DoubleCameraManager", null, true, typeof(DoubleCameraManager));
 			BuildLevelCanvas();
 

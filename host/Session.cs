@@ -78,7 +78,7 @@ namespace EvacGameHost {
 		/// of that name or path end, e.g. "Question_3/Answer_B", or clicks the toggle of that name); "set Name value" types
 		/// into the input field, drags the slider or picks the dropdown option of that name or path end; "key Escape"
 		/// presses a key; "touch [Name]" puts a finger down and lifts it on the object of that name (its pointer handlers)
-		/// or on the bare screen; "swipe DX [S]" drags a finger DX pixels across in S seconds (0.1 if left out);
+		/// or on the bare screen ("touch X Y" at that screen point, in pixels from the bottom left); "swipe DX [S]" drags a finger DX pixels across in S seconds (0.1 if left out);
 		/// "show Name" prints whether the object of that name or path is on screen, and its text or sprite (no frame);
 		/// "wait N" runs N seconds; "quit" ends. In a level:
 		/// "behaviours" lists the behaviours the user is offered now; "do Name [Target]" chooses the first offered
@@ -98,7 +98,10 @@ namespace EvacGameHost {
 					Frame();
 					break;
 				case "touch":
-					Touch(words.Length > 1 ? words[1] : null);
+					if (words.Length > 2)
+						Touch(null, new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
+					else
+						Touch(words.Length > 1 ? words[1] : null);
 					break;
 				case "swipe":
 					Swipe(float.Parse(words[1], CultureInfo.InvariantCulture), words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0.1f);
@@ -183,29 +186,34 @@ namespace EvacGameHost {
 			return UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => IsNamed(t, name))?.gameObject;
 		}
 
-		/// <summary>Prints whether the object of that name or path is on screen, and its text or its image's sprite.</summary>
+		/// <summary>
+		/// Prints whether the object of that name or path is on screen, and its text, its image's sprite, or a camera's
+		/// screen rectangle, depth, position and heading.
+		/// </summary>
 		public void Show(string name) {
 			GameObject shown = OnScreen(name);
-			string text = shown?.GetComponent<Text>()?.text ?? shown?.GetComponent<Image>()?.sprite?.name;
+			Camera camera = shown?.GetComponent<Camera>();
+			string text = shown?.GetComponent<Text>()?.text ?? shown?.GetComponent<Image>()?.sprite?.name ?? (camera == null ? null : FormattableString.Invariant(
+				$"rect {camera.pixelRect.x:0},{camera.pixelRect.y:0} {camera.pixelRect.width:0}x{camera.pixelRect.height:0}, depth {camera.depth}, at {camera.transform.position}, heading {camera.transform.eulerAngles.y:0}"));
 			print("[show] " + name + (shown == null ? " not on screen" : " on screen" + (text == null ? string.Empty : ": " + text)));
 		}
 
 		/// <summary>
 		/// A finger put down and lifted on the spot, one frame each: the active pointer handlers on the object of that
 		/// name or path (and its children) get the press and the release; with none, the finger touches the bare
-		/// screen. Returns false when nothing there takes pointers.
+		/// screen at the given point. Returns false when nothing there takes pointers.
 		/// </summary>
-		public bool Touch(string target) {
+		public bool Touch(string target, Vector2 at = default(Vector2)) {
 			GameObject hit = target == null ? null : OnScreen(target);
 			var data = new PointerEventData(EventSystem.current);
 			IPointerDownHandler[] downs = hit == null ? new IPointerDownHandler[0] : hit.GetComponentsInChildren<IPointerDownHandler>();
 			foreach (IPointerDownHandler handler in downs)
 				handler.OnPointerDown(data);
-			Finger(TouchPhase.Began, 0f);
+			Finger(TouchPhase.Began, at);
 			if (hit != null)
 				foreach (IPointerUpHandler handler in hit.GetComponentsInChildren<IPointerUpHandler>())
 					handler.OnPointerUp(data);
-			Finger(TouchPhase.Ended, 0f);
+			Finger(TouchPhase.Ended, at);
 			StandInPlayer.SetTouches();
 			if (target != null && downs.Length == 0)
 				print("[host] nothing to touch at " + target + ": the finger touched the screen");
@@ -214,17 +222,17 @@ namespace EvacGameHost {
 
 		/// <summary>A finger put down, dragged dx pixels across in the given seconds, then lifted.</summary>
 		public void Swipe(float dx, float seconds) {
-			Finger(TouchPhase.Began, 0f);
+			Finger(TouchPhase.Began, Vector2.zero);
 			int steps = Math.Max(1, (int)Math.Round(seconds / FrameTime));
 			for (int i = 1; i <= steps; i++)
-				Finger(TouchPhase.Moved, dx * i / steps);
-			Finger(TouchPhase.Ended, dx);
+				Finger(TouchPhase.Moved, new Vector2(dx * i / steps, 0f));
+			Finger(TouchPhase.Ended, new Vector2(dx, 0f));
 			StandInPlayer.SetTouches();
 		}
 
-		/// <summary>One finger at x on the screen's bottom edge, in the given phase, for one frame.</summary>
-		private void Finger(TouchPhase phase, float x) {
-			StandInPlayer.SetTouches(new Touch { phase = phase, position = new Vector2(x, 0f) });
+		/// <summary>One finger at the screen point, in the given phase, for one frame.</summary>
+		private void Finger(TouchPhase phase, Vector2 at) {
+			StandInPlayer.SetTouches(new Touch { phase = phase, position = at });
 			Frame();
 		}
 

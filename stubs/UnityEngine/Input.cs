@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine API (Input, KeyCode, Touch, Cursor): keys pressed by the host through
 // StandInPlayer.PressKey, axes it sets through StandInPlayer.SetAxis and fingers through StandInPlayer.SetTouches;
-// no touches, mouse or axes move on their own.
+// the mouse follows the first finger, as on a phone; no touches or axes move on their own.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -26,14 +26,21 @@ namespace UnityEngine {
 			return axes.TryGetValue(axisName, out float value) ? value : 0f;
 		}
 
-		/// <summary>No mouse: no button is ever released.</summary>
+		/// <summary>As on a phone, the first finger is mouse button 0: released in the frame the finger lifts.</summary>
 		public static bool GetMouseButtonUp(int button) {
-			return false;
+			return button == 0 && fingers.Length > 0 && (fingers[0].phase == TouchPhase.Ended || fingers[0].phase == TouchPhase.Canceled);
 		}
 
+		/// <summary>The first finger's position, kept where it last was once lifted.</summary>
 		public static Vector3 mousePosition {
-			get { return Vector3.zero; }
+			get {
+				if (fingers.Length > 0)
+					lastMouse = fingers[0].position;
+				return lastMouse;
+			}
 		}
+
+		internal static Vector3 lastMouse;
 
 		/// <summary>The fingers the host has on the screen this frame.</summary>
 		public static int touchCount {

@@ -88,6 +88,7 @@ namespace UnityEngine {
 			keysPressedNext.Clear();
 			Input.axes.Clear();
 			Input.fingers = new Touch[0];
+			Input.lastMouse = Vector3.zero;
 			activeScene = default(Scene);
 			QuitRequested = false;
 			Physics.Reset();

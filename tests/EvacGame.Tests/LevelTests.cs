@@ -118,6 +118,21 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
+		public void FingerLiftedInTheTopRightThirdSwapsTheFullScreenAndInsetCameras() {
+			using (var play = new Play()) {
+				play.Session.Start(Level);
+				play.Session.Wait(0.5f);
+				Camera top = GameObject.Find("TopCamera").GetComponent<Camera>();
+				play.Session.Run("touch 100 100");
+				Assert.Equal(0f, top.depth);
+				play.Session.Run(FormattableString.Invariant($"touch {Screen.width - 10} {Screen.height - 10}"));
+				Assert.Equal(1f, top.depth);
+				Assert.Equal(2f * Screen.width / 3f, top.pixelRect.x);
+				Assert.Equal(0f, GameObject.Find("FrontDoorCamera").GetComponent<Camera>().depth);
+			}
+		}
+
+		[Fact]
 		public void SavedLogScoresPenaltiesGivesTheMedalAndKeepsTheBest() {
 			using (var play = new Play()) {
 				EvacGameLogger logger = new GameObject("Logger", typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
