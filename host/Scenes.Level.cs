@@ -224,6 +224,10 @@ namespace EvacGameHost {
 					BuildAisles(wing ? "WingsTo" + other : "From" + groups[i].Key + "To" + groups[i + 1].Key, aisles, twoAisles, aisleX, here.y, span(groups[i + 1]).x);
 				}
 			}
+			// Overwing exits with rows behind them and no exit group there (the ERJ145's): the stretch from them to the
+			// back of the last row, named as the way to the next group.
+			if (groups[groups.Count - 1].Key == "Wing" && wingRows.Max() < rows)
+				BuildAisles("WingsTo" + groups.Count, aisles, twoAisles, aisleX, span(groups[groups.Count - 1]).y, RowZ(groups, rows) - rowPitch / 2f);
 
 			Make("AircraftFront", plane).transform.localPosition = new Vector3(0f, 1f, cabinFront + 5f);
 			Make("StepCube", plane);
@@ -337,6 +341,8 @@ namespace EvacGameHost {
 			Transform passengers = Make("PassengerTemplates", characters).transform;
 			foreach (string kind in new[] { "Male", "Female", "Child" }) {
 				GameObject template = Make("Passenger" + kind, passengers, true, personComponents.Concat(new[] { typeof(HighPassengerPersonalizationManager) }).ToArray());
+				// On the people's layer, where the user's rays look for the person ahead (to push or warn).
+				template.layer = LayerMask.NameToLayer("Person");
 				BuildBones(template, null);
 				var looks = template.GetComponent<HighPassengerPersonalizationManager>();
 				looks.female = kind == "Female";

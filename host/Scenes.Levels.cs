@@ -84,7 +84,7 @@ namespace EvacGameHost {
 		/// <summary>
 		/// EG03 on the runway: the cabin placed as the script's coordinates have it (doors 4 at z -9), the call-back
 		/// and luggage-trap triggers, the corridor colliders from doors 4, the luggagers' blocks, the other plane, the
-		/// nose section, the lights, the gear, the respawn places, the overhead bin, and its manager's inspector fields.
+		/// nose section, the lights, the gear, the respawn places, the overhead bins, and its manager's inspector fields.
 		/// </summary>
 		private static void BuildIncursionExtras(SMFor777Incursion manager, Transform plane) {
 			Align(plane, "4L", -9f);
@@ -106,7 +106,9 @@ namespace EvacGameHost {
 			Lights("B777_Lights", plane);
 			Make("NoseGear", plane);
 			Make("Wheels", plane);
-			Make("OverHeadBin_L 22", plane);
+			// The bins over the user's seat and the luggagers', with the luggage on their shelf inside.
+			foreach (string[] bin in new[] { new[] { "OverHeadBin_L 22", "C26" }, new[] { "OverHeadBin_L 23", "C28" }, new[] { "OverHeadBin_R 23", "G28" } })
+				Make("Luggage", OverheadBin(bin[0], plane, bin[1]));
 			manager.wingColliders = new[] { -1f, 1f }.Select(x => Area(x < 0 ? "LeftWingCollider" : "RightWingCollider", plane, new Vector3(x * 12f, 0f, z3 - 6f), new Vector3(14f, 2f, 6f)).GetComponent<RedirectCollider>()).ToArray();
 			manager.insideAudioSourcesParents = new[] { Make("InsideAudioSources", plane).transform };
 			manager.objectToHideAtImpact = new[] { Make("HiddenAtImpact", plane) };
@@ -147,15 +149,19 @@ namespace EvacGameHost {
 		/// <summary>
 		/// EG05 on the runway: the cabin placed as the script's coordinates have it (the front doors at z 9.5), the
 		/// call to the front, the luggage traps and the luggagers' blocks, the 1R door-area colliders, the taxiing
-		/// plane, the lights, the overhead bins with the luggage on their shelves, the stretch behind the wings, the
-		/// respawn places, and its manager's inspector fields.
+		/// plane, the lights, the overhead bins with the luggage on their shelves, the respawn places, and its
+		/// manager's inspector fields.
 		/// </summary>
 		private static void BuildRejectedTakeOffExtras(SMForERJ145AbortedTakeOff manager, Transform plane) {
 			Align(plane, "1R", 9.5f);
 			float z1 = plane.Find("1R").localPosition.z;
-			Trigger<CallToHeadCollider>("CallToHeadCollider", plane, new Vector3(0f, 1f, RowZ(plane, 4)), new Vector3(3f, 2f, 0.5f));
-			Trigger<CallToHeadCollider>("LuggageTrap1Collider", plane, new Vector3(0f, 1f, RowZ(plane, 13)), new Vector3(3f, 2f, 0.5f));
-			Trigger<CallToHeadCollider>("LuggageTrap2Collider", plane, new Vector3(0f, 1f, RowZ(plane, 9)), new Vector3(3f, 2f, 0.5f));
+			// Within 3 m of 8B's row, so a user who walks past 8B holding its bag reaches the call still near 8B.
+			Trigger<CallToHeadCollider>("CallToHeadCollider", plane, new Vector3(0f, 1f, RowZ(plane, 5)), new Vector3(3f, 2f, 0.5f));
+			// The first trap lets the clock on to 10B's time: under a metre before 3 m past 14C, so a user who walks on
+			// past 14C holding its bag fails before 86 s, where the rewind resets 14C. The second trap and the blocks
+			// stand at 10B's and the luggagers' rows: the rewinds put the user 0.7 behind them.
+			Trigger<CallToHeadCollider>("LuggageTrap1Collider", plane, new Vector3(0f, 1f, RowZ(plane, 11)), new Vector3(3f, 2f, 0.5f));
+			Trigger<CallToHeadCollider>("LuggageTrap2Collider", plane, new Vector3(0f, 1f, RowZ(plane, 10)), new Vector3(3f, 2f, 0.5f));
 			Area("PreDoor1RCollider", plane, new Vector3(0f, 1f, z1 - 0.5f), new Vector3(2f, 2f, 1f));
 			Area("PostDoor1RCollider", plane, new Vector3(0f, 1f, z1 + 0.6f), new Vector3(2f, 2f, 1f));
 			int[] luggagerRows = { 14, 10, 8 };
@@ -165,13 +171,14 @@ namespace EvacGameHost {
 			}
 			Make("ERJ145_Prefab", null, true, typeof(Animator));
 			Lights("ERJ145_Lights", plane);
+			// The bins over seat B of rows 8, 10, 14 and 16 (the luggagers' and the user's, where TakeLuggage looks up),
+			// each with the luggage on its shelf beside it.
 			Transform bins = Make("OverheadBins", plane).transform;
-			foreach (string bin in new[] { "02", "03", "05", "06" }) {
-				Make("OverheadBin_" + bin, bins);
-				Make("LuggageOnShelfPassenger_" + bin, bins, false);
+			foreach (int row in new[] { 8, 10, 14, 16 }) {
+				string bin = ((row - 4) / 2).ToString("00");
+				Transform door = OverheadBin("OverheadBin_" + bin, bins, "B" + row.ToString("00"));
+				Make("LuggageOnShelfPassenger_" + bin, bins).transform.position = door.position;
 			}
-			Transform wingsTo1 = plane.Find("Aisles/WingsTo1");
-			Make("WingsTo2", plane).transform.localPosition = wingsTo1.localPosition - new Vector3(0f, 0f, wingsTo1.localPosition.z - plane.Find("LeftOverwing1").localPosition.z) * 2f;
 			Place("WingsAisleRespawnPlace", plane, new Vector3(0f, 0f, plane.Find("LeftOverwing1").localPosition.z), 0f);
 			Place("DoorAisleRespawnPlace", plane, new Vector3(0f, 0f, z1 - 1f), 0f);
 			ExternalRespawnPlaces(plane, "1");
@@ -232,6 +239,14 @@ namespace EvacGameHost {
 				door.transform.Find("JumpPlace").localPosition = new Vector3(0f, 0f, 2f);
 			}
 			GameObject.Find("MaleUser").AddComponent<SeatBlockAnimatorController>();
+		}
+
+		/// <summary>An overhead bin's box above a seat, where TakeLuggage looks for it from the seat under the luggage.</summary>
+		private static Transform OverheadBin(string name, Transform parent, string seat) {
+			GameObject bin = Make(name, parent, true, typeof(BoxCollider));
+			bin.transform.position = GameObject.Find(seat).transform.position + new Vector3(0f, 2.3f, 0f);
+			bin.GetComponent<BoxCollider>().size = new Vector3(0.6f, 0.4f, 2f * rowPitch - 0.1f);
+			return bin.transform;
 		}
 
 		/// <summary>Moves the plane (and with it the ground, which starts at the plane's position) along z so the exit stands at z.</summary>

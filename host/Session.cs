@@ -129,7 +129,7 @@ namespace EvacGameHost {
 					Frame();
 					break;
 				case "do":
-					Choose(words[1], words.Length > 2 ? words[2] : null);
+					Choose(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null);
 					Frame();
 					break;
 				case "hold":

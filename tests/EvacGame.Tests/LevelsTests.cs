@@ -18,21 +18,34 @@ namespace EvacGame.Tests {
 		/// Plays host commands and the player's moves: "await Name [Target]" waits until the behaviour is offered,
 		/// then chooses it; "face H" turns the body to the heading H (0 towards the front); "walkto Name" walks
 		/// until level with the object; "walkx X" walks until at x X (the aisle); "walknear Name [D]" walks until D (0.6)
-		/// from the object.
+		/// from the object; "warn Name" walks up to the luggager, warns it once it holds its bag, waits until the bag is
+		/// down, then goes back to the line it came along, facing as before.
 		/// </summary>
 		private static void Play(Play play, string commands) {
 			foreach (string line in commands.Split(';').Select(c => c.Trim())) {
 				string[] words = line.Split(' ');
 				Transform user = UnityEngine.Object.FindObjectOfType<UserPassenger>()?.transform;
+				UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
 				switch (words[0]) {
 					case "await":
-						UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
 						Assert.True(play.UntilGameTime(() => controls.GetOfferedBehaviors().Any(b => b.Name == words[1] && (words.Length < 3 || b.Target == words[2])), 20), line);
 						Assert.True(play.Session.Choose(words[1], words.Length > 2 ? words[2] : null), line);
 						break;
 					case "face":
-						float turn = ((float.Parse(words[1]) - user.eulerAngles.y) % 360f + 540f) % 360f - 180f;
-						play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
+						Face(play, user, float.Parse(words[1]));
+						break;
+					case "warn":
+						string name = line.Substring(5);
+						Transform luggager = GameObject.Find(name).transform;
+						float x = user.position.x, heading = user.eulerAngles.y;
+						Face(play, user, luggager.position);
+						play.WalkUntil(() => Utils.FloorDistance(user.position, luggager.position) < 1.2f, line);
+						Assert.True(play.UntilGameTime(() => luggager.GetComponent<Passenger>().hasLuggage, 20), line);
+						Face(play, user, luggager.position);
+						play.WalkUntil(() => controls.GetOfferedBehaviors().Any(b => b.Name == "WarnLuggager" && b.Target == name), line);
+						Assert.True(play.Session.Choose("WarnLuggager", name), line);
+						Assert.True(play.UntilGameTime(() => !luggager.GetComponent<Passenger>().hasLuggage, 5), line);
+						Play(play, FormattableString.Invariant($"face {(x > user.position.x ? 90 : 270)}; walkx {x}; face {heading}"));
 						break;
 					case "walkto":
 						play.WalkUntil(() => Math.Abs(user.position.z - GameObject.Find(words[1]).transform.position.z) < 0.1f, line);
@@ -50,12 +63,22 @@ namespace EvacGame.Tests {
 			}
 		}
 
+		/// <summary>Turns the body to the heading (0 towards the front), or towards a place.</summary>
+		private static void Face(Play play, Transform user, float heading) {
+			float turn = ((heading - user.eulerAngles.y) % 360f + 540f) % 360f - 180f;
+			play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
+		}
+
+		private static void Face(Play play, Transform user, Vector3 place) {
+			Face(play, user, Mathf.Atan2(place.x - user.position.x, place.z - user.position.z) * Mathf.Rad2Deg);
+		}
+
 		[Theory]
 		[InlineData("EG00_Tutorial_A320", 0, "wait 1; await StandUp; await StepOnAisle; wait 1.5; walkto 1L; face 315; await OpenFloorLevelDoor 1L; wait 3; walknear 1L; await JumpAndSlide 1L; wait 6; hold Vertical 1 18")]
 		[InlineData("EG02_UnplannedDitching_A320", 2, "wait 20; await FastenSeatBelt; await Brace; wait 62; await Unbrace; await UnfastenSeatBelt; await TakeAndWearLifeVest; await StandUp; await StepOnAisle; wait 1.5; walkto 1L; face 315; await OpenFloorLevelDoor 1L; wait 3; walknear 1L; await InflateLifeVest; await ExitFLDoorOnRaft 1L; await SeatOnRaft 1L; wait 3")]
-		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180; walkto 4L; face 270; walknear 4L 1.4; await OpenFloorLevelDoor 4L; wait 3; walknear 4L; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
+		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180; warn LuggagerL; walkto 4L; face 270; walknear 4L 1.4; await OpenFloorLevelDoor 4L; wait 3; walknear 4L; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
 		[InlineData("EG04_Survivor", 4, "wait 23.5; await FastenSeatBelt; await TakeAndWearOxygenMask; await Brace; wait 30; await Unbrace; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; walkto LeftOverwing2; await ReachAndExitDoorOnWings LeftOverwing2; await JumpDown LeftOverwing2; wait 4; hold Vertical 1 14")]
-		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; walkto 1R; face 90; await OpenFloorLevelDoor 1R; wait 3; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
+		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; warn Luggager 14C; warn Luggager 10B; warn Luggager 8B; walkto 1R; face 90; await OpenFloorLevelDoor 1R; wait 3; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
 		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 180; walkto LeftOverwing1; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
 		public void UserWhoFollowsTheRightStepsCompletesTheLevelWithGoldAndItsRecord(string scene, int levelNum, string commands) {
 			using (var play = new Play()) {
@@ -79,6 +102,32 @@ namespace EvacGame.Tests {
 				Assert.Equal(logger.timeScore, PlayerPrefs.GetInt("LV" + levelNum + "BestTimeScore"));
 				// Finishing the tutorial unlocks the first level's card.
 				Assert.Equal(1, PlayerPrefs.GetInt("TutorialPlayed", 0));
+			}
+		}
+
+		[Theory]
+		[InlineData("EG03_AFatalEncounter", "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180", "LuggagerL", "LuggagerLBlock", "4L")]
+		[InlineData("EG05_RejectedTakeOff", "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; warn Luggager 14C; warn Luggager 10B", "Luggager 8B", "CallToHeadCollider", "CallToHeadCollider")]
+		public void LuggagerLeftUnwarnedEndsInItsFatalErrorAndRewindWarnedLetsTheUserBy(string scene, string toTheAisle, string name, string pastIt, string further) {
+			using (var play = new Play()) {
+				play.Session.Start(scene);
+				Play(play, toTheAisle);
+				Transform user = UnityEngine.Object.FindObjectOfType<UserPassenger>().transform, luggager = GameObject.Find(name).transform;
+				Assert.True(play.UntilGameTime(() => luggager.GetComponent<Passenger>().hasLuggage, 20));
+				// Walking on past the luggager holding its bag, without a word.
+				Func<EvacGameFatalErrorLogEvent[]> fatal = () => EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().ToArray();
+				Transform past = GameObject.Find(pastIt).transform;
+				play.WalkUntil(() => fatal().Length > 0 || Math.Abs(user.position.z - past.position.z) < 0.1f);
+				Assert.True(play.UntilGameTime(() => fatal().Length > 0, 10));
+				Assert.Equal(EvacGameErrorManager.FatalErrorCause.BurstBecauseOfLuggager, fatal().Single().errorCause);
+				Assert.True(play.UntilGameTime(() => SimulationManager.simulationManagerInstance.simulationClockSpeed > 0f, 30));
+				Assert.Contains(play.Output, l => l.StartsWith("[screen] GameOverText: "));
+				// The rewind lines the user up behind the luggager, on its aisle.
+				Assert.Equal(luggager.position.x, user.position.x, 2);
+				Assert.InRange(Utils.FloorDistance(user.position, luggager.position), 0.5f, 2f);
+
+				Play(play, "warn " + name + "; walkto " + further);
+				Assert.Single(fatal());
 			}
 		}
 
