@@ -23,4 +23,21 @@ public class FireSource : MonoBehaviour {
 		// frame.
 		transform.localScale = size;
 	}
+
+	/// <summary>
+	/// A person the flames reach is in flames (Person.insideFlames), and no longer once out of them.
+	/// </summary>
+	private void OnTriggerStay(Collider other)
+	{
+		Person person = other.GetComponent<Person>();
+		if (person)
+			person.insideFlames = true;
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+		Person person = other.GetComponent<Person>();
+		if (person)
+			person.insideFlames = false;
+	}
 }

@@ -25,4 +25,22 @@ public class SmokeSource : MonoBehaviour
         density = Mathf.Clamp01(density);
         transform.localScale = size;
     }
+
+    /// <summary>
+    /// A person the smoke reaches is in smoke (Person.insideSmoke) while it has any density, and
+    /// no longer once out of it.
+    /// </summary>
+    void OnTriggerStay(Collider other)
+    {
+        Person person = other.GetComponent<Person>();
+        if (person)
+            person.insideSmoke = density > 0f;
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        Person person = other.GetComponent<Person>();
+        if (person)
+            person.insideSmoke = false;
+    }
 }
