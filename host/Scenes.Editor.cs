@@ -10,7 +10,8 @@ namespace EvacGameHost {
 		/// <summary>
 		/// The random scenario's and the editors' A320 scene: the aircraft scene with SimulationManagerForMG, its cabin
 		/// moved along so that it lies where the translation puts it (the front at MainGearDistanceFromFront), the section
-		/// bottoms, the crew seats at the exits, the rafts' seats, the wing areas, the overhead bins, the wings' slides,
+		/// bottoms, the crew seats at the exits, the rafts' seats, the overwing exits as the levels have them with the
+		/// wings' jump places and edges, the overhead bins, the wings' slides,
 		/// the flood activator, the audio placeholders the translation fills, the life vests in the hands, and
 		/// GameOverManager with the drowning effect and its retry and exit buttons.
 		/// </summary>
@@ -22,6 +23,7 @@ namespace EvacGameHost {
 			float shift = (float)aircraft.MainGearDistanceFromFront - floorExits.Max(e => e.localPosition.z);
 			foreach (Transform child in plane.Cast<Transform>().ToList())
 				child.localPosition += new Vector3(0f, 0f, shift);
+			OverwingExits(plane);
 			float front = floorExits.Max(e => e.localPosition.z), rear = floorExits.Min(e => e.localPosition.z), halfWidth = (float)aircraft.CabinWidth / 2f;
 			Make("HeadBottomLevel", plane).transform.localPosition = new Vector3(0f, 0f, front - exitGap);
 			Make("TailBottomLevel", plane).transform.localPosition = new Vector3(0f, 0f, rear - exitGap);
@@ -37,7 +39,8 @@ namespace EvacGameHost {
 				}
 			}
 			float wingZ = aircraft.OverwingExits.Average(e => plane.Find(e.DoorName).localPosition.z);
-			manager.wingColliders = new[] { -1f, 1f }.Select(side => Area(side < 0 ? "LeftWingCollider" : "RightWingCollider", plane, new Vector3(side * (halfWidth + 4f), 0f, wingZ), new Vector3(6f, 2f, 4f)).GetComponent<RedirectCollider>()).ToArray();
+			WingJumpPlaces(plane);
+			manager.wingColliders = WingColliders(plane);
 			foreach (IGrouping<string, Transform> row in plane.Find("Seats").Cast<Transform>().GroupBy(seat => (seat.position.x < 0f ? "L " : "R ") + seat.name.Substring(seat.name.Length - 2))) {
 				BoxCollider bin = Make("OverHeadBin_" + row.Key, plane, true, typeof(BoxCollider)).GetComponent<BoxCollider>();
 				bin.transform.position = new Vector3(row.Average(seat => seat.position.x), 2f, row.First().position.z);
@@ -47,7 +50,10 @@ namespace EvacGameHost {
 			foreach (Schemas.OverwingExitType exit in aircraft.OverwingExits.GroupBy(e => e.SlideName).Select(g => g.First())) {
 				Slide slide = Make(exit.SlideName, plane, true, typeof(AudioSource), typeof(Slide)).GetComponent<Slide>();
 				slide.transform.localPosition = new Vector3((exit.Side == Schemas.SideType.Left ? -1f : 1f) * (halfWidth + 6f), -1f, wingZ - 2f);
+				// Facing out of its side and running down off the wing, as the floor-level slides run.
+				slide.transform.localRotation = Quaternion.Euler(0f, exit.Side == Schemas.SideType.Left ? -90f : 90f, 0f);
 				slide.slideGameObject = Make("SlideModel", slide.transform, true, typeof(Animator), typeof(MeshRenderer), typeof(BoxCollider));
+				slide.slideGameObject.transform.localRotation = Quaternion.Euler(-30f, 0f, 0f);
 				slide.slideGameObject.GetComponent<BoxCollider>().enabled = false;
 				Make("SlideCollider", slide.slideGameObject.transform, false);
 			}

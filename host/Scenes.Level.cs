@@ -374,7 +374,7 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// The ground that moves under the plane ("TerrainAttachedObjects"), with the water, smoke and fire source
-		/// templates, the safe areas a little away from the plane on both sides and the unsafe areas around it.
+		/// templates, the safe areas a little away from the plane on both sides and the unsafe areas close beside it.
 		/// </summary>
 		private static Transform BuildTerrain(AircraftDefinitionType aircraft) {
 			Transform terrain = Make("TerrainAttachedObjects").transform;
@@ -386,7 +386,11 @@ namespace EvacGameHost {
 			foreach (SmokeKindType kind in Enum.GetValues(typeof(SmokeKindType)))
 				Make("Smoke_" + kind, effects, true, typeof(SmokeSource), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
 			Make("FireSourceTemplate", effects, true, typeof(FireSource), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
-			float length = (float)aircraft.CabinLength, side = (float)aircraft.CabinWidth / 2f + 30f;
+			// The smoke and fire templates, and their copies until the scenario places them, wait under the ground out of
+			// everyone's reach.
+			foreach (Transform template in effects.Cast<Transform>().Where(t => t.GetComponent<SmokeSource>() || t.GetComponent<FireSource>()))
+				template.localPosition = new Vector3(0f, -100f, 0f);
+			float length = (float)aircraft.CabinLength, wall = (float)aircraft.CabinWidth / 2f, side = wall + 30f;
 			Transform safe = Make("SafeAreas", terrain).transform;
 			Transform walkTo = Make("SafePlacesOnLand", terrain).transform;
 			Transform unsafeAreas = Make("UnsafeAreas", terrain).transform;
@@ -397,7 +401,9 @@ namespace EvacGameHost {
 				place.transform.localPosition = new Vector3(x, 0f, 0f);
 				place.transform.localScale = new Vector3(10f, 1f, length);
 				place.GetComponent<BoxCollider>().enabled = false;
-				Area("UnsafeArea" + (x < 0 ? "L" : "R"), unsafeAreas, new Vector3(x / 2f, 0f, 0f), new Vector3(side - 22f, 4f, length));
+				// Close beside the fuselage, short of where the slides and the jumps off the wings set people down (3 m
+				// out from the wall), so the way from there out to the safe areas stays clear.
+				Area("UnsafeArea" + (x < 0 ? "L" : "R"), unsafeAreas, new Vector3(Math.Sign(x) * (wall + 1f), 0f, 0f), new Vector3(2f, 4f, length * 2f));
 			}
 			return terrain;
 		}
