@@ -31,6 +31,66 @@ namespace EvacGame.Tests {
 			return GameOverTip(play);
 		}
 
+		/// <summary>
+		/// Makes a scenario in the scenario editor from a scratch folder (its danger settings, the user in the left
+		/// aisle seat at the length given, the share of seats taken), simulates it and plays the test in it.
+		/// </summary>
+		private static void PlayEdited(string danger, int userLength, int occupied, Action<Play, SimulationManagerForMG> test) {
+			string previous = Directory.GetCurrentDirectory();
+			using (var play = new Play()) {
+				Directory.CreateDirectory(play.DataPath);
+				Directory.SetCurrentDirectory(play.DataPath);
+				try {
+					play.Session.Start("ElevgenUI");
+					Run(play, new[] { "wait 1", "tap CreateNewScenario", "tap NextButton", "tap NextButton" }.Concat(danger.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim())).Concat(new[] { "tap NextButton",
+						"set UserSeatLengthPercentagePanel/Slider " + userLength, "set UserSeatWidthPercentagePanel/Slider 38", "set OccupiedSeatsPercentagePanel/Slider " + occupied, "tap NextButton", "tap StartSimulation" }).ToArray());
+					test(play, (SimulationManagerForMG)SimulationManager.simulationManagerInstance);
+				} finally {
+					Directory.SetCurrentDirectory(previous);
+				}
+			}
+		}
+
+		/// <summary>Waits until the behaviour is offered, then chooses it.</summary>
+		private static void Await(Play play, string name, string target = null) {
+			UserControls controls = UnityEngine.Object.FindObjectOfType<UserControls>();
+			Assert.True(play.UntilGameTime(() => controls.GetOfferedBehaviors().Any(b => b.Name == name && (target == null || b.Target == target)), 10), name);
+			Assert.True(play.Session.Choose(name, target));
+		}
+
+		[Fact]
+		public void UserUprightInTheCabinSmokeMeetsItsGameOverAndTheFlamesKnockPassengersOut() {
+			// Flames at the front, smoke over the middle of the cabin, where the user sits.
+			PlayEdited("tap FireToggle; set FRange1PreSlider 85; set FRange2PreSlider 100; set FRange1PostSlider 85; set FRange2PostSlider 100; "
+				+ "tap SmokeToggle; set SRange1PreSlider 30; set SRange2PreSlider 70; set SRange1PostSlider 30; set SRange2PostSlider 70", 50, 30, (play, manager) => {
+				UserPassenger user = manager.userPassenger;
+				Await(play, "StandUp");
+				Await(play, "StepOnAisle");
+				Await(play, "BendDown");
+				play.Session.Wait(8f);
+				Assert.False(user.gameOver);
+				Assert.Contains(manager.passengers, p => p.currentLeafBehavior.Name == "IdleFlamesKO");
+				// Upright, past the 7 s the user may breathe the smoke.
+				Await(play, "Rise");
+				Assert.True(play.UntilGameTime(() => user.gameOver, 7f));
+				Assert.Equal("俯下身子,阻止\n烟雾从你的鼻子和嘴巴里进去", GameOverTip(play));
+			});
+		}
+
+		[Fact]
+		public void UserWhoLeavesByTheOverwingExitAndWalksStraightOffTheWingSlideReachesSafety() {
+			PlayEdited(string.Empty, 64, 0, (play, manager) => {
+				Await(play, "StandUp");
+				Await(play, "SideStep", "Left");
+				Await(play, "SideStep", "Left");
+				Await(play, "OpenOverwingDoor", "LeftOverwing1");
+				Await(play, "ExitOverwingDoor", "LeftOverwing1");
+				Await(play, "JumpAndSlide", "LeftOverwing1");
+				play.WalkUntil(() => manager.userPassenger.gameOver);
+				Assert.Equal("已经成功完成疏散", GameOverTip(play));
+			});
+		}
+
 		[Fact]
 		public void RandomScenarioPlaysToItsGameOverAndTheButtonsLeadOn() {
 			using (var play = new Play()) {
