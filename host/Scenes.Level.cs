@@ -80,15 +80,14 @@ namespace EvacGameHost {
 		/// </summary>
 		public static SimulationManager BuildAircraftScene(AircraftModelType model, Type managerType, string scenarioName, EmergencyScenarioType scenario = null) {
 			AircraftDefinitionType aircraft = LoadAircraft(model);
-			// The controller asset's states that aren't named after the parameter leading to them, and where a
-			// side step's state goes on to.
+			// The controller asset's states that aren't named after the parameter leading to them, and where the
+			// steps a side step leads to (PlaceholderAnimatorController) go on to.
 			StandInPlayer.AnimatorStates["Brace"] = "KeepBracePosition";
-			StandInPlayer.AnimatorStates["SideStepRight"] = "StepOnRightAisleFrontFacing";
-			StandInPlayer.AnimatorStates["SideStepLeft"] = "StepOnLeftAisleFrontFacing";
-			StandInPlayer.AnimatorStates["StepOnRightAisleFrontFacing"] = "Idle";
-			StandInPlayer.AnimatorStates["StepOnLeftAisleFrontFacing"] = "Idle";
-			StandInPlayer.AnimatorStates["StepOnRightAisleBackFacing"] = "Idle";
-			StandInPlayer.AnimatorStates["StepOnLeftAisleBackFacing"] = "Idle";
+			foreach (string side in new[] { "Left", "Right" })
+				foreach (string facing in new[] { "Front", "Back" }) {
+					StandInPlayer.AnimatorStates["StepOn" + side + "Aisle" + facing + "Facing"] = "Idle";
+					StandInPlayer.AnimatorStates["StepOn" + side + "SeatBlock" + facing + "Facing"] = "IdleOnSeatBlockStill";
+				}
 			StandInPlayer.AnimatorStates["StartDeploy"] = "SlideFullyDeployed";
 			StandInPlayer.AnimatorStates["BentDown"] = "WalkBentDown";
 			Make("BehaviorManager", null, true, typeof(BehaviorManager));
@@ -466,12 +465,24 @@ namespace EvacGameHost {
 
 	/// <summary>
 	/// Stands for the people's animator controller asset where the engine stand-in's rules and the states the
-	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true, a person who stands up on the
-	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill, and a step onto the aisle (StepOnAisle)
-	/// with Backwards on faces back.
+	/// host names (StandInPlayer.AnimatorStates) don't reach: Seated starts true; a person who stands up on the
+	/// seat block (Seated turning false) rests in IdleOnSeatBlockStill; a side step (the trigger's own state,
+	/// SideStepLeft or SideStepRight) leads, with OnSeatBlock off, onto the aisle, and from the aisle onto the seat
+	/// block, facing back with Backwards on. It also stands for the steps' root motion: a side step on the seat
+	/// block carries the person onto the seat given for it, a step onto the aisle carries them sideways from the
+	/// aisle seat to the middle of the aisle (BuildCabin's 0.45 m), turning them round when it faces back, each
+	/// over the state's time.
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
+		/// <summary>How far a step onto the aisle carries a person sideways.</summary>
+		private const float aisleStep = 0.45f;
 		private Animator animator;
+		private bool wasInAisle;
+		/// <summary>The step whose motion runs, where it started and ends, its turn, and the game time its state ends.</summary>
+		private string step;
+		private Vector3 stepFrom, stepTo;
+		private Quaternion stepFacing;
+		private float stepTurn, stepEnd;
 
 		private void Awake() {
 			animator = GetComponent<Animator>();
@@ -482,9 +493,51 @@ namespace EvacGameHost {
 			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
 			if (!animator.GetBool("Seated") && animator.GetBool("OnSeatBlock") && (state.IsName("Idle") || state.IsName("IdleSeatedStill")))
 				animator.Play("IdleOnSeatBlockStill");
-			foreach (string side in new[] { "Left", "Right" })
-				if (animator.GetBool("Backwards") && GetComponent<StepOnAisleBehavior>() && state.IsName("StepOn" + side + "AisleFrontFacing"))
-					animator.Play("StepOn" + side + "AisleBackFacing");
+			string facing = animator.GetBool("Backwards") ? "Back" : "Front";
+			foreach (string side in new[] { "Left", "Right" }) {
+				if (state.IsName("SideStep" + side) && !animator.GetBool("OnSeatBlock"))
+					animator.Play("StepOn" + side + "Aisle" + facing + "Facing");
+				else if (state.IsName("SideStep" + side) && wasInAisle)
+					animator.Play("StepOn" + side + "SeatBlock" + facing + "Facing");
+			}
+			state = animator.GetCurrentAnimatorStateInfo(0);
+			wasInAisle = state.IsName("Locomotion.Idle");
+			Move(state);
+		}
+
+		/// <summary>Moves the person along the current step, or to its end when its state has run out.</summary>
+		private void Move(AnimatorStateInfo state) {
+			string current = null;
+			foreach (string name in new[] { "SideStepLeft", "SideStepRight", "StepOnLeftAisleFrontFacing", "StepOnLeftAisleBackFacing", "StepOnRightAisleFrontFacing", "StepOnRightAisleBackFacing" })
+				if (state.IsName(name))
+					current = name;
+			if (step != null && current != step) {
+				if (Time.time >= stepEnd)
+					Carry(1f);
+				step = null;
+			}
+			if (current == null || !animator.enabled)
+				return;
+			if (step == null) {
+				step = current;
+				stepFrom = transform.position;
+				stepFacing = transform.rotation;
+				stepEnd = Time.time + (1f - state.normalizedTime) * state.length;
+				Seat seat = GetComponent<Person>().GetCurrentSeat();
+				float side = current.Contains("Right") ? 1f : -1f;
+				if (current.StartsWith("SideStep"))
+					stepTo = seat != null ? seat.gameObject.transform.position : stepFrom;
+				else
+					stepTo = stepFrom + transform.right * side * aisleStep;
+				stepTurn = current.EndsWith("BackFacing") ? side * 180f : 0f;
+			}
+			Carry(Mathf.Clamp01(state.normalizedTime));
+		}
+
+		/// <summary>Puts the person where the step has carried them at that part of it.</summary>
+		private void Carry(float part) {
+			transform.position = Vector3.Lerp(stepFrom, stepTo, part);
+			transform.rotation = Quaternion.AngleAxis(stepTurn * part, Vector3.up) * stepFacing;
 		}
 	}
 }

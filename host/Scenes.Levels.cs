@@ -221,7 +221,7 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// The overwing exits' aisle places in the aisle, by the exit's row: people reach them along the aisle, then
-		/// step onto the seat block towards the exit. The user steps as the people's controller has it.
+		/// step onto the seat block towards the exit.
 		/// </summary>
 		private static void OverwingExits(Transform plane) {
 			foreach (Door door in plane.GetComponentsInChildren<Door>().Where(d => !d.isFloorLevel)) {
@@ -231,7 +231,6 @@ namespace EvacGameHost {
 				door.transform.Find("OutsideRespawnPlace").localPosition = new Vector3(0f, 0f, 1.2f);
 				door.transform.Find("JumpPlace").localPosition = new Vector3(0f, 0f, 2f);
 			}
-			GameObject.Find("MaleUser").AddComponent<SeatBlockAnimatorController>();
 		}
 
 		/// <summary>Moves the plane (and with it the ground, which starts at the plane's position) along z so the exit stands at z.</summary>
@@ -331,36 +330,6 @@ namespace EvacGameHost {
 				Transform exit = plane.Find(exitGroup == "1" ? "1" + side : (side == "L" ? "Left" : "Right") + exitGroup);
 				Place("ExternalRespawnPlace" + side, plane, exit.localPosition + new Vector3(side == "L" ? -8f : 8f, -3f, 0f), side == "L" ? -90f : 90f);
 			}
-		}
-	}
-
-	/// <summary>
-	/// Stands for the people's animator controller where a side step's state depends on where it starts (the engine
-	/// stand-in leads the trigger to one state, StandInPlayer.AnimatorStates): from the aisle a side step steps onto
-	/// the seat block (facing the way the person faces), from a seat on the seat block it steps to the next seat;
-	/// both end standing on the seat block.
-	/// </summary>
-	public sealed class SeatBlockAnimatorController : MonoBehaviour {
-		private Animator animator;
-		private bool wasInAisle, wasOnSeatBlock;
-
-		private void Awake() {
-			animator = GetComponent<Animator>();
-		}
-
-		private void Update() {
-			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
-			foreach (string side in new[] { "Left", "Right" }) {
-				if (state.IsName("StepOn" + side + "AisleFrontFacing") && wasInAisle && GetComponent<StepOnSeatBlockBehavior>())
-					animator.Play("StepOn" + side + "SeatBlock" + (animator.GetBool("Backwards") ? "Back" : "Front") + "Facing");
-				else if (state.IsName("StepOn" + side + "AisleFrontFacing") && wasOnSeatBlock && GetComponent<SideStepBehavior>())
-					animator.Play("SideStep" + side);
-				else if ((state.IsName("StepOn" + side + "SeatBlockFrontFacing") || state.IsName("StepOn" + side + "SeatBlockBackFacing") || state.IsName("SideStep" + side)) && state.normalizedTime >= 1f)
-					animator.Play("IdleOnSeatBlockStill");
-			}
-			state = animator.GetCurrentAnimatorStateInfo(0);
-			wasInAisle = state.IsName("Locomotion.Idle");
-			wasOnSeatBlock = state.IsName("IdleOnSeatBlockStill");
 		}
 	}
 }

@@ -118,6 +118,20 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
+		public void WindowSeatPassengerSideStepsAlongItsRowIntoTheAisle() {
+			using (var play = new Play()) {
+				play.Session.Start(Level);
+				play.Session.Wait(1f);
+				// The window seat A38, near enough to the user to be animated, sent out as its timeline does later.
+				Passenger window = Manager.passengers.Single(p => p.currentSeat.gameObject.name == "A38");
+				window.SetTrackBehavior(new PersonBehaviorType { Name = "ExitPlane", Target = "3L" });
+				Assert.True(play.UntilGameTime(() => window.currentLeafBehavior.Name == "MoveOnAisle", 10));
+				Aisle aisle = Assert.Single(window.currentAisles);
+				Assert.InRange(window.transform.position.x, aisle.transform.position.x - 0.05f, aisle.transform.position.x + 0.05f);
+			}
+		}
+
+		[Fact]
 		public void SavedLogScoresPenaltiesGivesTheMedalAndKeepsTheBest() {
 			using (var play = new Play()) {
 				EvacGameLogger logger = new GameObject("Logger", typeof(EvacGameLogger)).GetComponent<EvacGameLogger>();
