@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine API (Animator, AnimatorStateInfo): nothing is animated and there is no root motion
-// (rootPosition/rootRotation are the transform's own). The Animator keeps its parameters and one current state
+// Stand-in for the Unity engine API (Animator, AnimatorStateInfo): nothing is animated. The only root motion is the
+// walk: rootPosition is a frame's step forward at the "Speed" parameter (in m/s, as the code's own hand-moved walk),
+// handed to the OnAnimatorMove of the behaviours of an object whose Animator is enabled, each frame after Update;
+// rootRotation is the transform's own. The Animator keeps its parameters and one current state
 // (layer 0 only), whose normalized time grows with game time at 1 s per state length. There is no controller, so
 // states follow the plainest rule the code's own names give:
 // - the entry state is "Idle"; Play and CrossFade make the named state current at once (no transitions, so
@@ -44,9 +46,9 @@ namespace UnityEngine {
 			bools = new Dictionary<string, bool>(bools);
 		}
 
-		/// <summary>No root motion: the object's own position.</summary>
+		/// <summary>The object's position moved one frame forward at the "Speed" parameter.</summary>
 		public Vector3 rootPosition {
-			get { return transform.position; }
+			get { return transform.position + transform.forward * (floats.TryGetValue("Speed", out float speed) ? speed : 0f) * Time.deltaTime; }
 		}
 
 		/// <summary>No root motion: the object's own rotation.</summary>

@@ -187,6 +187,9 @@ namespace UnityEngine {
 			}
 			AI.NavMeshAgent.Step(LiveObjects, deltaTime);
 			foreach (MonoBehaviour behaviour in behaviours)
+				if (behaviour.started && IsRunning(behaviour) && behaviour.GetComponent<Animator>() is Animator animator && animator.enabled)
+					CallMessage(behaviour, "OnAnimatorMove", null);
+			foreach (MonoBehaviour behaviour in behaviours)
 				if (behaviour.started && IsRunning(behaviour))
 					CallMessage(behaviour, "LateUpdate", null);
 

@@ -102,6 +102,8 @@ namespace EvacGame.Tests {
 					play.Session.Wait(4f);
 				Assert.True(play.Session.Choose("JumpAndSlide", "3L"));
 				Assert.True(play.UntilGameTime(() => Manager.userPassenger.currentLeafBehavior.Name == "Idle", 20));
+				// Everyone sent out (all but the passenger nearby) has walked from the slides to the safe places.
+				Assert.True(play.UntilGameTime(() => Manager.passengers.Where(p => p.name != "MaleUser" && p.name != "Passenger nearby").All(p => p.currentLeafBehavior.Name == "Idle" && Mathf.Abs(p.transform.position.x) > 20f), 40));
 				play.WalkUntil(() => play.Scene == "EG_Debriefing_Mobile");
 
 				EvacGameLogger logger = EvacGameLogger.loggerInstance;
