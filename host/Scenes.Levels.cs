@@ -147,20 +147,24 @@ namespace EvacGameHost {
 		}
 
 		/// <summary>
-		/// EG05 on the runway: the cabin placed as the script's coordinates have it (the front doors at z 9.5), the
-		/// call to the front, the luggage traps and the luggagers' blocks, the 1R door-area colliders, the taxiing
-		/// plane, the lights, the overhead bins with the luggage on their shelves, the respawn places, and its
-		/// manager's inspector fields.
+		/// EG05 on the runway: the cabin placed and sized as the script's coordinates have it, the call to the front,
+		/// the luggage traps and the luggagers' blocks, the 1R door-area colliders, the taxiing plane, the lights, the
+		/// overhead bins with the luggage on their shelves, the respawn places, and its manager's inspector fields.
 		/// </summary>
 		private static void BuildRejectedTakeOffExtras(SMForERJ145AbortedTakeOff manager, Transform plane) {
+			// The script's cabin has its rows 0.6 m apart: the front doors at z 9.5 (its door area 7.5 to 10.7), the
+			// overwing exits at 1.7 (its wing band 1.32 to 1.97), 14C's and 10B's rows under a metre behind the z
+			// where a user walking on past them holding their bags fails (1.27, 3.85), the user's row just behind
+			// the z where keeping the luggage fails (-0.55).
+			plane.localScale = new Vector3(1f, 1f, 0.6f / rowPitch);
 			Align(plane, "1R", 9.5f);
 			float z1 = plane.Find("1R").localPosition.z;
 			// Within 3 m of 8B's row, so a user who walks past 8B holding its bag reaches the call still near 8B.
 			Trigger<CallToHeadCollider>("CallToHeadCollider", plane, new Vector3(0f, 1f, RowZ(plane, 5)), new Vector3(3f, 2f, 0.5f));
-			// The first trap lets the clock on to 10B's time: under a metre before 3 m past 14C, so a user who walks on
-			// past 14C holding its bag fails before 86 s, where the rewind resets 14C. The second trap and the blocks
-			// stand at 10B's and the luggagers' rows: the rewinds put the user 0.7 behind them.
-			Trigger<CallToHeadCollider>("LuggageTrap1Collider", plane, new Vector3(0f, 1f, RowZ(plane, 11)), new Vector3(3f, 2f, 0.5f));
+			// The traps let the clock on past where the rewinds turn to the next luggager (86 s, 96 s), at 14C's and
+			// 10B's rows: a user who walks on past them holding their bags fails within the second, and the rewinds
+			// put the user 0.7 behind them, as behind 8B's block.
+			Trigger<CallToHeadCollider>("LuggageTrap1Collider", plane, new Vector3(0f, 1f, RowZ(plane, 14)), new Vector3(3f, 2f, 0.5f));
 			Trigger<CallToHeadCollider>("LuggageTrap2Collider", plane, new Vector3(0f, 1f, RowZ(plane, 10)), new Vector3(3f, 2f, 0.5f));
 			Area("PreDoor1RCollider", plane, new Vector3(0f, 1f, z1 - 0.5f), new Vector3(2f, 2f, 1f));
 			Area("PostDoor1RCollider", plane, new Vector3(0f, 1f, z1 + 0.6f), new Vector3(2f, 2f, 1f));
@@ -250,7 +254,7 @@ namespace EvacGameHost {
 
 		/// <summary>Moves the plane (and with it the ground, which starts at the plane's position) along z so the exit stands at z.</summary>
 		private static void Align(Transform plane, string exit, float z) {
-			plane.position = new Vector3(0f, 0f, z - plane.Find(exit).localPosition.z);
+			plane.position = new Vector3(0f, 0f, z - plane.Find(exit).localPosition.z * plane.localScale.z);
 		}
 
 		/// <summary>

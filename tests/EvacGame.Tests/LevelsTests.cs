@@ -78,7 +78,7 @@ namespace EvacGame.Tests {
 		[InlineData("EG02_UnplannedDitching_A320", 2, "wait 20; await FastenSeatBelt; await Brace; wait 62; await Unbrace; await UnfastenSeatBelt; await TakeAndWearLifeVest; await StandUp; await StepOnAisle; wait 1.5; walkto 1L; face 270; walknear 1L 1.4; await OpenFloorLevelDoor 1L; wait 3; walknear 1L; await InflateLifeVest; await ExitFLDoorOnRaft 1L; await SeatOnRaft 1L; wait 3")]
 		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180; warn LuggagerL; walkto 4L; face 270; walknear 4L 1.4; await OpenFloorLevelDoor 4L; wait 3; walknear 4L; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
 		[InlineData("EG04_Survivor", 4, "wait 23.5; await FastenSeatBelt; await TakeAndWearOxygenMask; await Brace; wait 30; await Unbrace; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; walkto LeftOverwing2; await ReachAndExitDoorOnWings LeftOverwing2; await JumpDown LeftOverwing2; wait 4; hold Vertical 1 14")]
-		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; warn Luggager 14C; warn Luggager 10B; warn Luggager 8B; walkto 1R; face 90; await OpenFloorLevelDoor 1R; wait 3; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
+		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await SideStep Left; await StepOnAisle; wait 1.5; warn Luggager 14C; warn Luggager 10B; warn Luggager 8B; walkto 1R; face 90; await OpenFloorLevelDoor 1R; wait 3; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
 		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 180; walkto LeftOverwing1; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
 		public void UserWhoFollowsTheRightStepsCompletesTheLevelWithGoldAndItsRecord(string scene, int levelNum, string commands) {
 			using (var play = new Play()) {
@@ -115,7 +115,7 @@ namespace EvacGame.Tests {
 
 		[Theory]
 		[InlineData("EG03_AFatalEncounter", "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180", "LuggagerL", "LuggagerLBlock", "4L")]
-		[InlineData("EG05_RejectedTakeOff", "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; warn Luggager 14C; warn Luggager 10B", "Luggager 8B", "CallToHeadCollider", "CallToHeadCollider")]
+		[InlineData("EG05_RejectedTakeOff", "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await SideStep Left; await StepOnAisle; wait 1.5", "Luggager 14C", "LeftOverwing1", "LeftOverwing1")]
 		public void LuggagerLeftUnwarnedEndsInItsFatalErrorAndRewindWarnedLetsTheUserBy(string scene, string toTheAisle, string name, string pastIt, string further) {
 			using (var play = new Play()) {
 				play.Session.Start(scene);
