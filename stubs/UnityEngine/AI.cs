@@ -3,7 +3,8 @@
 // Update and the coroutines (as Unity moves agents before LateUpdate), StandInPlayer steps the agents: an enabled
 // agent on an active object walks its transform straight toward its destination at its speed until it is within
 // its stopping distance, and turns to face where it walks when updateRotation is set. Disabling an agent drops its
-// destination. Obstacles only keep their values.
+// destination. The only avoidance: an agent stops short of an enabled obstacle (a person standing) in its way,
+// unless it already overlaps it. Obstacles otherwise only keep their values.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -48,6 +49,7 @@ namespace UnityEngine.AI {
 
 		/// <summary>Moves every enabled agent on an active object one step of deltaTime seconds toward its destination.</summary>
 		internal static void Step(IEnumerable<GameObject> objects, float deltaTime) {
+			List<NavMeshObstacle> obstacles = objects.SelectMany(go => go.components.OfType<NavMeshObstacle>()).Where(o => !o.destroyed && o.isActiveAndEnabled).ToList();
 			foreach (NavMeshAgent agent in objects.SelectMany(go => go.components.OfType<NavMeshAgent>()).ToList()) {
 				if (agent.destroyed || !agent.isActiveAndEnabled) {
 					agent.hasDestination = false;
@@ -57,6 +59,8 @@ namespace UnityEngine.AI {
 				Vector3 move = agent.desiredVelocity * deltaTime;
 				if (move.magnitude > agent.remainingDistance)
 					move = agent.agentDestination - agent.transform.position;
+				if (obstacles.Any(o => o.gameObject != agent.gameObject && InTheWay(agent, move, o.transform.position)))
+					move = Vector3.zero;
 				agent.velocity = deltaTime > 0f ? move / deltaTime : Vector3.zero;
 				if (move == Vector3.zero)
 					continue;
@@ -64,6 +68,16 @@ namespace UnityEngine.AI {
 				if (agent.updateRotation && new Vector3(move.x, 0f, move.z) != Vector3.zero)
 					agent.transform.rotation = Quaternion.LookRotation(new Vector3(move.x, 0f, move.z));
 			}
+		}
+
+		/// <summary>Whether the move would bring the agent within a body's width of the place ahead of it on its line.</summary>
+		private static bool InTheWay(NavMeshAgent agent, Vector3 move, Vector3 place) {
+			Vector3 line = new Vector3(move.x, 0f, move.z), to = place - agent.transform.position;
+			to.y = 0f;
+			if (line == Vector3.zero)
+				return false;
+			float ahead = Vector3.Dot(to, line.normalized), reach = agent.radius + 0.3f;
+			return ahead > 0f && (to - line.normalized * ahead).magnitude < agent.radius + 0.2f && ahead >= reach && ahead - line.magnitude < reach;
 		}
 
 		public bool SetDestination(Vector3 target) {
