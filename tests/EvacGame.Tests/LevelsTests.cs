@@ -136,6 +136,9 @@ namespace EvacGame.Tests {
 
 				Play(play, "warn " + name + "; walkto " + further);
 				Assert.Single(fatal());
+				// EG05's follower, sent on with the rewind, queues behind the user rather than walking through.
+				if (GameObject.Find("Follower 18B") is GameObject follower)
+					Assert.True(follower.transform.position.z < user.position.z);
 			}
 		}
 
