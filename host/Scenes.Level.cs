@@ -103,7 +103,9 @@ namespace EvacGameHost {
 				body.isKinematic = true;
 			foreach (CapsuleCollider capsule in characters.GetComponentsInChildren<CapsuleCollider>()) {
 				capsule.center = new Vector3(0f, 1f, 0f);
-				capsule.radius = 0.3f;
+				// The agent's and obstacle's radius the behaviours give back (0.2): a person seated across the aisle stays
+				// clear of the rays (0.65 m from the aisle seat) a neighbour casts before stepping onto the aisle.
+				capsule.radius = 0.2f;
 			}
 			BuildTerrain(aircraft);
 			if (scenario != null) {
@@ -486,7 +488,7 @@ namespace EvacGameHost {
 	/// block, facing back with Backwards on. It also stands for the steps' root motion: a side step on the seat
 	/// block carries the person onto the seat given for it, a step onto the aisle carries them sideways from the
 	/// aisle seat to the middle of the aisle (BuildCabin's 0.45 m), turning them round when it faces back, each
-	/// over the state's time.
+	/// over the state's time; and for the turn on the spot (Turn).
 	/// </summary>
 	public sealed class PlaceholderAnimatorController : MonoBehaviour {
 		/// <summary>How far a step onto the aisle carries a person sideways.</summary>
@@ -498,6 +500,9 @@ namespace EvacGameHost {
 		private Vector3 stepFrom, stepTo;
 		private Quaternion stepFacing;
 		private float stepTurn, stepEnd;
+		/// <summary>The turn on the spot that runs: where it started and by how much.</summary>
+		private Quaternion turnFrom;
+		private float turnAngle;
 
 		private void Awake() {
 			animator = GetComponent<Animator>();
@@ -518,6 +523,28 @@ namespace EvacGameHost {
 			state = animator.GetCurrentAnimatorStateInfo(0);
 			wasInAisle = state.IsName("Locomotion.Idle");
 			Move(state);
+			Turn(animator.GetCurrentAnimatorStateInfo(0));
+		}
+
+		/// <summary>
+		/// The turn on the spot: a person standing idle (not seated, off their agent's path: the turns the door
+		/// behaviours wait for; the walks' own turns are left unmodelled) with Speed 0 and a Direction beyond 30° (the least
+		/// the behaviours hand to the animator to turn; the slide's tilt, which JumpAndSlide also gives as Direction, is
+		/// less) plays TurnOnSpot, which turns them by that Direction over the state's time and ends in the locomotion idle.
+		/// </summary>
+		private void Turn(AnimatorStateInfo state) {
+			if (!animator.enabled)
+				return;
+			if (state.IsName("TurnOnSpot")) {
+				float part = Mathf.Clamp01(state.normalizedTime);
+				transform.rotation = Quaternion.AngleAxis(turnAngle * part, Vector3.up) * turnFrom;
+				if (part >= 1f)
+					animator.Play("Locomotion.Idle");
+			} else if ((state.IsName("Idle") || state.IsName("IdleOnSeatBlockStill")) && !animator.GetBool("Seated") && !GetComponent<NavMeshAgent>().enabled && animator.GetFloat("Speed") == 0f && Mathf.Abs(animator.GetFloat("Direction")) > 30f) {
+				turnAngle = animator.GetFloat("Direction");
+				turnFrom = transform.rotation;
+				animator.Play("TurnOnSpot");
+			}
 		}
 
 		/// <summary>Moves the person along the current step, or to its end when its state has run out.</summary>

@@ -78,6 +78,7 @@ namespace UnityEngine {
 			else if (!value && was && stateParameter == name)
 				Play(returnState);
 		}
+		public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
 		public int GetInteger(string name) { return integers.TryGetValue(name, out int value) ? value : 0; }
 		public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
 
