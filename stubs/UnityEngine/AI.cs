@@ -76,8 +76,9 @@ namespace UnityEngine.AI {
 			to.y = 0f;
 			if (line == Vector3.zero)
 				return false;
-			float ahead = Vector3.Dot(to, line.normalized), reach = agent.radius + 0.3f;
-			return ahead > 0f && (to - line.normalized * ahead).magnitude < agent.radius + 0.2f && ahead >= reach && ahead - line.magnitude < reach;
+			// A body's width: the agent's radius and a person's (the people's capsules are 0.2 m).
+			float ahead = Vector3.Dot(to, line.normalized), reach = agent.radius + 0.2f;
+			return (to - line.normalized * ahead).magnitude < reach && ahead >= reach && ahead - line.magnitude < reach;
 		}
 
 		public bool SetDestination(Vector3 target) {
