@@ -36,15 +36,22 @@ namespace EvacGame.Tests {
 		/// aisle seat at the length given, the share of seats taken), simulates it and plays the test in it.
 		/// </summary>
 		private static void PlayEdited(string danger, int userLength, int occupied, Action<Play, SimulationManagerForMG> test) {
+			InScenarioEditor(play => {
+				Run(play, new[] { "wait 1", "tap CreateNewScenario", "tap NextButton", "tap NextButton" }.Concat(danger.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim())).Concat(new[] { "tap NextButton",
+					"set UserSeatLengthPercentagePanel/Slider " + userLength, "set UserSeatWidthPercentagePanel/Slider 38", "set OccupiedSeatsPercentagePanel/Slider " + occupied, "tap NextButton", "tap StartSimulation" }).ToArray());
+				test(play, (SimulationManagerForMG)SimulationManager.simulationManagerInstance);
+			});
+		}
+
+		/// <summary>Starts the scenario editor in a scratch folder (where it saves, as the code does) and plays the test in it.</summary>
+		private static void InScenarioEditor(Action<Play> test) {
 			string previous = Directory.GetCurrentDirectory();
 			using (var play = new Play()) {
 				Directory.CreateDirectory(play.DataPath);
 				Directory.SetCurrentDirectory(play.DataPath);
 				try {
 					play.Session.Start("ElevgenUI");
-					Run(play, new[] { "wait 1", "tap CreateNewScenario", "tap NextButton", "tap NextButton" }.Concat(danger.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim())).Concat(new[] { "tap NextButton",
-						"set UserSeatLengthPercentagePanel/Slider " + userLength, "set UserSeatWidthPercentagePanel/Slider 38", "set OccupiedSeatsPercentagePanel/Slider " + occupied, "tap NextButton", "tap StartSimulation" }).ToArray());
-					test(play, (SimulationManagerForMG)SimulationManager.simulationManagerInstance);
+					test(play);
 				} finally {
 					Directory.SetCurrentDirectory(previous);
 				}
@@ -222,50 +229,42 @@ namespace EvacGame.Tests {
 
 		[Fact]
 		public void ScenarioEditorSavesListsLoadsAndSimulatesTheFiles() {
-			string previous = Directory.GetCurrentDirectory();
-			using (var play = new Play()) {
-				Directory.CreateDirectory(play.DataPath);
-				Directory.SetCurrentDirectory(play.DataPath);
-				try {
-					play.Session.Start("ElevgenUI");
-					Run(play, "wait 1", "tap CreateNewScenario", "set NameInputField Ditching", "set PlaceDropdown River", "tap NextButton",
-						"tap DTailToggle", "tap NextButton", "tap SmokeToggle", "set SRange2PreSlider 20", "set STimeInputField 45", "set WaterInputField 5", "tap NextButton",
-						"set OccupiedSeatsPercentagePanel/Slider 10", "set TakeLuggagePercentagePanel/Slider 25", "tap NextButton");
-					string file = Path.Combine(play.DataPath, "ELEVGENScenarios", "Ditching.xml");
-					ElevgenScenarioType saved;
-					using (var stream = File.OpenRead(file))
-						saved = (ElevgenScenarioType)new XmlSerializer(typeof(ElevgenScenarioType)).Deserialize(stream);
-					Assert.Equal(PlaceType.River, saved.ElevgenInitialData.ElevgenPlace);
-					Assert.True(Damage(saved, ElevgenAircraftComponentType.Tail).ElevgenIsBroken);
-					Assert.Equal(20, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenRange2Pre);
-					Assert.Equal(45, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenTimeFromPreToPost);
-					Assert.Null(saved.ElevgenDanger.ElevgenFireSource);
-					Assert.Equal(5, saved.ElevgenDanger.ElevgenWaterTimeToReachMaxLevel);
-					Assert.Equal(10, saved.ElevgenPassengersAndCrew.ElevgenOccupiedSeatsPercentage);
-					Assert.Equal(75, saved.ElevgenPassengersAndCrew.ElevgenNoErrorPercentage);
+			InScenarioEditor(play => {
+				Run(play, "wait 1", "tap CreateNewScenario", "set NameInputField Ditching", "set PlaceDropdown River", "tap NextButton",
+					"tap DTailToggle", "tap NextButton", "tap SmokeToggle", "set SRange2PreSlider 20", "set STimeInputField 45", "set WaterInputField 5", "tap NextButton",
+					"set OccupiedSeatsPercentagePanel/Slider 10", "set TakeLuggagePercentagePanel/Slider 25", "tap NextButton");
+				string file = Path.Combine(play.DataPath, "ELEVGENScenarios", "Ditching.xml");
+				ElevgenScenarioType saved;
+				using (var stream = File.OpenRead(file))
+					saved = (ElevgenScenarioType)new XmlSerializer(typeof(ElevgenScenarioType)).Deserialize(stream);
+				Assert.Equal(PlaceType.River, saved.ElevgenInitialData.ElevgenPlace);
+				Assert.True(Damage(saved, ElevgenAircraftComponentType.Tail).ElevgenIsBroken);
+				Assert.Equal(20, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenRange2Pre);
+				Assert.Equal(45, saved.ElevgenDanger.ElevgenSmokeSource[0].ElevgenTimeFromPreToPost);
+				Assert.Null(saved.ElevgenDanger.ElevgenFireSource);
+				Assert.Equal(5, saved.ElevgenDanger.ElevgenWaterTimeToReachMaxLevel);
+				Assert.Equal(10, saved.ElevgenPassengersAndCrew.ElevgenOccupiedSeatsPercentage);
+				Assert.Equal(75, saved.ElevgenPassengersAndCrew.ElevgenNoErrorPercentage);
 
-					// A second scenario with no name is written, as the editor says, to ".xml".
-					Run(play, "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap CreateNewScenario",
-						"tap NextButton", "tap NextButton", "tap NextButton", "tap NextButton");
-					Assert.True(File.Exists(Path.Combine(play.DataPath, "ELEVGENScenarios", ".xml")));
+				// A second scenario with no name is written, as the editor says, to ".xml".
+				Run(play, "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap CreateNewScenario",
+					"tap NextButton", "tap NextButton", "tap NextButton", "tap NextButton");
+				Assert.True(File.Exists(Path.Combine(play.DataPath, "ELEVGENScenarios", ".xml")));
 
-					Run(play, "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap LoadButton");
-					string[] names = Enumerable.Range(0, 2).Select(i => GameObject.Find("ScenarioButton" + i).transform.Find("NameText").GetComponent<Text>().text).ToArray();
-					Assert.Contains(string.Empty, names);
-					// The first file is chosen on opening; a tap on an entry chooses its file.
-					string choose = "tap ScenarioButton" + Array.IndexOf(names, "Ditching");
-					Run(play, choose == "tap ScenarioButton0" ? "wait 0" : choose, "tap EditButton");
-					Assert.Equal("Ditching", GameObject.Find("NameInputField").GetComponent<InputField>().text);
-					Run(play, "tap BackButton", "tap LoadButton", choose == "tap ScenarioButton0" ? "wait 0" : choose, "tap StartSimulation", "wait 1");
-					Assert.Equal("AirbusA320", play.Scene);
-					Assert.Equal("Ditching", UnityEngine.Object.FindObjectOfType<ElevgenUI>().currentElevgenScenario.ElevgenInitialData.ElevgenScenarioName);
-					// The user who stays seated drowns once the cabin is flooded, after the file's 5 s.
-					Assert.True(SimulationManager.simulationManagerInstance.evacuationIsOnWater);
-					Assert.Equal("不要在座位上浪费时间\n快速抵达最近的可用出口", GameOverTip(play));
-				} finally {
-					Directory.SetCurrentDirectory(previous);
-				}
-			}
+				Run(play, "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap LoadButton");
+				string[] names = Enumerable.Range(0, 2).Select(i => GameObject.Find("ScenarioButton" + i).transform.Find("NameText").GetComponent<Text>().text).ToArray();
+				Assert.Contains(string.Empty, names);
+				// The first file is chosen on opening; a tap on an entry chooses its file.
+				string choose = "tap ScenarioButton" + Array.IndexOf(names, "Ditching");
+				Run(play, choose == "tap ScenarioButton0" ? "wait 0" : choose, "tap EditButton");
+				Assert.Equal("Ditching", GameObject.Find("NameInputField").GetComponent<InputField>().text);
+				Run(play, "tap BackButton", "tap LoadButton", choose == "tap ScenarioButton0" ? "wait 0" : choose, "tap StartSimulation", "wait 1");
+				Assert.Equal("AirbusA320", play.Scene);
+				Assert.Equal("Ditching", UnityEngine.Object.FindObjectOfType<ElevgenUI>().currentElevgenScenario.ElevgenInitialData.ElevgenScenarioName);
+				// The user who stays seated drowns once the cabin is flooded, after the file's 5 s.
+				Assert.True(SimulationManager.simulationManagerInstance.evacuationIsOnWater);
+				Assert.Equal("不要在座位上浪费时间\n快速抵达最近的可用出口", GameOverTip(play));
+			});
 		}
 	}
 }

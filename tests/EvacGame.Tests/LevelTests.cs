@@ -26,12 +26,6 @@ namespace EvacGame.Tests {
 			return EvacGameLogger.loggerInstance.eventList.OfType<EvacGameFatalErrorLogEvent>().Count(e => e.errorCause == cause);
 		}
 
-		/// <summary>Turns the user's body to the heading (degrees, 0 towards the front) with the "Horizontal" axis.</summary>
-		private static void Face(Play play, float heading) {
-			float turn = ((heading - Manager.userPassenger.transform.eulerAngles.y) % 360f + 540f) % 360f - 180f;
-			play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
-		}
-
 		private static bool Offered(string name) {
 			return UnityEngine.Object.FindObjectOfType<UserControls>().GetOfferedBehaviors().Any(b => b.Name == name);
 		}
@@ -91,10 +85,10 @@ namespace EvacGame.Tests {
 				Assert.Contains(play.Output, l => l.StartsWith("[screen] Subtitles: "));
 				Assert.True(play.Session.Choose("DropLuggage"));
 				play.Session.Wait(1f);
-				Face(play, 0f);
+				play.Face(Manager.userPassenger.transform, 0f);
 				Transform door = GameObject.Find("3L").transform;
 				play.WalkUntil(() => Manager.userPassenger.transform.position.z >= door.position.z);
-				Face(play, 270f);
+				play.Face(Manager.userPassenger.transform, 270f);
 				play.WalkUntil(() => Utils.FloorDistance(Manager.userPassenger.transform.position, door.position) < 0.6f);
 				play.Session.Wait(1f);
 				// The crew may have opened it already.

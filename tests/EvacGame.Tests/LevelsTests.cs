@@ -32,7 +32,7 @@ namespace EvacGame.Tests {
 						Assert.True(play.Session.Choose(words[1], words.Length > 2 ? words[2] : null), line);
 						break;
 					case "face":
-						Face(play, user, float.Parse(words[1]));
+						play.Face(user, float.Parse(words[1]));
 						break;
 					case "warn":
 						string name = line.Substring(5);
@@ -63,14 +63,9 @@ namespace EvacGame.Tests {
 			}
 		}
 
-		/// <summary>Turns the body to the heading (0 towards the front), or towards a place.</summary>
-		private static void Face(Play play, Transform user, float heading) {
-			float turn = ((heading - user.eulerAngles.y) % 360f + 540f) % 360f - 180f;
-			play.Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
-		}
-
+		/// <summary>Turns the body towards a place.</summary>
 		private static void Face(Play play, Transform user, Vector3 place) {
-			Face(play, user, Mathf.Atan2(place.x - user.position.x, place.z - user.position.z) * Mathf.Rad2Deg);
+			play.Face(user, Mathf.Atan2(place.x - user.position.x, place.z - user.position.z) * Mathf.Rad2Deg);
 		}
 
 		[Theory]

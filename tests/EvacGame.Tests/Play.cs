@@ -59,6 +59,12 @@ namespace EvacGame.Tests {
 			StandInPlayer.SetAxis("Vertical", 0f);
 		}
 
+		/// <summary>Turns the body to the heading (degrees, 0 towards the front) with the "Horizontal" axis.</summary>
+		public void Face(Transform user, float heading) {
+			float turn = ((heading - user.eulerAngles.y) % 360f + 540f) % 360f - 180f;
+			Session.Run(FormattableString.Invariant($"hold Horizontal {Math.Sign(turn)} {Math.Abs(turn) / 90f - 0.02f}"));
+		}
+
 		/// <summary>The stored records, read back through DBManager's own decryption.</summary>
 		public string[] Records() {
 			string file = Path.Combine(DataPath, "logData.db");
