@@ -494,6 +494,7 @@ namespace EvacGameHost {
 		/// <summary>How far a step onto the aisle carries a person sideways.</summary>
 		private const float aisleStep = 0.45f;
 		private Animator animator;
+		private NavMeshAgent agent;
 		private bool wasInAisle;
 		/// <summary>The step whose motion runs, where it started and ends, its turn, and the game time its state ends.</summary>
 		private string step;
@@ -506,6 +507,7 @@ namespace EvacGameHost {
 
 		private void Awake() {
 			animator = GetComponent<Animator>();
+			agent = GetComponent<NavMeshAgent>();
 			animator.SetBool("Seated", true);
 		}
 
@@ -540,7 +542,7 @@ namespace EvacGameHost {
 				transform.rotation = Quaternion.AngleAxis(turnAngle * part, Vector3.up) * turnFrom;
 				if (part >= 1f)
 					animator.Play("Locomotion.Idle");
-			} else if ((state.IsName("Idle") || state.IsName("IdleOnSeatBlockStill")) && !animator.GetBool("Seated") && !GetComponent<NavMeshAgent>().enabled && animator.GetFloat("Speed") == 0f && Mathf.Abs(animator.GetFloat("Direction")) > 30f) {
+			} else if ((state.IsName("Idle") || state.IsName("IdleOnSeatBlockStill")) && !animator.GetBool("Seated") && !agent.enabled && animator.GetFloat("Speed") == 0f && Mathf.Abs(animator.GetFloat("Direction")) > 30f) {
 				turnAngle = animator.GetFloat("Direction");
 				turnFrom = transform.rotation;
 				animator.Play("TurnOnSpot");

@@ -180,8 +180,8 @@ namespace EvacGameHost {
 			Transform bins = Make("OverheadBins", plane).transform;
 			foreach (int row in new[] { 8, 10, 14, 16 }) {
 				string bin = ((row - 4) / 2).ToString("00");
-				Transform door = OverheadBin("OverheadBin_" + bin, bins, "B" + row.ToString("00"));
-				Make("LuggageOnShelfPassenger_" + bin, bins).transform.position = door.position;
+				Transform box = OverheadBin("OverheadBin_" + bin, bins, "B" + row.ToString("00"));
+				Make("LuggageOnShelfPassenger_" + bin, bins).transform.position = box.position;
 			}
 			Place("WingsAisleRespawnPlace", plane, new Vector3(0f, 0f, plane.Find("LeftOverwing1").localPosition.z), 0f);
 			Place("DoorAisleRespawnPlace", plane, new Vector3(0f, 0f, z1 - 1f), 0f);
