@@ -530,7 +530,8 @@ namespace EvacGameHost {
 
 		/// <summary>
 		/// The turn on the spot: a person standing idle (not seated, off their agent's path: the turns the door
-		/// behaviours wait for; the walks' own turns are left unmodelled) with Speed 0 and a Direction beyond 30° (the least
+		/// behaviours wait for, which read no root motion; the walks turn, with their agent on, by the engine stand-in's
+		/// root rotation that their OnAnimatorMove applies, so no one is turned by both) with Speed 0 and a Direction beyond 30° (the least
 		/// the behaviours hand to the animator to turn; the slide's tilt, which JumpAndSlide also gives as Direction, is
 		/// less) plays TurnOnSpot, which turns them by that Direction over the state's time and ends in the locomotion idle.
 		/// </summary>

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine API (Animator, AnimatorStateInfo): nothing is animated. The only root motion is the
-// walk: rootPosition is a frame's step forward at the "Speed" parameter (in m/s, as the code's own hand-moved walk),
-// handed to the OnAnimatorMove of the behaviours of an object whose Animator is enabled, each frame after Update;
-// rootRotation is the transform's own. The Animator keeps its parameters and one current state
+// locomotion's, handed to the OnAnimatorMove of the behaviours of an object whose Animator is enabled, each frame after
+// Update: rootPosition is a frame's step forward at the "Speed" parameter (in m/s, as the code's own hand-moved walk);
+// rootRotation is the transform's turned about up by a frame's turn at the "AngularSpeed" parameter (degrees per
+// second), never past what is still to turn of the "Direction" parameter (degrees, positive to the right) since it was
+// last set. The Animator keeps its parameters and one current state
 // (layer 0 only), whose normalized time grows with game time at 1 s per state length. There is no controller, so
 // states follow the plainest rule the code's own names give:
 // - the entry state is "Idle"; Play and CrossFade make the named state current at once (no transitions, so
@@ -36,6 +38,10 @@ namespace UnityEngine {
 		private string stateParameter;
 		private string returnState;
 		private bool playsOnce;
+		/// <summary>How far the person has turned since Direction was last set, and the frame's root rotation and the frame it was worked out in.</summary>
+		private float turned;
+		private Quaternion frameRotation;
+		private int rotationFrame = -1;
 
 		public AnimatorCullingMode cullingMode { get; set; }
 
@@ -51,9 +57,22 @@ namespace UnityEngine {
 			get { return transform.position + transform.forward * (floats.TryGetValue("Speed", out float speed) ? speed : 0f) * Time.deltaTime; }
 		}
 
-		/// <summary>No root motion: the object's own rotation.</summary>
+		/// <summary>
+		/// The object's rotation turned by this frame's turn: AngularSpeed degrees per second, toward the side of Direction
+		/// and never past what is still to turn of it. Worked out at the frame's first read, so every read in the frame
+		/// gives the same rotation.
+		/// </summary>
 		public Quaternion rootRotation {
-			get { return transform.rotation; }
+			get {
+				if (rotationFrame != Time.frameCount) {
+					float still = GetFloat("Direction") - turned;
+					float turn = Mathf.Min(Mathf.Abs(GetFloat("AngularSpeed")) * Time.deltaTime, Mathf.Abs(still)) * (still < 0f ? -1f : 1f);
+					turned += turn;
+					frameRotation = Quaternion.AngleAxis(turn, Vector3.up) * transform.rotation;
+					rotationFrame = Time.frameCount;
+				}
+				return frameRotation;
+			}
 		}
 
 		/// <summary>A CRC-32 of the name, as a stable int.</summary>
@@ -67,7 +86,12 @@ namespace UnityEngine {
 			return unchecked((int)~crc);
 		}
 
-		public void SetFloat(string name, float value) { floats[name] = value; }
+		/// <summary>Setting Direction starts a new turn: all of it is still to turn.</summary>
+		public void SetFloat(string name, float value) {
+			floats[name] = value;
+			if (name == "Direction")
+				turned = 0f;
+		}
 		public void SetInteger(string name, int value) { integers[name] = value; }
 		/// <summary>A bool set true leads to the state StandInPlayer.AnimatorStates gives for it, if any.</summary>
 		public void SetBool(string name, bool value) {

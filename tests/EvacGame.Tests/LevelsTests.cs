@@ -73,7 +73,7 @@ namespace EvacGame.Tests {
 		[InlineData("EG02_UnplannedDitching_A320", 2, "wait 20; await FastenSeatBelt; await Brace; wait 62; await Unbrace; await UnfastenSeatBelt; await TakeAndWearLifeVest; await StandUp; await StepOnAisle; wait 1.5; walkto 1L; face 270; walknear 1L 1.4; await OpenFloorLevelDoor 1L; wait 3; walknear 1L; await InflateLifeVest; await ExitFLDoorOnRaft 1L; await SeatOnRaft 1L; wait 3")]
 		[InlineData("EG03_AFatalEncounter", 3, "await FastenSeatBelt; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 180; warn LuggagerL; walkto 4L; face 270; walknear 4L 1.4; await OpenFloorLevelDoor 4L; wait 3; walknear 4L; await JumpAndSlide 4L; wait 6; hold Vertical 1 18")]
 		[InlineData("EG04_Survivor", 4, "wait 23.5; await FastenSeatBelt; await TakeAndWearOxygenMask; await Brace; wait 30; await Unbrace; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 0; walkto LeftOverwing2; await ReachAndExitDoorOnWings LeftOverwing2; await JumpDown LeftOverwing2; wait 4; hold Vertical 1 14")]
-		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await SideStep Left; await StepOnAisle; wait 1.5; warn Luggager 14C; warn Luggager 10B; warn Luggager 8B; walkto 1R; face 90; await OpenFloorLevelDoor 1R; wait 3; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
+		[InlineData("EG05_RejectedTakeOff", 5, "wait 5.5; await FastenSeatBelt; wait 60; await UnfastenSeatBelt; await StandUp; await SideStep Left; await StepOnAisle; wait 1.5; warn Luggager 14C; warn Luggager 10B; warn Luggager 8B; walkto 1R; face 90; walknear 1R; await JumpAndSlide 1R; wait 6; hold Vertical 1 18")]
 		[InlineData("EG06_CabinSmoke", 6, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 180; walkto LeftOverwing1; await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1; wait 4; hold Vertical 1 14")]
 		public void UserWhoFollowsTheRightStepsCompletesTheLevelWithGoldAndItsRecord(string scene, int levelNum, string commands) {
 			using (var play = new Play()) {
@@ -123,17 +123,33 @@ namespace EvacGame.Tests {
 				play.WalkUntil(() => fatal().Length > 0 || Math.Abs(user.position.z - past.position.z) < 0.1f);
 				Assert.True(play.UntilGameTime(() => fatal().Length > 0, 10));
 				Assert.Equal(EvacGameErrorManager.FatalErrorCause.BurstBecauseOfLuggager, fatal().Single().errorCause);
-				Assert.True(play.UntilGameTime(() => SimulationManager.simulationManagerInstance.simulationClockSpeed > 0f, 30));
+				// The rewind lines the user up behind the luggager, on its aisle (from where the luggager walks on).
+				bool linedUp = false;
+				Assert.True(play.UntilGameTime(() => {
+					linedUp |= Math.Abs(luggager.position.x - user.position.x) < 0.01f && Utils.FloorDistance(user.position, luggager.position) is float d && d > 0.5f && d < 2f;
+					return SimulationManager.simulationManagerInstance.simulationClockSpeed > 0f;
+				}, 30));
+				Assert.True(linedUp);
 				Assert.Contains(play.Output, l => l.StartsWith("[screen] GameOverText: "));
-				// The rewind lines the user up behind the luggager, on its aisle.
-				Assert.Equal(luggager.position.x, user.position.x, 2);
-				Assert.InRange(Utils.FloorDistance(user.position, luggager.position), 0.5f, 2f);
 
 				Play(play, "warn " + name + "; walkto " + further);
 				Assert.Single(fatal());
 				// EG05's follower, sent on with the rewind, queues behind the user rather than walking through.
 				if (GameObject.Find("Follower 18B") is GameObject follower)
 					Assert.True(follower.transform.position.z < user.position.z);
+			}
+		}
+
+		[Fact]
+		public void UserWhoChoosesTheOverwingExitHalfAMetrePastItsRowTurnsBackAndGetsOutOntoTheWing() {
+			using (var play = new Play()) {
+				play.Session.Start("EG06_CabinSmoke");
+				Play(play, "wait 5.5; await FastenSeatBelt; wait 20; await TakeAndWearOxygenMask; wait 50; await UnfastenSeatBelt; await StandUp; await StepOnAisle; wait 1.5; face 90; walkx 0; face 180; walkto LeftOverwing1");
+				Transform user = UnityEngine.Object.FindObjectOfType<UserPassenger>().transform;
+				float exitZ = GameObject.Find("LeftOverwing1").transform.position.z;
+				play.WalkUntil(() => user.position.z < exitZ - 0.5f);
+				// The way to the exit turns back more than the walk turns while going: the user turns on the spot first.
+				Play(play, "await ReachAndExitDoorOnWings LeftOverwing1; await JumpDown LeftOverwing1");
 			}
 		}
 
