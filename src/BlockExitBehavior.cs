@@ -32,6 +32,12 @@ public class BlockExitBehavior : MelmevelBehavior {
 
     Person myPerson;
     private const float adviceDistance = 1.0f;
+
+    // The manager may hand a clip to PlayClip in the frame the behaviour is added, before Start.
+    void Awake() {
+        myAudioSource = GetComponent<AudioSource>();
+    }
+
 	void Start () {
 		completed = false;
 		personAnimator = GetComponent<Animator>();
@@ -47,7 +53,6 @@ public class BlockExitBehavior : MelmevelBehavior {
 		// Saved so completion and SafelyDestroy can put the collider back.
 		originalCapsuleRadius = capsule.radius;
 		capsule.radius = 0.6f;
-        myAudioSource = GetComponent<AudioSource>();
         myAudioSource.clip = null;
         currentClipPath = string.Empty;
 
