@@ -54,7 +54,7 @@ namespace UnityEngine {
 
 		/// <summary>The object's position moved one frame forward at the "Speed" parameter.</summary>
 		public Vector3 rootPosition {
-			get { return transform.position + transform.forward * (floats.TryGetValue("Speed", out float speed) ? speed : 0f) * Time.deltaTime; }
+			get { return transform.position + transform.forward * GetFloat("Speed") * Time.deltaTime; }
 		}
 
 		/// <summary>
