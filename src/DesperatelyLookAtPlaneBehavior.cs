@@ -56,9 +56,9 @@ public class DesperatelyLookAtPlaneBehavior : MelmevelBehavior {
     }
 
     private void RotateAndCry () {
-        // Vector3.Angle is never negative (0 to 180), so only the positive side of each test can
-        // match and the turn is always to the right.
-        float angle = Vector3.Angle(transform.forward,(plane.position-transform.position));
+        // The signed angle about the up axis is negative when the plane lies to the left, so the
+        // turn goes toward whichever side the plane is on.
+        float angle = Vector3.SignedAngle(transform.forward,(plane.position-transform.position), Vector3.up);
         // Over 40° the animated turn on the spot is used; 5 to 40° snaps the rotation; within 5°
         // the Desperate state starts.
         if(angle>40 || angle <-40){

@@ -78,6 +78,12 @@ namespace UnityEngine {
 			return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f)) * Mathf.Rad2Deg;
 		}
 
+		/// <summary>The angle from one vector to another, negative when the turn about the axis goes the other way.</summary>
+		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) {
+			float angle = Angle(from, to);
+			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
+		}
+
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
