@@ -193,7 +193,7 @@ public class ElevgenRandom : MonoBehaviour
 
         // Seat position along the cabin as a percentage; maxZValue is 92, or 60 if the head broke
         // or burned.
-        float zValue = Utils.MyRandomFloat(0, maxZValue, "Valore iniziale z utente");
+        float zValue = Utils.MyRandomFloat(minZValue, maxZValue, "Valore iniziale z utente");
 
         currentElevgenScenario.ElevgenDanger = new ElevgenDangerType();
         // The first matching branch sets the danger sources and moves the trainee away from them;
