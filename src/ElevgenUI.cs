@@ -455,9 +455,15 @@ public class ElevgenUI : MonoBehaviour
         }
 
         SaveCurrentMenuData(); //Guardamos los datos que se puedan haber establecido
-        // The file name is the scenario name plus ".xml". FileMode.Create overwrites any scenario
+        // The file name is the scenario name, with characters not allowed in file names replaced
+        // by '_', plus ".xml". FileMode.Create overwrites any scenario
         // with the same name, and an empty name gives a file called just ".xml".
-        FileStream file = new FileStream(Path.Combine("ELEVGENScenarios", currentElevgenScenario.ElevgenInitialData.ElevgenScenarioName + ".xml"), FileMode.Create);
+        string fileName = currentElevgenScenario.ElevgenInitialData.ElevgenScenarioName ?? string.Empty;
+        foreach (char invalidChar in Path.GetInvalidFileNameChars())
+        {
+            fileName = fileName.Replace(invalidChar, '_');
+        }
+        FileStream file = new FileStream(Path.Combine("ELEVGENScenarios", fileName + ".xml"), FileMode.Create);
         serializer.Serialize(file, currentElevgenScenario);
         file.Close();
     }
