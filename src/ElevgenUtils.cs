@@ -264,9 +264,14 @@ public class ElevgenUtils{
 					}
 				}
 			}
-			// Seats are drawn at random without replacement; if the pool runs out before
-			// PassengerNumber is reached, Random.Range(0,0) returns 0 and indexing an empty list
-			// fails.
+			// Seats are drawn at random without replacement; PassengerNumber is first capped to
+			// the seats left in the pool plus the trainee.
+			if(emergencyScenario.StaticData.MandatoryData.PassengerNumber > allSeats.Count + 1){
+				emergencyScenario.StaticData.MandatoryData.PassengerNumber = allSeats.Count + 1;
+				Schemas.PassengerBehaviorTrackType[] cappedTracks = emergencyScenario.DynamicData.PassengersTracks;
+				Array.Resize(ref cappedTracks, emergencyScenario.StaticData.MandatoryData.PassengerNumber);
+				emergencyScenario.DynamicData.PassengersTracks = cappedTracks;
+			}
 			for(int i=1; i<emergencyScenario.StaticData.MandatoryData.PassengerNumber; i++){
 
 				emergencyScenario.DynamicData.PassengersTracks[i] = new Schemas.PassengerBehaviorTrackType();
