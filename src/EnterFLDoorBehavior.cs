@@ -119,6 +119,10 @@ public class EnterFLDoorBehavior : MelmevelBehavior {
         {
             myUserControls.EnableInteraction();
         }
+        if (!completed && (isRotating || completeAfterMoving))
+        {
+            door.free = true;
+        }
         base.SafelyDestroy();
     }
 }
