@@ -111,6 +111,10 @@ public class EvacGameDebriefingMobile : MonoBehaviour
 	public void ForwardPressed ()
 	{
 		if (ratingPanel.activeSelf) {
+			if (!achievementUnlocked) {
+				EvacGameLogger.loggerInstance.UnlockAchievementAndSendTimeScore ();
+				achievementUnlocked = true;
+			}
 			PlayerPrefs.SetInt ("RatingShown", 1);
 			PlayerPrefs.Save ();
 			StartCoroutine (FadeOutAndLoadMenu ());
