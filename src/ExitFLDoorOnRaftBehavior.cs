@@ -109,14 +109,17 @@ public class ExitFLDoorOnRaftBehavior : MelmevelBehavior {
 
     public override void SafelyDestroy()
     {
-        // If not completed, enables interaction and free the door
+        // If not completed, enables interaction and free the door if it was claimed
         if (!completed)
         {
             if (myPerson is UserPassenger && myUserControls.enabled)
             {
                 myUserControls.EnableInteraction();
             }
-            door.free = true;
+            if (completeAfterMoving)
+            {
+                door.free = true;
+            }
         }
         base.SafelyDestroy();
     }
