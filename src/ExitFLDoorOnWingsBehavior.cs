@@ -108,14 +108,17 @@ public class ExitFLDoorOnWingsBehavior : MelmevelBehavior {
 	
     public override void SafelyDestroy()
     {
-        // If not completed, enables interaction and free the door
+        // If not completed, enables interaction and free the door if this person claimed it
         if (!completed)
         {
             if (myPerson is UserPassenger && myUserControls.enabled)
             {
                 myUserControls.EnableInteraction();
             }
-            door.free = true;
+            if (completeAfterMoving)
+            {
+                door.free = true;
+            }
         }
         base.SafelyDestroy();
     }
