@@ -241,7 +241,10 @@ public class ExitOverwingDoorAndInflateBehavior : MelmevelBehavior {
                 }
                 myPerson.hasInflatedLiveVest = true;
             }
-            door.free = true;
+            if (isAligning || inflateAfterMoving)
+            {
+                door.free = true;
+            }
         }
         base.SafelyDestroy();
     }
