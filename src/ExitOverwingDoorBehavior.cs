@@ -160,7 +160,7 @@ public class ExitOverwingDoorBehavior : MelmevelBehavior
                 myPerson.chosenExit = target;
             }
 
-            door.free = true;
+            if (isAligning || completeAfterMoving) door.free = true;
 
             myRigidbody.interpolation = RigidbodyInterpolation.None;
         }
