@@ -456,8 +456,9 @@ public class GarmentManager : MonoBehaviour
             
             float difference = (hsbColor.s + hsbColor.b) - maxSBGreen[(int)garment];
             // S can give up at most what it has above the range minimum, so the result stays
-            // inside the green saturation range.
-            float toS = Mathf.Min(difference * UnityEngine.Random.value, hsbColor.s - baseColorSMins[(int)baseColor]);
+            // inside the green saturation range. S also gives at least enough to keep B at or
+            // above its own range minimum.
+            float toS = Mathf.Min(Mathf.Max(difference * UnityEngine.Random.value, difference - (hsbColor.b - baseColorBMins[(int)baseColor])), hsbColor.s - baseColorSMins[(int)baseColor]);
              
             hsbColor.s = hsbColor.s - toS;
             hsbColor.b = hsbColor.b - (difference - toS);
@@ -472,11 +473,12 @@ public class GarmentManager : MonoBehaviour
                 hsbColor.h = hsbColor.h + UnityEngine.Random.Range(0f, (baseColorHMaxs[(int)baseColor] - hsbColor.h) );
             }
 
-            // Same cap as for green, with the blue per-garment limit.
+            // Same cap as for green, with the blue per-garment limit. Where S cannot give enough, B
+            // still ends below its range minimum, but above zero.
             if (hsbColor.s + hsbColor.b > maxSBBlue[(int)garment] )
             {
                 float difference = (hsbColor.s + hsbColor.b) - maxSBBlue[(int)garment];
-                float toS =   Mathf.Min(difference * UnityEngine.Random.value, hsbColor.s - baseColorSMins[(int)baseColor]);
+                float toS =   Mathf.Min(Mathf.Max(difference * UnityEngine.Random.value, difference - (hsbColor.b - baseColorBMins[(int)baseColor])), hsbColor.s - baseColorSMins[(int)baseColor]);
 
                 hsbColor.s = hsbColor.s - toS;
                 hsbColor.b = hsbColor.b - (difference - toS);
