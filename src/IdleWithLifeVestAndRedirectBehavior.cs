@@ -26,6 +26,8 @@ public class IdleWithLifeVestAndRedirectBehavior : MelmevelBehavior {
         originalCapsuleRadius = myCapsuleCollider.radius;
         // The capsule is widened while standing idle; SafelyDestroy restores the saved radius.
         myCapsuleCollider.radius = 0.4f;
+        rPos = transform.position;
+        rRot = transform.rotation;
         GameObject rColl = GameObject.Find("RedirectCollider" + target);
         if (rColl) {
             redirectCollider = rColl.GetComponent<RedirectCollider>();
@@ -74,8 +76,8 @@ public class IdleWithLifeVestAndRedirectBehavior : MelmevelBehavior {
         }
 
         // Lerp starts from the current pose with a growing factor, so the move eases in and
-        // reaches the target when time hits 1; with no collider found, rPos and rRot keep their
-        // defaults.
+        // reaches the target when time hits 1; with no collider found, rPos and rRot hold the
+        // starting pose.
         if (time < 1.0f) {
             time += Time.deltaTime;
             transform.position = Vector3.Lerp(transform.position, rPos, time);
