@@ -17,6 +17,7 @@ public class InflateAndExitFLDoorOnRaftBehavior : MelmevelBehavior {
   private SkinnedMeshRenderer lifeVestNeck;
   private AudioSource myAudioSource;
   private bool removeAudioSource;
+  private bool claimedDoor;
 
   private void Start() {
     completed = false;
@@ -110,6 +111,7 @@ public class InflateAndExitFLDoorOnRaftBehavior : MelmevelBehavior {
         // The door is claimed before the trigger so that other people in the same frame see it as
         // taken.
         door.free = false;
+        claimedDoor = true;
         myAnimator.SetTrigger(animationName);
 
         // Start playing sound if it hasn't (not visible case)
@@ -141,8 +143,8 @@ public class InflateAndExitFLDoorOnRaftBehavior : MelmevelBehavior {
     // Reset life vest and door info
     
     if (!completed) {
-      // Even if interrupted, the vest is marked inflated and the door is released so other people
-      // are not blocked.
+      // Even if interrupted, the vest is marked inflated and a door this person claimed is released
+      // so other people are not blocked.
       myPerson.hasInflatedLiveVest = true;
 
       // OK to remove audio source when done
@@ -161,7 +163,9 @@ public class InflateAndExitFLDoorOnRaftBehavior : MelmevelBehavior {
       if (myPerson is UserPassenger && myUserControls.enabled) {
         myUserControls.EnableInteraction();
       }
-      door.free = true;
+      if (claimedDoor) {
+        door.free = true;
+      }
     }
     base.SafelyDestroy();
   }
