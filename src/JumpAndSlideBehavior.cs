@@ -211,6 +211,12 @@ public class JumpAndSlideBehavior : MelmevelBehavior
 	public override void SafelyDestroy()
 	{
 		if (!completed) {
+			if (currentPhase == JumpAndSlidePhase.Jump && !hasJumped) {
+				slide.free = true;
+			}
+			if (userPassengerAudioSource != null && userPassengerAudioSource.clip == jumpSlideClip && userPassengerAudioSource.loop) {
+				userPassengerAudioSource.Stop ();
+			}
 			if (myPerson is UserPassenger && myUserControls.enabled) {
 				myUserControls.EnableInteraction ();
 			}
