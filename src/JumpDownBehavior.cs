@@ -167,7 +167,8 @@ public class JumpDownBehavior : MelmevelBehavior
 	{
 		if (!completed) {
 			// If the user has cancelled the behavior before jumping, simply deactivate trigger
-			if (!jumpPlace.free && currentPhase == JumpDownPhase.Jump && !hasJumped) {
+			if ((!jumpPlace.free && currentPhase == JumpDownPhase.Jump && !hasJumped)
+				|| (isUserPassenger && (currentPhase == JumpDownPhase.Rotate || currentPhase == JumpDownPhase.Wait))) {
 				GetComponent<CapsuleCollider> ().isTrigger = false;
 				GetComponent<Rigidbody> ().useGravity = true;
 				jumpPlace.free = true;
