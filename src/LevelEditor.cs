@@ -539,9 +539,25 @@ public class LevelEditor : MonoBehaviour
 						togglesToEnable1.Add(i);
 					}
 
-					// These branches subtract from usableExits without recounting it, and it is
-					// reset only when DangerPanel opens. Reopening this panel through Back from
-					// PassengersAndCrewPanel therefore subtracts again from the reduced value.
+					// usableExits is recounted here before the branches below subtract from it, so
+					// reopening this panel through Back starts again from the full count.
+					elevgenEditorScenario.usableExits = 0;
+					if (!elevgenEditorScenario.dHead && !elevgenEditorScenario.fHead)
+					{
+						elevgenEditorScenario.usableExits += 1;
+					}
+					if (!elevgenEditorScenario.dLeftWing && !elevgenEditorScenario.fLeftEngine)
+					{
+						elevgenEditorScenario.usableExits += 1;
+					}
+					if (!elevgenEditorScenario.dRightWing && !elevgenEditorScenario.fRightEngine)
+					{
+						elevgenEditorScenario.usableExits += 1;
+					}
+					if (elevgenEditorScenario.dTail || !elevgenEditorScenario.fTail)
+					{
+						elevgenEditorScenario.usableExits += 1;
+					}
 					switch (elevgenEditorScenario.currentFireAndSmokeDynamics)
 					{
 						case "FireAndSmokeFromHeadToTail":
