@@ -136,9 +136,12 @@ public class MoveToSafePlaceOnWingsBehavior : MelmevelBehavior {
             if (agent.speed>0.5f) {
                 agent.speed = agent.speed - 3f * Time.deltaTime;
             }
-            // Each frame of contact grows stoppingDistance by its own size per second without
-            // limit, so a crowded passenger accepts stopping farther out.
-            agent.stoppingDistance = agent.stoppingDistance + agent.stoppingDistance*Time.deltaTime;
+            // Each frame of contact grows stoppingDistance by its own size per second, up to the
+            // touching distance of the two bodies, so a crowded passenger accepts stopping farther out.
+            float reach = agent.radius + mnmo.radius;
+            if (agent.stoppingDistance < reach) {
+                agent.stoppingDistance = Mathf.Min(agent.stoppingDistance + agent.stoppingDistance*Time.deltaTime, reach);
+            }
         }
     }
 
