@@ -41,7 +41,9 @@ public class OpenFloorLevelDoorBehavior : MelmevelBehavior
 	{
 		if (isMoving) {
 			movingTime += Time.deltaTime;
-			transform.rotation = Quaternion.LookRotation (new Vector3(doorHandle.position.x, transform.position.y, doorHandle.position.z) - transform.position);
+			if (doorHandle != null) {
+				transform.rotation = Quaternion.LookRotation (new Vector3(doorHandle.position.x, transform.position.y, doorHandle.position.z) - transform.position);
+			}
 			// The passenger keeps facing the handle for 80% of the length of the door animator's
 			// current state.
 			if (movingTime > 0.8f * targetDoor.doorAnimator.GetCurrentAnimatorStateInfo (0).length) {
