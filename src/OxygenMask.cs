@@ -54,8 +54,8 @@ public class OxygenMask : MonoBehaviour
 	{
 	    myAnimator.enabled = true;
 	    myAnimator.SetBool("Down", true);
-	    // With CullCompletely, the animator does not update at all while the mask is off screen.
-	    myAnimator.cullingMode = AnimatorCullingMode.CullCompletely;
+	    // With AlwaysAnimate, the animator keeps updating even while the mask is off screen.
+	    myAnimator.cullingMode = AnimatorCullingMode.AlwaysAnimate;
 
 	    // The mask gets 2 seconds to finish dropping before the animator is stopped.
 	    timeBeforeDeactive = 2.0f;
