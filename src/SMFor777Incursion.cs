@@ -1099,7 +1099,7 @@ public class SMFor777Incursion : SimulationManagerForEvacGame  {
 				{
 					if (currentMaxTime.Minute == 2)
 					{
-						if ((currentTime.Subtract(new TimeSpan(0, 0, 7)).Subtract(middle)).TotalSeconds < 0d)
+						if ((currentTime.Subtract(new TimeSpan(0, 0, 7)).Subtract(middle)).TotalSeconds >= 0d)
 						{
 							recoverTime = currentTime.Subtract(new TimeSpan(0, 0, 7));
 						}
