@@ -127,6 +127,8 @@ public class ThreatsManager : MonoBehaviour
 
         for (int i = 0; i < instance.allFire.Length; i++)
         {
+            if (instance.allFire[i] == null) continue;
+
             float value = Vector3.Distance(position, instance.allFire[i].transform.position);
 
             // On equal distance the earlier entry wins.
@@ -149,11 +151,13 @@ public class ThreatsManager : MonoBehaviour
 
         float closestValue = -1;
         int index = -1;
-        // It returns null when no fires are registered.
+        // It returns null when no fires are registered, or none is left.
         if (instance.allFire.Length == 0) return null;
 
         for (int i = 0; i < instance.allFire.Length; i++)
         {
+            if (instance.allFire[i] == null) continue;
+
             float value = Vector3.Distance(position, instance.allFire[i].transform.position);
 
             if (closestValue == -1 || value < closestValue)
@@ -163,7 +167,7 @@ public class ThreatsManager : MonoBehaviour
             }
         }
 
-        return instance.allFire[index];
+        return index == -1 ? null : instance.allFire[index];
     }
     
     /// <summary>
