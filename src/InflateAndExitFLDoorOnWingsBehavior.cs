@@ -20,6 +20,7 @@ public class InflateAndExitFLDoorOnWingsBehavior : MelmevelBehavior
 
 	private AudioSource myAudioSource;
 	private bool removeAudioSource;
+	private bool claimedDoor;
 
 	void Start ()
 	{
@@ -107,6 +108,7 @@ public class InflateAndExitFLDoorOnWingsBehavior : MelmevelBehavior
 				RotateAndExit ();
 			} else if (door.free) {
 				door.free = false;
+				claimedDoor = true;
 				myAnimator.SetTrigger (animationName);
 				if (myAudioSource && !myAudioSource.isPlaying) {
 					myAudioSource.Play ();
@@ -135,8 +137,8 @@ public class InflateAndExitFLDoorOnWingsBehavior : MelmevelBehavior
 
 	public override void SafelyDestroy()
 	{
-		// An interrupted behavior still marks the vest as inflated, releases the door and restores
-		// controls, so nothing stays claimed.
+		// An interrupted behavior still marks the vest as inflated, releases a door this person
+		// claimed and restores controls, so nothing stays claimed.
 		if (!completed) {
 			myPerson.hasInflatedLiveVest = true;
 			if (myAudioSource) {
@@ -152,7 +154,9 @@ public class InflateAndExitFLDoorOnWingsBehavior : MelmevelBehavior
 			if (myPerson is UserPassenger && myUserControls.enabled) {
 				myUserControls.EnableInteraction ();
 			}
-			door.free = true;
+			if (claimedDoor) {
+				door.free = true;
+			}
 		}
 			
 		base.SafelyDestroy ();
