@@ -118,6 +118,8 @@ namespace EvacGame.Tests {
 				Assert.Equal(1, PlayerPrefs.GetInt("RatingShown"));
 				play.Session.Wait(1.5f);
 				Assert.Equal("EG_Menu_Mobile", play.Scene);
+				// Passed within the score page's 3 s, the time score is still sent, once.
+				Assert.Single(play.Output, l => l == "[log] Social: ReportScore 100000 to leaderboard CgkIgsOIoowPEAIQEQ");
 			}
 		}
 

@@ -99,6 +99,16 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
+		public void FullCabinFillsTheSeatsLeftBesideTheUsersWayOutAndTheOverwingRows() {
+			PlayEdited(string.Empty, 50, 100, (play, manager) => {
+				// Every seat but the 12 of the two overwing exits' rows (the user sits by the aisle), each once.
+				EmergencyScenarioType played = manager.emergencyScenario;
+				Assert.Equal(manager.airplane.GetSeatNumber() - 12, manager.passengers.Length);
+				Assert.Equal(manager.passengers.Length, played.DynamicData.PassengersTracks.Select(t => t.InitialSeat.Row + "" + t.InitialSeat.Column).Distinct().Count());
+			});
+		}
+
+		[Fact]
 		public void RandomScenarioPlaysToItsGameOverAndTheButtonsLeadOn() {
 			using (var play = new Play()) {
 				play.Session.Start("AirbusA320");
@@ -228,6 +238,17 @@ namespace EvacGame.Tests {
 		}
 
 		[Fact]
+		public void LevelEditorBackFromThePassengersCountsTheExitsOnce() {
+			using (var play = new Play()) {
+				play.Session.Start("LevelEditor");
+				// No damage, fire from the head: three usable exits, enough for a full cabin, also after Back and Next.
+				Run(play, "wait 1", "tap PWildFieldToggle", "tap Next", "tap Next", "tap Next", "tap Next", "tap Back", "tap Next");
+				Assert.Equal(3, UnityEngine.Object.FindObjectOfType<ElevgenEditorScenario>().usableExits);
+				Assert.True(play.Session.Tap("O2Toggle"));
+			}
+		}
+
+		[Fact]
 		public void ScenarioEditorSavesListsLoadsAndSimulatesTheFiles() {
 			InScenarioEditor(play => {
 				Run(play, "wait 1", "tap CreateNewScenario", "set NameInputField Ditching", "set PlaceDropdown River", "tap NextButton",
@@ -264,6 +285,16 @@ namespace EvacGame.Tests {
 				// The user who stays seated drowns once the cabin is flooded, after the file's 5 s.
 				Assert.True(SimulationManager.simulationManagerInstance.evacuationIsOnWater);
 				Assert.Equal("不要在座位上浪费时间\n快速抵达最近的可用出口", GameOverTip(play));
+			});
+		}
+
+		[Fact]
+		public void ScenarioNamedWithASlashIsSavedAndListedUnderItsName() {
+			InScenarioEditor(play => {
+				Run(play, "wait 1", "tap CreateNewScenario", "set NameInputField Doors 1/2", "tap NextButton", "tap NextButton", "tap NextButton", "tap NextButton");
+				Assert.True(File.Exists(Path.Combine(play.DataPath, "ELEVGENScenarios", "Doors 1_2.xml")));
+				Run(play, "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap BackButton", "tap LoadButton");
+				Assert.Equal("Doors 1/2", GameObject.Find("ScenarioButton0").transform.Find("NameText").GetComponent<Text>().text);
 			});
 		}
 	}
