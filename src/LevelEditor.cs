@@ -423,25 +423,7 @@ public class LevelEditor : MonoBehaviour
 					toggles.Add("SmokeFromTailToHead");
 					toggles.Add("None");
 					// Conta le uscite di emergenza funzionanti.
-					elevgenEditorScenario.usableExits = 0;
-					if (!elevgenEditorScenario.dHead && !elevgenEditorScenario.fHead)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
-					if (!elevgenEditorScenario.dLeftWing && !elevgenEditorScenario.fLeftEngine)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
-					if (!elevgenEditorScenario.dRightWing && !elevgenEditorScenario.fRightEngine)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
-					// This test differs in shape from the three above. It adds one unless the tail
-					// is on fire and not damaged, so a damaged tail still counts as usable.
-					if (elevgenEditorScenario.dTail || !elevgenEditorScenario.fTail)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
+					CountUsableExits();
 					// Crea una lista di toggle da abilitare (gli altri vengono automaticamente disabilitati).
 					List<string> togglesToEnable = new List<string>();
 					// The chain is first-match: a burning, undamaged head overrides every later
@@ -541,23 +523,7 @@ public class LevelEditor : MonoBehaviour
 
 					// usableExits is recounted here before the branches below subtract from it, so
 					// reopening this panel through Back starts again from the full count.
-					elevgenEditorScenario.usableExits = 0;
-					if (!elevgenEditorScenario.dHead && !elevgenEditorScenario.fHead)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
-					if (!elevgenEditorScenario.dLeftWing && !elevgenEditorScenario.fLeftEngine)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
-					if (!elevgenEditorScenario.dRightWing && !elevgenEditorScenario.fRightEngine)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
-					if (elevgenEditorScenario.dTail || !elevgenEditorScenario.fTail)
-					{
-						elevgenEditorScenario.usableExits += 1;
-					}
+					CountUsableExits();
 					switch (elevgenEditorScenario.currentFireAndSmokeDynamics)
 					{
 						case "FireAndSmokeFromHeadToTail":
@@ -801,6 +767,32 @@ public class LevelEditor : MonoBehaviour
 					}
 					break;
 			}
+		}
+	}
+
+	/// <summary>
+	/// Counts the usable emergency exits into usableExits: head, each wing with its engine, and the tail.
+	/// </summary>
+	private void CountUsableExits()
+	{
+		elevgenEditorScenario.usableExits = 0;
+		if (!elevgenEditorScenario.dHead && !elevgenEditorScenario.fHead)
+		{
+			elevgenEditorScenario.usableExits += 1;
+		}
+		if (!elevgenEditorScenario.dLeftWing && !elevgenEditorScenario.fLeftEngine)
+		{
+			elevgenEditorScenario.usableExits += 1;
+		}
+		if (!elevgenEditorScenario.dRightWing && !elevgenEditorScenario.fRightEngine)
+		{
+			elevgenEditorScenario.usableExits += 1;
+		}
+		// This test differs in shape from the three above. It adds one unless the tail
+		// is on fire and not damaged, so a damaged tail still counts as usable.
+		if (elevgenEditorScenario.dTail || !elevgenEditorScenario.fTail)
+		{
+			elevgenEditorScenario.usableExits += 1;
 		}
 	}
 
